@@ -1,0 +1,29 @@
+using System;
+using Quanotra.Payment.Model.Payment;
+
+namespace Quanotra.Payment.Business.Implementation.Payment.Generation
+{
+    internal static class AdviceModeExtensions
+    {
+        /// <summary>
+        /// Maps the advice mode to its code in the XML; unknown modes give null, which leaves the
+        /// element out.
+        /// </summary>
+        public static string Convert(this AdviceModes mode)
+        {
+            switch (mode)
+            {
+                case AdviceModes.NoAdvice:
+                    return "NOA";
+                case AdviceModes.StandardAdvice:
+                    return "SIA";
+                case AdviceModes.ContactWhenDifficulty:
+                    return "CWD";
+                case AdviceModes.ContactNecessary:
+                    return "CND";
+                default:
+                    return null;
+            }
+        }
+    }
+}

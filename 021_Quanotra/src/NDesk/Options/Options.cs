@@ -1,0 +1,11 @@
+namespace NDesk.Options
+{
+	public enum OptionValueType 
+	{
+		None, 
+		Optional, 
+		Required,
+	}
+
+	public delegate void OptionAction<TKey, TValue>(TKey key, TValue value);
+}

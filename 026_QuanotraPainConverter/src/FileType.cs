@@ -1,0 +1,11 @@
+namespace Quanotra.Pain.Converter
+{
+    /// <summary>
+    /// Input file formats accepted by the converter.
+    /// </summary>
+    internal enum FileType
+    {
+        Dta,
+        Opae
+    }
+}

@@ -1,0 +1,11 @@
+namespace Quanotra.Pain.Converter
+{
+    /// <summary>
+    /// Languages offered by the converter.
+    /// </summary>
+    internal enum Language
+    {
+        French,
+        German
+    }
+}
