@@ -11,6 +11,7 @@ using Quanotra.Payment.Model.Implementation.Statement.Factories;
 using Quanotra.Payment.Model.Notification.Factories;
 using Quanotra.Payment.Model.Payment.Factories;
 using Quanotra.Payment.Model.Sorting;
+using Quanotra.Payment.Model.Sorting.Factories;
 using Quanotra.Payment.Model.StatusReport.Factories;
 using Quanotra.Payment.Model.Statement.Factories;
 

@@ -76,7 +76,7 @@ namespace Quanotra.Payment.Base.Implementation.Config
                 Language != Languages.Italian)
             {
                 throw new AppConfigException("The language is not supported",
-                    AppConfigException.Errors.InvalidLanguage);
+                    AppConfigException.Errors.UnsupportedLanguage);
             }
         }
 
@@ -91,7 +91,7 @@ namespace Quanotra.Payment.Base.Implementation.Config
             {
                 throw new AppConfigException(
                     String.Format(CultureInfo.InvariantCulture, "The issuer has an invalid name: {0}", this.Issuer),
-                    AppConfigException.Errors.InvalidAppName);
+                    AppConfigException.Errors.InvalidIssuer);
             }
         }
 

@@ -54,7 +54,7 @@ namespace Quanotra.Payment.Base.Implementation.Core
 
             if (this.IsRunningOnMacOS())
             {
-                return Platforms.MacOSX;
+                return Platforms.OSX;
             }
 
             return Platforms.Unknown;

@@ -44,7 +44,7 @@ namespace Quanotra.Payment.Base.Implementation.Resources
 			{
 				// Any read failure, including a missing file, is rethrown as a ResourceException
 				// of type GeneralError.
-				throw new ResourceException(e.Message, ResourceException.Errors.GeneralError, e);
+				throw new ResourceException(e.Message, ResourceException.Errors.UnknownError, e);
 			}
 		}
 	}

@@ -32,13 +32,13 @@ namespace Quanotra.Payment.Base.Implementation.Resources
 			    // ResourceNotFound.
 			    if (result == null)
 			    {
-			        throw new ResourceException(String.Format(CultureInfo.InvariantCulture, "The resource \"{0}\" has not been found", resourceName), ResourceException.Errors.ResourceNotFound, null);
+			        throw new ResourceException(String.Format(CultureInfo.InvariantCulture, "The resource \"{0}\" has not been found", resourceName), ResourceException.Errors.NotFound, null);
 			    }
 			    return result;
 		    }
 		    catch (MissingManifestResourceException e)
 		    {
-			    throw new ResourceException(string.Format(CultureInfo.InvariantCulture,"The resource file located at \"{0}\" has not been found", langFileName), ResourceException.Errors.ResourceNotFound, e);
+			    throw new ResourceException(string.Format(CultureInfo.InvariantCulture,"The resource file located at \"{0}\" has not been found", langFileName), ResourceException.Errors.NotFound, e);
 		    }
 		    catch (ResourceException)
 		    {
@@ -46,7 +46,7 @@ namespace Quanotra.Payment.Base.Implementation.Resources
 		    }
 		    catch (Exception e)
 		    {
-			    throw new ResourceException("An unknown resource error has occurred", ResourceException.Errors.GeneralError, e);
+			    throw new ResourceException("An unknown resource error has occurred", ResourceException.Errors.UnknownError, e);
 		    }
 	    }
 	}

@@ -53,7 +53,7 @@ namespace Quanotra.Payment.Model.Implementation.Dta
                     // read enums from human readable text instead of numbers
                     new StringEnumConverter(),
                     new BusinessElementConverter<IAtomicPayment,AtomicPayment>(),
-                    new BusinessElementConverter<IAccount,Account>(),
+                    new BusinessElementConverter<IAccount,Payment.Account>(),
                     new BusinessElementConverter<IFinancialInstitution,FinancialInstitution>(),
                     new BusinessElementConverter<IRemittanceInformation,RemittanceInformation>(),
                     new BusinessElementConverter<IParty,Party>(),

@@ -5,9 +5,9 @@ namespace Quanotra.Payment.Model.Implementation.Payment {
         /// <summary>
         /// An account can be identified by IBAN, code line or number; any of them may be null.
         /// </summary>
-        public Account(string iban, string codeLine, string number) {
+        public Account(string iban = null, string codeline = null, string number = null) {
             this.Iban = iban;
-            this.Codeline = codeLine;
+            this.Codeline = codeline;
             this.Number = number;
         }
 

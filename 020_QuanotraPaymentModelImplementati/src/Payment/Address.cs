@@ -6,7 +6,7 @@ namespace Quanotra.Payment.Model.Implementation.Payment {
         /// Offers structured fields and an unstructured line side by side; nothing here forces one
         /// form or the other.
         /// </summary>
-        public Address(string streetName, string buildingNumber, string postcode, string townName, string country, string unstructured) {
+        public Address(string streetName = null, string buildingNumber = null, string postcode = null, string townName = null, string country = null, string unstructured = null) {
             this.StreetName = streetName;
             this.BuildingNumber = buildingNumber;
             this.Postcode = postcode;

@@ -2,7 +2,7 @@ using Quanotra.Payment.Model.Payment;
 
 namespace Quanotra.Payment.Model.Implementation.Payment {
     internal sealed class FinancialInstitution : IFinancialInstitution {
-        public FinancialInstitution(string name, IAddress address, string bic, string bankCodeType, string bankCode, IAccount postalAccount) {
+        public FinancialInstitution(string name = null, IAddress address = null, string bic = null, string bankCodeType = null, string bankCode = null, IAccount postalAccount = null) {
             this.Name = name;
             this.Address = address;
             this.Bic = bic;

@@ -6,7 +6,7 @@ namespace Quanotra.Payment.Model.Implementation.Payment {
         /// All three references are optional strings; which one applies depends on the payment
         /// type.
         /// </summary>
-        public RemittanceInformation(string communication, string referenceNumber, string creditorReference) {
+        public RemittanceInformation(string communication = null, string referenceNumber = null, string creditorReference = null) {
             this.Communication = communication;
             this.ReferenceNumber = referenceNumber;
             this.CreditorReference = creditorReference;

@@ -1,5 +1,6 @@
 using Quanotra.Payment.Base.Utils;
 using Quanotra.Payment.Model.Sorting;
+using Quanotra.Payment.Model.Sorting.Factories;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Linq;

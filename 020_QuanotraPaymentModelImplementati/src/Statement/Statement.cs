@@ -8,7 +8,7 @@ namespace Quanotra.Payment.Model.Implementation.Statement {
     /// with that flag.
     /// </summary>
     internal class Statement : IStatement {
-        public Statement(string transactionIdentification, bool isCredit, DateTime bookingDate, IParty counterParty, IAmountInfo amount, IRemittanceInformation remittanceInformation) {
+        public Statement(string transactionIdentification, bool isCredit, DateTime bookingDate, IParty counterParty, IAmountInfo amount, IRemittanceInformation remittanceInformartion) {
             this.TransactionIdentification = transactionIdentification;
             this.IsCredit = isCredit;
             this.BookingDate = bookingDate;
@@ -16,7 +16,7 @@ namespace Quanotra.Payment.Model.Implementation.Statement {
             this.Amount = amount;
             // The property name is spelled RemittanceInformartion and is also the JSON key, so
             // renaming it changes the exported format.
-            this.RemittanceInformartion = remittanceInformation;
+            this.RemittanceInformartion = remittanceInformartion;
         }
 
         public string TransactionIdentification { get; }

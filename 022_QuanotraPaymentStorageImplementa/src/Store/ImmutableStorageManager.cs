@@ -58,7 +58,7 @@ namespace Quanotra.Payment.Storage.Implementation.Store
 			catch (StoragePathException ex)
 			{
 				// Only path errors are wrapped; any other exception propagates unchanged.
-				throw new StoreInitializationException("Could not initialize the store", StoreInitializationException.InvalidStorePath, ex);
+				throw new StoreInitializationException("Could not initialize the store", StoreInitializationException.Errors.InvalidStorePath, ex);
 			}
 		}
 

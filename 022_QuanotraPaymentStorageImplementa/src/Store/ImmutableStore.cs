@@ -64,7 +64,7 @@ namespace Quanotra.Payment.Storage.Implementation.Store
 				}
 				catch (Exception)
 				{
-					throw new StoreSecurityException ("Multiple passwords are defined", StoreSecurityException.Errors.MultiplePasswordsDetected);
+					throw new StoreSecurityException ("Multiple passwords are defined", StoreSecurityException.Errors.MultiplePasswords);
 				}
 
 				var hashEncoder = InterfaceProvider.Provide<IHashEncoder> ();

@@ -33,7 +33,7 @@ namespace Quanotra.Payment.Storage.Implementation.Store
 			}
 			catch (StoragePathException ex)
 			{
-				throw new StoreInitializationException ("Could not initialize the store", StoreInitializationException.Errors.InvalidPath, ex);
+				throw new StoreInitializationException ("Could not initialize the store", StoreInitializationException.Errors.InvalidStorePath, ex);
 			}
 		}
 

@@ -79,7 +79,7 @@ namespace Quanotra.Payment.Model.Implementation.Payment.Factories
             }
             catch (Exception exception)
             {
-                throw new AtomicPaymentException("Could not create atomic payment from json", AtomicPaymentException.Errors.Unknown, exception);
+                throw new AtomicPaymentException("Could not create atomic payment from json", AtomicPaymentException.Errors.SerializationError, exception);
             }
         }
 
@@ -91,7 +91,7 @@ namespace Quanotra.Payment.Model.Implementation.Payment.Factories
             }
             catch (Exception exception)
             {
-                throw new AtomicPaymentException("Could not export atomic payment to json", AtomicPaymentException.Errors.Unknown, exception);
+                throw new AtomicPaymentException("Could not export atomic payment to json", AtomicPaymentException.Errors.SerializationError, exception);
             }
         }
     }

@@ -27,7 +27,10 @@ namespace Quanotra.Payment.Model.Implementation.Statement.Factories {
                         new BusinessElementConverter<IStatement, Statement>(),
                         new BusinessElementConverter<IParty, Party>(),
                         new BusinessElementConverter<IRemittanceInformation, RemittanceInformation>(),
-                        new BusinessElementConverter<IAmountInfo, AmountInfo>()
+                        new BusinessElementConverter<IAmountInfo, AmountInfo>(),
+                        new BusinessElementConverter<IAddress, Address>(),
+                        new BusinessElementConverter<IAccount, Payment.Account>(),
+                        new BusinessElementConverter<IFinancialInstitution, FinancialInstitution>()
                         },
             Culture = CultureInfo.InvariantCulture
         };
