@@ -36,9 +36,10 @@ namespace Quanotra.Payment.Model.Implementation.Statement.Factories {
         };
         /// <summary>
         /// Serialization uses the runtime concrete types, so only the enum-as-name converter is
-        /// needed.
+        /// needed; nulls are left out, as the converters above read objects only.
         /// </summary>
         readonly JsonSerializerSettings SerializationSettings = new JsonSerializerSettings {
+            NullValueHandling = NullValueHandling.Ignore,
             Converters = new JsonConverter[] {
                         new StringEnumConverter()
                         },
