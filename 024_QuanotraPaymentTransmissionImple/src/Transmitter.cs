@@ -104,7 +104,7 @@ namespace Quanotra.Payment.Transmission.Implementation
                     (
                         config,
                         session as PostFinanceLoginSession,
-                        FileTypes.StatusReport,
+                        FileTypes.Notification,
                         archive
                     );
                 }

@@ -33,7 +33,7 @@ namespace Quanotra.Payment.Transmission.Implementation.PostFinance
             // user id is not checked and may be empty.
             if (string.IsNullOrWhiteSpace(loginData.FinanceNumber))
             {
-                throw new CredentialsException("Missing E-Finance number", CredentialsException.Errors.MissingFinanceNumber);
+                throw new CredentialsException("Missing E-Finance number", CredentialsException.Errors.MissingEFinanceNumber);
             }
 
             if (string.IsNullOrWhiteSpace(loginData.Password))
@@ -108,7 +108,7 @@ namespace Quanotra.Payment.Transmission.Implementation.PostFinance
 
             if (string.IsNullOrWhiteSpace(loginData.FinanceNumber))
             {
-                throw new CredentialsException("Missing E-Finance number", CredentialsException.Errors.MissingFinanceNumber);
+                throw new CredentialsException("Missing E-Finance number", CredentialsException.Errors.MissingEFinanceNumber);
             }
 
             if (string.IsNullOrWhiteSpace(loginData.Password))
@@ -169,7 +169,7 @@ namespace Quanotra.Payment.Transmission.Implementation.PostFinance
 
         private readonly string VendorId = "VENDOR_ID";
         private readonly string Version = "1.0.0";
-        private readonly string Login1Url = "https://www.postfinance.ch/ap/ba/ef/fsw/onl_kdl_sess.sw_login_a";
-        private readonly string Login2Url = "https://www.postfinance.ch/ap/ba/ef/fsw/onl_kdl_sess.sw_login_b";
+        private readonly string Login1Url = PostFinanceUrls.BaseUrl + "onl_kdl_sess.sw_login_a";
+        private readonly string Login2Url = PostFinanceUrls.BaseUrl + "onl_kdl_sess.sw_login_b";
     }
 }

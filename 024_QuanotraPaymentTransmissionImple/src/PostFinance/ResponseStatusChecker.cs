@@ -32,7 +32,7 @@ namespace Quanotra.Payment.Transmission.Implementation.PostFinance
                 }
                 catch (Exception exception)
                 {
-                    throw new TransmissionException(String.Format(CultureInfo.InvariantCulture, "Problem parsing the status code {0}", errorCode), TransmissionException.Errors.General, exception);
+                    throw new TransmissionException(String.Format(CultureInfo.InvariantCulture, "Problem parsing the status code {0}", errorCode), TransmissionException.Errors.InvalidStatusCode, exception);
                 }
 
                 switch (status)
@@ -46,7 +46,7 @@ namespace Quanotra.Payment.Transmission.Implementation.PostFinance
 
                     case ResponseStatusChecker.ResponseStatuses.CommunicationError:
                     case ResponseStatusChecker.ResponseStatuses.ProcessingError:
-                        throw new TransmissionException(String.Format(CultureInfo.InvariantCulture, "An error occurred during the request processing: {0}", statusMessage), TransmissionException.Errors.ProcessingFailure);
+                        throw new TransmissionException(String.Format(CultureInfo.InvariantCulture, "An error occurred during the request processing: {0}", statusMessage), TransmissionException.Errors.ProcessingError);
 
                     case ResponseStatusChecker.ResponseStatuses.SessionExpired:
                         throw new SessionExpiredException("The session has expired");
@@ -57,11 +57,11 @@ namespace Quanotra.Payment.Transmission.Implementation.PostFinance
                     // A number outside the defined members parses without error and lands here as
                     // an unsupported status.
                     default:
-                        throw new TransmissionException(String.Format(CultureInfo.InvariantCulture, "The status code {0} is not supported", status), TransmissionException.Errors.UnsupportedError);
+                        throw new TransmissionException(String.Format(CultureInfo.InvariantCulture, "The status code {0} is not supported", status), TransmissionException.Errors.UnsupportedStatusCode);
                 }
             }
 
-            throw new TransmissionException("Could not find any status code");
+            throw new TransmissionException("Could not find any status code", TransmissionException.Errors.StatusCodeNotFound);
         }
 
         public static ResponseStatusChecker Instance

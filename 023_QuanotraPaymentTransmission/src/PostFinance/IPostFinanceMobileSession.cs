@@ -1,0 +1,9 @@
+namespace Quanotra.Payment.Transmission.PostFinance
+{
+  /// <summary>
+  /// State between the two mobile login steps.
+  /// </summary>
+  public interface IPostFinanceMobileSession
+  {
+  }
+}
