@@ -10,7 +10,10 @@ namespace Quanotra.Payment.Model.Implementation.Utils {
 
         public override Object ReadJson(JsonReader reader, Type objectType, Object existingValue, JsonSerializer serializer) {
             // Loads the whole JSON object first, then maps it onto T with the same serializer so
-            // nested interface converters and settings still apply.
+            // nested interface converters and settings still apply. A null member stays null.
+            if (reader.TokenType == JsonToken.Null) {
+                return null;
+            }
             JObject jo = JObject.Load(reader);
             return jo.ToObject<T>(serializer);
         }

@@ -36,10 +36,9 @@ namespace Quanotra.Payment.Model.Implementation.Statement.Factories {
         };
         /// <summary>
         /// Serialization uses the runtime concrete types, so only the enum-as-name converter is
-        /// needed; nulls are left out, as the converters above read objects only.
+        /// needed.
         /// </summary>
         readonly JsonSerializerSettings SerializationSettings = new JsonSerializerSettings {
-            NullValueHandling = NullValueHandling.Ignore,
             Converters = new JsonConverter[] {
                         new StringEnumConverter()
                         },
