@@ -15,7 +15,9 @@ namespace Quanotra.Payment.Engine.Exceptions
         public enum Errors
         {
             CommitError,
-            CancelError
+            CancelError,
+            CouldNotApplyChanges,
+            CouldNotCancelChanges
         }
 
         /// <summary>

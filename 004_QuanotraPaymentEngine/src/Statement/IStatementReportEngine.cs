@@ -1,5 +1,6 @@
 using Quanotra.Payment.Base.Config;
 using Quanotra.Payment.Model.Statement;
+using System;
 using System.Collections.Generic;
 
 namespace Quanotra.Payment.Engine.Statement
@@ -43,5 +44,12 @@ namespace Quanotra.Payment.Engine.Statement
         /// <param name="config">la configuration</param>
         /// <param name="statementReportId">l'id de la StatementReport</param>
         bool StatementReportExists(IUserConfig config, string statementReportId);
+
+        /// <summary>
+        /// Récupère toutes les StatementReports du dossier
+        /// </summary>
+        /// <param name="config">la configuration</param>
+        /// <returns>les StatementReports</returns>
+        IObservable<IStatementReport> GetStatementReports(IUserConfig config);
     }
 }

@@ -4,6 +4,7 @@ namespace Quanotra.Payment.Engine.Implementation.Bvr
     using System.Collections.Generic;
     using System.Globalization;
 
+    using Base;
     using Base.Config;
     using Base.Utils;
 

@@ -8,6 +8,7 @@ namespace Quanotra.Payment.Engine.Implementation.Bvr
     using System.Reactive.Linq;
     using System.Threading.Tasks;
 
+    using Base;
     using Base.Config;
     using Base.Extensions;
 
@@ -137,7 +138,7 @@ namespace Quanotra.Payment.Engine.Implementation.Bvr
 
         public int GetBvrsCount(IUserConfig config, BvrStatuses status)
         {
-            return this.Store.GetAllFilesNames(config, this.GetStatusPath(status)).Count();
+            return this.Store.GetAllFilesNames(config, this.GetStatusPath(status)).Count(fileName => fileName != "sorting.json");
         }
 
         /// <summary>
@@ -156,8 +157,8 @@ namespace Quanotra.Payment.Engine.Implementation.Bvr
                         try
                         {
                             // With no ids given, every file name in the status folder is used,
-                            // which for Acknowledged includes sorting.json.
-                            foreach (string bvrId in bvrsIds ?? this.Store.GetAllFilesNames(config, this.GetStatusPath(status)))
+                            // except the sorting index of Acknowledged.
+                            foreach (string bvrId in bvrsIds ?? this.Store.GetAllFilesNames(config, this.GetStatusPath(status)).Where(fileName => fileName != "sorting.json"))
                             {
                                 if (ct.IsCancellationRequested)
                                 {

@@ -7,6 +7,7 @@ namespace Quanotra.Payment.Engine.Implementation.Migration
     using System.Reactive.Linq;
     using System.Threading.Tasks;
 
+    using Base;
     using Base.Config;
     using Base.Extensions;
     using Base.Utils;

@@ -5,7 +5,6 @@ using Quanotra.Payment.Engine.Implementation.Utils;
 using Quanotra.Payment.Engine.Payment;
 using Quanotra.Payment.Engine.Utils;
 using Quanotra.Payment.Storage.File;
-using Quanotra.Payment.Storage.Service;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -164,15 +163,14 @@ namespace Quanotra.Payment.Engine.Implementation.Payment
 
         private bool CanUnarchiveOrder ( IUserConfig config, Guid orderId )
         {
-            // The cast requires the provided IPaymentEngine to be a PaymentEngine.
-            var paymentEngine = ( PaymentEngine ) Provide<IPaymentEngine>();
+            var paymentEngine = new PaymentEngine ( this.Store );
 
             // File names in the status folders are taken as payment ids, and all four statuses are
             // checked.
-            var count = Store.GetAllFilesNames ( config, GetStatusPath ( config, orderId, PaymentStatuses.Insert ) )
-                             .Concat ( Store.GetAllFilesNames ( config, GetStatusPath ( config, orderId, PaymentStatuses.Pending ) ) )
-                             .Concat ( Store.GetAllFilesNames ( config, GetStatusPath ( config, orderId, PaymentStatuses.Treated ) ) )
-                             .Concat ( Store.GetAllFilesNames ( config, GetStatusPath ( config, orderId, PaymentStatuses.Error ) ) )
+            var count = Store.GetAllFilesNames ( config, GetStatusPath ( config, orderId, PaymentStatuses.Released ) )
+                             .Concat ( Store.GetAllFilesNames ( config, GetStatusPath ( config, orderId, PaymentStatuses.Accepted ) ) )
+                             .Concat ( Store.GetAllFilesNames ( config, GetStatusPath ( config, orderId, PaymentStatuses.Rejected ) ) )
+                             .Concat ( Store.GetAllFilesNames ( config, GetStatusPath ( config, orderId, PaymentStatuses.Executed ) ) )
                              .Where ( paymentId => paymentEngine.CanFindPayment ( config, paymentId ) )
                              .Count ();
 

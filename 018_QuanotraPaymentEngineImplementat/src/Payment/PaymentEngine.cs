@@ -114,7 +114,7 @@ namespace Quanotra.Payment.Engine.Implementation.Payment
                     throw new EngineOperationException($"Cannot set to Untransmitted state the order with id {orderId} because there are payments in a state other than Released", 
                         EngineOperationException.Errors.BadOrderTransmissionState);
                 else if (newTransmissionState == TransmissionStates.Untransmitted && (GetOrderInfo(config, orderId).TransmissionState ?? TransmissionStates.Untransmitted)
-                    == TransmissionStates.AutomaticallyTransmitted)
+                    == TransmissionStates.Automatically)
                     throw new EngineOperationException($"Cannot set to Untransmitted state the order with id {orderId} because it has been transmitted automatically",
                         EngineOperationException.Errors.CannotSetUntransmittedAutomaticallyTransmittedOrder);
                 
@@ -452,14 +452,14 @@ namespace Quanotra.Payment.Engine.Implementation.Payment
         /// <param name="paymentId">Identifier of the payment</param>
         private void ChangePaymentStatus(IUserConfig config, Guid orderId, PaymentStatuses oldStatus, PaymentStatuses newStatus, string paymentId)
         {
-            // A missing or Untransmitted state is switched to AutomaticallyTransmitted before the
+            // A missing or Untransmitted state is switched to Automatically before the
             // file moves, so any status change marks the order as transmitted. That call throws
             // OrderNotCommitted unless the "committed" marker exists, and it throws before the
             // move, so the payment stays in its old list. The order info is read up to three times
             // here.
             if (!GetOrderInfo(config, orderId).TransmissionState.HasValue || (GetOrderInfo(config, orderId).TransmissionState.HasValue 
                 && GetOrderInfo(config, orderId).TransmissionState == TransmissionStates.Untransmitted))
-                SetOrderTransmissionState(config, orderId, TransmissionStates.AutomaticallyTransmitted);
+                SetOrderTransmissionState(config, orderId, TransmissionStates.Automatically);
             try
             {
                 Store.MoveFile(config, GetPaymentPath(config, orderId, oldStatus, paymentId), GetPaymentPath(config, orderId, newStatus, paymentId));

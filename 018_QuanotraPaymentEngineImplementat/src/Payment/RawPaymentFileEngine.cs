@@ -4,6 +4,7 @@ namespace Quanotra.Payment.Engine.Implementation.Payment
     using System.Globalization;
     using System.Reactive.Linq;
 
+    using Base;
     using Base.Config;
     using Base.Extensions;
     using Base.Utils;
@@ -20,7 +21,8 @@ namespace Quanotra.Payment.Engine.Implementation.Payment
 
     /// <summary>
     /// Stores one raw payment order file per order, at Payments/Orders/&lt;id&gt;/rawfile or
-    /// Payments/Archive/&lt;id&gt;/rawfile depending on fromArchive.
+    /// Payments/Archive/&lt;id&gt;/rawfile depending on fromArchive, and its file name beside it in
+    /// rawfile.name.
     /// </summary>
     internal class RawPaymentFileEngine : Engine,
                                           IRawPaymentFileEngine
@@ -46,6 +48,7 @@ namespace Quanotra.Payment.Engine.Implementation.Payment
                 if (this.OrderExists(config, fromArchive, orderId))
                 {
                     this.Store.WriteFile(config, this.GetRawFilePath(config, fromArchive, orderId), rawFile.Content);
+                    this.Store.WriteFile(config, this.GetRawFileNamePath(config, fromArchive, orderId), rawFile.FileName.ToUTF8Bytes());
                 }
             }
             catch (StoreException e)
@@ -67,6 +70,10 @@ namespace Quanotra.Payment.Engine.Implementation.Payment
                 try
                 {
                     this.Store.RemoveFile(config, this.GetRawFilePath(config, fromArchive, orderId));
+                    if (this.Store.FileDoesExist(config, this.GetRawFileNamePath(config, fromArchive, orderId)))
+                    {
+                        this.Store.RemoveFile(config, this.GetRawFileNamePath(config, fromArchive, orderId));
+                    }
                 }
                 catch (StoreException e)
                 {
@@ -81,7 +88,15 @@ namespace Quanotra.Payment.Engine.Implementation.Payment
         {
             try
             {
-                return this.Store.GetFileContent(config, this.GetRawFilePath(config, fromArchive, orderId));
+                var rawFile = this.Store.GetFileContent(config, this.GetRawFilePath(config, fromArchive, orderId));
+                var namePath = this.GetRawFileNamePath(config, fromArchive, orderId);
+                // A raw file stored without its name (older stores) keeps the name "rawfile".
+                if (this.Store.FileDoesExist(config, namePath))
+                {
+                    var fileName = this.Store.GetFileContent(config, namePath).Content.ToUTF8String();
+                    return InterfaceProvider.Provide<IFileFactory>().Create(fileName, rawFile.Content);
+                }
+                return rawFile;
             }
             catch (Exception e)
             {
@@ -111,6 +126,13 @@ namespace Quanotra.Payment.Engine.Implementation.Payment
         {
             var fileSystem = InterfaceProvider.Provide<IFileSystem>();
             return fileSystem.CombinePath(this.GetOrderPath(config, fromArchive, orderId), "rawfile");
+        }
+
+        private string GetRawFileNamePath(IUserConfig config,
+                                          Boolean fromArchive,
+                                          Guid orderId)
+        {
+            return this.GetRawFilePath(config, fromArchive, orderId) + ".name";
         }
 
         private string GetOrderPath(IUserConfig config,

@@ -8,6 +8,7 @@ using Quanotra.Payment.Storage.Exceptions;
 using Quanotra.Payment.Storage.Store;
 using System;
 using System.Collections.Generic;
+using System.Reactive.Linq;
 
 namespace Quanotra.Payment.Engine.Implementation.Statement
 {
@@ -96,6 +97,12 @@ namespace Quanotra.Payment.Engine.Implementation.Statement
         public bool StatementReportExists(IUserConfig config, String statementReportId)
         {
             return this.Store.FileDoesExist(config, this.GetPath(config, statementReportId));
+        }
+
+        public IObservable<IStatementReport> GetStatementReports(IUserConfig config)
+        {
+            var factory = Base.InterfaceProvider.Provide<IStatementReportFactory>();
+            return this.Store.GetAllFiles(config, this.GetContainerPath()).Select(file => factory.CreateFromJson(file.Content.ToUTF8String()));
         }
 
         /// <summary>

@@ -2,6 +2,7 @@ using Quanotra.Payment.Base.Config;
 using Quanotra.Payment.Base.Extensions;
 using Quanotra.Payment.Base.Utils;
 using Quanotra.Payment.Model.Sorting;
+using Quanotra.Payment.Model.Sorting.Factories;
 using Quanotra.Payment.Storage.Store;
 using System;
 using System.Collections.Generic;
