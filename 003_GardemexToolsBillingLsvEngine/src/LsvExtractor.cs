@@ -34,6 +34,6 @@ namespace Gardemex.Tools.Billing.Lsv.Engine
         /// spaces are dropped, then it is padded back to five, e.g. "CH9300762011623852957" gives
         /// "762  ".
         /// </summary>
-        private static string ExtractClearingNum(string iban) => BaseRecordBuilder.PadString(iban.Substring(4, 5).TrimStart('0', ' '), 5, Padding.Right);
+        private static string ExtractClearingNum(string iban) => BaseRecordBuilder.PadString(iban.Substring(4, 5).TrimStart('0', ' '), 5, Padding.RightSpaces);
     }
 }

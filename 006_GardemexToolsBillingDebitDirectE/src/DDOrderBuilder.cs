@@ -40,33 +40,33 @@ namespace Gardemex.Tools.Billing.DebitDirect.Engine
             // This is a fixed-width record. The PadDecimalWithoutDot amount at offset 53 with
             // width 13 must stay in step with ExtractAmountFromPartialRecord.
             return BuildHeader(TypeTransaction, orderNumber, transactionNumber, config.DDDueDate, config.DDSenderId)
-                   + BaseRecordBuilder.PadString(config.Currency, 3, Padding.Right)
+                   + BaseRecordBuilder.PadString(config.Currency, 3, Padding.RightSpaces)
                    + BaseRecordBuilder.PadDecimalWithoutDot(config.TotalAmount, 13)
-                   + BaseRecordBuilder.PadString(string.Empty, 1, Padding.Right)
-                   + BaseRecordBuilder.PadString(string.Empty, 3, Padding.Right)
-                   + BaseRecordBuilder.PadString(string.Empty, 2, Padding.Right)
-                   + BaseRecordBuilder.PadString(string.Empty, 9, Padding.Right)
-                   + BaseRecordBuilder.PadString(string.Empty, 6, Padding.Right)
-                   + BaseRecordBuilder.PadString(config.EsrReferenceNumber, 27, Padding.Right)
-                   + BaseRecordBuilder.PadString(string.Empty, 8, Padding.Right)
+                   + BaseRecordBuilder.PadString(string.Empty, 1, Padding.RightSpaces)
+                   + BaseRecordBuilder.PadString(string.Empty, 3, Padding.RightSpaces)
+                   + BaseRecordBuilder.PadString(string.Empty, 2, Padding.RightSpaces)
+                   + BaseRecordBuilder.PadString(string.Empty, 9, Padding.RightSpaces)
+                   + BaseRecordBuilder.PadString(string.Empty, 6, Padding.RightSpaces)
+                   + BaseRecordBuilder.PadString(config.EsrReferenceNumber, 27, Padding.RightSpaces)
+                   + BaseRecordBuilder.PadString(string.Empty, 8, Padding.RightSpaces)
                    + BaseRecordBuilder.PadString(
                        BaseExtractor.GetPayerEntityName(config),
                        35,
-                       Padding.Right)
-                   + BaseRecordBuilder.PadString(string.Empty, 35, Padding.Right)
-                   + BaseRecordBuilder.PadString(config.PayerAddress1, 35, Padding.Right)
-                   + BaseRecordBuilder.PadString(config.PayerZip, 10, Padding.Right)
-                   + BaseRecordBuilder.PadString(config.PayerCity, 25, Padding.Right)
-                   + BaseRecordBuilder.PadString(config.DDDebAccount, 21, Padding.Right) // Account Number Support
-                   + BaseRecordBuilder.PadString(string.Empty, 119, Padding.Right)
+                       Padding.RightSpaces)
+                   + BaseRecordBuilder.PadString(string.Empty, 35, Padding.RightSpaces)
+                   + BaseRecordBuilder.PadString(config.PayerAddress1, 35, Padding.RightSpaces)
+                   + BaseRecordBuilder.PadString(config.PayerZip, 10, Padding.RightSpaces)
+                   + BaseRecordBuilder.PadString(config.PayerCity, 25, Padding.RightSpaces)
+                   + BaseRecordBuilder.PadString(config.DDDebAccount, 21, Padding.RightSpaces) // Account Number Support
+                   + BaseRecordBuilder.PadString(string.Empty, 119, Padding.RightSpaces)
                    + BaseRecordBuilder.PadMessage(config.DDMessage, 4, 35)
-                   + BaseRecordBuilder.PadString(string.Empty, 4, Padding.Right)
-                   + BaseRecordBuilder.PadString(BaseExtractor.GetBillerEntityName(config), 35, Padding.Right)
-                   + BaseRecordBuilder.PadString(string.Empty, 35, Padding.Right)
-                   + BaseRecordBuilder.PadString(config.BillerAddress1, 35, Padding.Right)
-                   + BaseRecordBuilder.PadString(config.BillerZip, 10, Padding.Right)
-                   + BaseRecordBuilder.PadString(config.BillerCity, 25, Padding.Right)
-                   + BaseRecordBuilder.PadString(string.Empty, 14, Padding.Right);
+                   + BaseRecordBuilder.PadString(string.Empty, 4, Padding.RightSpaces)
+                   + BaseRecordBuilder.PadString(BaseExtractor.GetBillerEntityName(config), 35, Padding.RightSpaces)
+                   + BaseRecordBuilder.PadString(string.Empty, 35, Padding.RightSpaces)
+                   + BaseRecordBuilder.PadString(config.BillerAddress1, 35, Padding.RightSpaces)
+                   + BaseRecordBuilder.PadString(config.BillerZip, 10, Padding.RightSpaces)
+                   + BaseRecordBuilder.PadString(config.BillerCity, 25, Padding.RightSpaces)
+                   + BaseRecordBuilder.PadString(string.Empty, 14, Padding.RightSpaces);
         }
 
         /// <summary>
@@ -77,11 +77,11 @@ namespace Gardemex.Tools.Billing.DebitDirect.Engine
             // The header and transaction numbers are not per-record here. BuildHeader writes
             // 000000 for the header record.
             return BuildHeader(TypeHeaderRecord, orderNumber, -1, config.DDDueDate, config.DDSenderId)
-                   + BaseRecordBuilder.PadString(GetBillerEntityName(config), 35, Padding.Right)
-                   + BaseRecordBuilder.PadString(config.DDCrAccount, 21, Padding.Right)
-                   + BaseRecordBuilder.PadString(config.DDCustomerType, 3, Padding.Right)
-                   + BaseRecordBuilder.PadString(CanonicalizeBvrNumber(config.EsrCustomerNumber), 9, Padding.Right)
-                   + BaseRecordBuilder.PadString(string.Empty, 584, Padding.Right);
+                   + BaseRecordBuilder.PadString(GetBillerEntityName(config), 35, Padding.RightSpaces)
+                   + BaseRecordBuilder.PadString(config.DDCrAccount, 21, Padding.RightSpaces)
+                   + BaseRecordBuilder.PadString(config.DDCustomerType, 3, Padding.RightSpaces)
+                   + BaseRecordBuilder.PadString(CanonicalizeBvrNumber(config.EsrCustomerNumber), 9, Padding.RightSpaces)
+                   + BaseRecordBuilder.PadString(string.Empty, 582, Padding.RightSpaces);
         }
 
         #endregion Construction a partir d'une facture
@@ -102,10 +102,10 @@ namespace Gardemex.Tools.Billing.DebitDirect.Engine
             // Offsets after the 48-character header are: currency at 50, count at 53 with width 6,
             // and amount at 59 with width 13. The extractors below rely on these.
             return BuildHeader(TypeTotalRecord, orderNumber, -1, dueDate, senderId)
-                   + BaseRecordBuilder.PadString(currency, 3, Padding.Right)
-                   + BaseRecordBuilder.PadString(transactionsCount.ToString(CultureInfo.InvariantCulture), 6, Padding.Left)
+                   + BaseRecordBuilder.PadString(currency, 3, Padding.RightSpaces)
+                   + BaseRecordBuilder.PadString(transactionsCount.ToString(CultureInfo.InvariantCulture), 6, Padding.LeftZeroes)
                    + BaseRecordBuilder.PadDecimalWithoutDot(totalAmount, 13)
-                   + BaseRecordBuilder.PadString(string.Empty, 628, Padding.Right);
+                   + BaseRecordBuilder.PadString(string.Empty, 628, Padding.RightSpaces);
         }
 
         /// <summary>
@@ -132,7 +132,7 @@ namespace Gardemex.Tools.Billing.DebitDirect.Engine
                     transactionNumberString = BaseRecordBuilder.PadString(
                         transactionNumber.ToString(CultureInfo.InvariantCulture),
                         6,
-                        Padding.Left);
+                        Padding.LeftZeroes);
                     break;
 
                 case TypeTotalRecord:
@@ -141,17 +141,17 @@ namespace Gardemex.Tools.Billing.DebitDirect.Engine
             }
 
             return $"036" +
-                    BaseRecordBuilder.PadString(dueDate.ToString("yyMMdd"), 6, Padding.Right)
-                    + BaseRecordBuilder.PadString(string.Empty, 6, Padding.Right)
+                    BaseRecordBuilder.PadString(dueDate.ToString("yyMMdd"), 6, Padding.RightSpaces)
+                    + BaseRecordBuilder.PadString(string.Empty, 6, Padding.RightSpaces)
                     + "1"
-                    + BaseRecordBuilder.PadString(senderId, 17, Padding.Right)
+                    + BaseRecordBuilder.PadString(senderId, 17, Padding.RightSpaces)
                     + BaseRecordBuilder.PadString(
                         orderNumber.ToString(CultureInfo.InvariantCulture),
                         2,
-                        Padding.Left)
+                        Padding.LeftZeroes)
                     + type
                     + transactionNumberString
-                    + BaseRecordBuilder.PadString(string.Empty, 7, Padding.Left);
+                    + BaseRecordBuilder.PadString(string.Empty, 7, Padding.LeftZeroes);
         }
 
         #endregion Simple Constructions
@@ -236,7 +236,7 @@ namespace Gardemex.Tools.Billing.DebitDirect.Engine
             // rest of the record is kept.
             var number = int.Parse(partialRecord.Substring(37, 6), CultureInfo.InvariantCulture) - 1;
             return partialRecord.Substring(0, 37)
-                   + BaseRecordBuilder.PadString(number.ToString(CultureInfo.InvariantCulture), 6, Padding.Left)
+                   + BaseRecordBuilder.PadString(number.ToString(CultureInfo.InvariantCulture), 6, Padding.LeftZeroes)
                    + partialRecord.Substring(43);
         }
 

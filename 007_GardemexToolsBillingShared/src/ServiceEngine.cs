@@ -1,5 +1,5 @@
 using Gardemex.Tools.Billing.Shared.Exception;
-using Gardemex.Tools.Billing.Shared.Messages.UserMessages;
+using static Gardemex.Tools.Billing.Shared.Messages.UserMessages;
 using System;
 using System.Collections.Generic;
 using System.Xml.Linq;

@@ -41,7 +41,7 @@ namespace Gardemex.Tools.Billing.Shared.Signature
             var toWrite = document.OuterXml.Replace("</Envelope>", GetSignatureSchema() + "</Envelope>");
 
             // write the document to disk and sign it with xmlsec1
-            FileManager.Write(unsignedFilePath, toWrite, Encoding.UTF8);
+            FileManager.Write(unsignedFilePath, toWrite, System.Text.Encoding.UTF8);
             // xmlsec1 reads the unsigned file and writes the signed file. The template inserted
             // above must already be in place.
             CallExternalSigningTool(unsignedFilePath, signedFilePath);
@@ -169,7 +169,12 @@ namespace Gardemex.Tools.Billing.Shared.Signature
 
         private string GetExternalSigningToolPath()
         {
-            // The tool is expected under tools\xmlsec1 beside the executable.
+            // The tool is expected under tools\xmlsec1 beside the executable on Windows, and on
+            // the PATH elsewhere.
+            if (!Platform.IsRunningOnWindows())
+            {
+                return "xmlsec1";
+            }
             return System.IO.Path.Combine(Platform.GetAbsoluteExecutableDir(), "tools", "xmlsec1", "xmlsec.exe");
         }
     }
@@ -190,7 +195,7 @@ namespace Gardemex.Tools.Billing.Shared.Signature
 
             var settings = new XmlWriterSettings
             {
-                Encoding = Encoding.UTF8,
+                Encoding = System.Text.Encoding.UTF8,
                 Indent = true,
                 IndentChars = "  ",
                 NewLineChars = Environment.NewLine,

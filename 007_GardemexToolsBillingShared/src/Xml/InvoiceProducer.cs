@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Xml;
 
@@ -8,11 +9,12 @@ namespace Gardemex.Tools.Billing.Shared.Xml
 {
     public static class InvoiceProducer
     {
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string Generate(InvoiceResolver resolver)
         {
             // GetCallingAssembly means the template resource is looked up in the assembly that
             // calls Generate, so it must not be called through a helper in another assembly.
-            string result = ProcessTemplate(Assembly.GetCallingAssembly(), resolver.Template, resolver.Resolve, resolver.ApplyPostProcessing);
+            string result = ProcessTemplate(Assembly.GetCallingAssembly(), resolver.Template, resolver.Resolve, resolver.ApplyPostProcessing, resolver.IsRawXml);
 
             // Validation only checks that the result parses as well-formed XML, with external
             // resources disabled. Any failure surfaces as an exception.
@@ -21,9 +23,9 @@ namespace Gardemex.Tools.Billing.Shared.Xml
             return result;
         }
 
-        public static string ProcessTemplate(Assembly assembly, string templateName, Func<string, string> resolver, Func<string, string> postProcessing)
+        public static string ProcessTemplate(Assembly assembly, string templateName, Func<string, string> resolver, Func<string, string> postProcessing, Func<string, bool> isRawXml = null)
         {
-            string templateProcessed = ApplyTransform(ReadXmlInvoiceTemplate(assembly, templateName), resolver);
+            string templateProcessed = ApplyTransform(ReadXmlInvoiceTemplate(assembly, templateName), resolver, isRawXml);
 
             // Post-processing runs on the already substituted and escaped text.
             templateProcessed = postProcessing(templateProcessed);
@@ -44,7 +46,7 @@ namespace Gardemex.Tools.Billing.Shared.Xml
         /// token is passed to the resolver, so an '@' followed directly by other characters becomes
         /// part of the key.
         /// </summary>
-        private static string ApplyTransform(string template, Func<string, string> resolver)
+        private static string ApplyTransform(string template, Func<string, string> resolver, Func<string, bool> isRawXml)
         {
             var result = new StringBuilder();
 
@@ -66,8 +68,8 @@ namespace Gardemex.Tools.Billing.Shared.Xml
 
                 string value = template.Substring(index, end - index);
                 // Values are XML-escaped, so '&', '<' and quotes are safe inside elements and
-                // attributes.
-                result.Append(System.Security.SecurityElement.Escape(resolver(value)));
+                // attributes; XML fragments are inserted as they stand.
+                result.Append(isRawXml != null && isRawXml(value) ? resolver(value) : System.Security.SecurityElement.Escape(resolver(value)));
 
                 start = end;
             }

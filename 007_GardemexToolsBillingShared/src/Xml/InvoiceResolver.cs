@@ -16,9 +16,17 @@ namespace Gardemex.Tools.Billing.Shared.Xml
             this.template = template;
         }
 
-        public string ApplyPostProcessing(string input)
+        public virtual string ApplyPostProcessing(string input)
         {
             return input;
+        }
+
+        /// <summary>
+        /// Keywords whose values are ready-made XML fragments, inserted without escaping.
+        /// </summary>
+        public virtual bool IsRawXml(string keyword)
+        {
+            return false;
         }
 
         public string Resolve(string keyword)
