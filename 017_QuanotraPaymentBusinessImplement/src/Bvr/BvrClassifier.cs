@@ -1,3 +1,4 @@
+using Quanotra.Payment.Base;
 using Quanotra.Payment.Base.Utils;
 using Quanotra.Payment.Base.Config;
 using Quanotra.Payment.Base.Extensions;

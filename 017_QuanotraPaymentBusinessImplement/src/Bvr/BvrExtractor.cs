@@ -26,7 +26,7 @@ namespace Quanotra.Payment.Business.Implementation.Bvr
             // one data file.
             if (xmlFiles.Count() != 1)
             {
-                throw new ParsingException("Only a single bvr (xml) file should be contained in the tar.gz archive", ParsingException.ArchiveBvrExtractError, null);
+                throw new ParsingException("Only a single bvr (xml) file should be contained in the tar.gz archive", ParsingException.Errors.ArchiveBvrExtractError, null);
             }
             return xmlFiles.ElementAt(0);
         }
@@ -50,7 +50,7 @@ namespace Quanotra.Payment.Business.Implementation.Bvr
             }
             catch (Exception e)
             {
-                throw new ParsingException("Could not extract images from the tar.gz archive", ParsingException.ArchiveImagesExtractError, e);
+                throw new ParsingException("Could not extract images from the tar.gz archive", ParsingException.Errors.ArchiveImagesExtractError, e);
             }
         }
 

@@ -2,12 +2,10 @@ using Quanotra.Payment.Business.Bvr;
 using Quanotra.Payment.Business.Exceptions;
 using Quanotra.Payment.Model.Bvr;
 using System.Collections.Generic;
-using Quanotra.Payment.Model.Transaction;
 using Quanotra.Payment.Base;
 using Quanotra.Payment.Base.Utils;
 using Quanotra.Payment.Base.Extensions;
 using Quanotra.Payment.Base.Config;
-using Quanotra.Payment.Model.Bvr.Factories;
 using Quanotra.Payment.Business.Format;
 using Quanotra.Payment.Business.Implementation.Utils;
 using System.Linq;
@@ -28,11 +26,11 @@ namespace Quanotra.Payment.Business.Implementation.Bvr
                 // fails the whole batch as a BvrFileError.
                 var camt054v4 = files
                     .OfFormat(FileFormats.Camt054, "4")
-                    .Select((file) => XmlExtensions.DeserializeXmlFile<Resources.Camt054.V4.Document>(XmlSerializers.Instance.Camt054v4, file))
+                    .Select((file) => Utils.XmlExtensions.DeserializeXmlFile<Resources.Camt054.V4.Document>(XmlSerializers.Instance.Camt054v4, file))
                     .ToList();
                 var camt053v4 = files
                     .OfFormat(FileFormats.Camt053, "4")
-                    .Select((file) => XmlExtensions.DeserializeXmlFile<Resources.Camt053.V4.Document>(XmlSerializers.Instance.Camt053v4, file))
+                    .Select((file) => Utils.XmlExtensions.DeserializeXmlFile<Resources.Camt053.V4.Document>(XmlSerializers.Instance.Camt053v4, file))
                     .ToList();
 
                 var v11Files = files.OfFormat(FileFormats.V11);
@@ -50,7 +48,7 @@ namespace Quanotra.Payment.Business.Implementation.Bvr
             {
                 throw new ParsingException(
                     "Some of the received bvr files could not be processed",
-                    ParsingException.Errors.BvrFileError, e
+                    ParsingException.Errors.BvrProcessingError, e
                 );
             }
         }

@@ -3,9 +3,7 @@ using Quanotra.Payment.Model.Bvr;
 using Quanotra.Payment.Base;
 using Quanotra.Payment.Base.Config;
 using Quanotra.Payment.Base.Utils;
-using Quanotra.Payment.Base.Methods;
 using Quanotra.Payment.Base.Extensions;
-using Quanotra.Payment.Model.Bvr.Factories;
 using Quanotra.Payment.Business.Implementation.Bvr.Parsers;
 
 

@@ -97,13 +97,13 @@ namespace Quanotra.Payment.Business.Implementation.Dta
             {
                 // Fee paid by debitor ("Portoschlüssel")
                 case "0":
-                    return Payment.ChargeBearers.BorneByDebtor;
+                    return ChargeBearers.BorneByDebtor;
                 // Fee paid by creditor
                 case "1":
-                    return Payment.ChargeBearers.BorneByCreditor;
+                    return ChargeBearers.BorneByCreditor;
                 // Must be "shared"
                 case "2":
-                    return Payment.ChargeBearers.Shared;
+                    return ChargeBearers.Shared;
                 default:
                     return null;
             }

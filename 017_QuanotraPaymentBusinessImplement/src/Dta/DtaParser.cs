@@ -29,7 +29,7 @@ namespace Quanotra.Payment.Business.Implementation.Dta
             {
                 throw new ParsingException(
                     "The DTA file could not be processed",
-                    ParsingException.Errors.DtaFileError, e
+                    ParsingException.Errors.DtaProcessingError, e
                 );
             }
         }

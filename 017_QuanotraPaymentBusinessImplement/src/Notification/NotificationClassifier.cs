@@ -10,7 +10,6 @@ using Quanotra.Payment.Business.Implementation.Resources.Camt054.V4;
 using Quanotra.Payment.Business.Implementation.Utils;
 using Quanotra.Payment.Business.Notification;
 using Quanotra.Payment.Model.Payment;
-using Quanotra.Payment.Storage.Format;
 using Quanotra.Payment.Storage.Log;
 using System.Collections.Generic;
 using System.IO;
@@ -39,25 +38,22 @@ namespace Quanotra.Payment.Business.Implementation.Notification
             // separately.
             foreach (var file in files.SelectMany(f => f.Unarchive()))
             {
-                // Only XML and TXT files are tried; any other type is rejected without being
-                // parsed.
-                if (file.IsOfType(FileFormats.Xml) || file.IsOfType(FileFormats.Txt))
+                // Only XML files are tried; any other type is rejected without being parsed.
+                if (file.IsOfType(FileFormats.Camt054))
                 {
                     // The formats are tried in order and the first one that deserializes wins, so
                     // changing the order can change the result.
-                    if (XmlExtensions.CanDeserializeXmlFile<Resources.Camt054.V4.Document>(XmlSerializers.Instance.Camt054v4, file))
+                    if (Utils.XmlExtensions.CanDeserializeXmlFile<Resources.Camt054.V4.Document>(XmlSerializers.Instance.Camt054v4, file))
                     {
-                        ok.Add(new BusinessFile(file, FileFormats.Xml, "4"));
+                        ok.Add(new BusinessFile(file, FileFormats.Camt054, "4"));
                     }
-                    else if (XmlExtensions.CanDeserializeXmlFile<Resources.Camt054.V2.Document>(XmlSerializers.Instance.Camt054v2, file))
+                    else if (Utils.XmlExtensions.CanDeserializeXmlFile<Resources.Camt054.V2.Document>(XmlSerializers.Instance.Camt054v2, file))
                     {
-                        ok.Add(new BusinessFile(file, FileFormats.Xml, "2"));
+                        ok.Add(new BusinessFile(file, FileFormats.Camt054, "2"));
                     }
-                    else if (XmlExtensions.CanDeserializeXmlFile<Resources.Camt053.V4.Document>(XmlSerializers.Instance.Camt053v4, file))
+                    else if (Utils.XmlExtensions.CanDeserializeXmlFile<Resources.Camt053.V4.Document>(XmlSerializers.Instance.Camt053v4, file))
                     {
-                        // A camt053 statement is tagged as Txt rather than Xml, even though it was
-                        // deserialized as XML.
-                        ok.Add(new BusinessFile(file, FileFormats.Txt, "4"));
+                        ok.Add(new BusinessFile(file, FileFormats.Camt053, "4"));
                     }
                     else
                     {

@@ -28,17 +28,17 @@ namespace Quanotra.Payment.Business.Implementation.Notification
                 // split by format and version before deserializing; files of other versions are
                 // ignored.
                 var camt054v4Docs =
-                    files.OfFormat(FileFormats.ISOCamt054, "4")
+                    files.OfFormat(FileFormats.Camt054, "4")
                         .Select(file => XmlExtensions.DeserializeXmlFile<Resources.Camt054.V4.Document>(XmlSerializers.Instance.Camt054v4, file))
                         .ToList();
 
                 var camt054v2Docs =
-                    files.OfFormat(FileFormats.ISOCamt054, "2")
+                    files.OfFormat(FileFormats.Camt054, "2")
                          .Select(file => XmlExtensions.DeserializeXmlFile<Resources.Camt054.V2.Document>(XmlSerializers.Instance.Camt054v2, file))
                          .ToList();
 
                 var camt053 =
-                    files.OfFormat(FileFormats.ISOCamt053, "4")
+                    files.OfFormat(FileFormats.Camt053, "4")
                          .Select(file => XmlExtensions.DeserializeXmlFile<Resources.Camt053.V4.Document>(XmlSerializers.Instance.Camt053v4, file))
                          .ToList();
 
@@ -69,7 +69,7 @@ namespace Quanotra.Payment.Business.Implementation.Notification
             {
                 // Every failure, including a single unreadable file, discards all results and
                 // surfaces as one ParsingException carrying the original exception.
-                throw new ParsingException("Some of the received notification files could not be processed", ParsingException.Errors.AnError, e);
+                throw new ParsingException("Some of the received notification files could not be processed", ParsingException.Errors.NotificationProcessingError, e);
             }
         }
     }

@@ -30,11 +30,11 @@ namespace Quanotra.Payment.Business.Implementation.Statement
 					// A file is accepted only if it has the camt.053 version 4 type and also
 					// deserializes into the schema Document; a matching extension alone is not
 					// enough.
-					if (file.IsOfType(FileFormats.Camt053V4) &&
-						XmlExtensions.CanDeserializeXmlFile<Document>(XmlSerializers.Instance.Camt053v4, file))
+					if (file.IsOfType(FileFormats.Camt053) &&
+						Utils.XmlExtensions.CanDeserializeXmlFile<Document>(XmlSerializers.Instance.Camt053v4, file))
 					{
 						knownFiles.Add(
-							new BusinessFile(file, FileFormats.Camt053V4, "4"));
+							new BusinessFile(file, FileFormats.Camt053, "4"));
 					}
 				else
 				{

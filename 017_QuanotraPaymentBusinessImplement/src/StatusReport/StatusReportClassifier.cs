@@ -33,11 +33,11 @@ namespace Quanotra.Payment.Business.Implementation.StatusReport
             {
                 // Both the XML format check and a pain.002 v3 deserialization probe must pass; any
                 // file failing either is logged and skipped rather than failing the whole batch.
-                if (file.IsOfType(FileFormats.Xml) && XmlSerializers.Instance.Pain002v3.CanDeserializeXmlFile<Document>(file))
+                if (file.IsOfType(FileFormats.Pain002) && XmlSerializers.Instance.Pain002v3.CanDeserializeXmlFile<Document>(file))
                 {
                     // The "3" tag is the version key the parser later filters on with OfFormat, so
                     // the two must stay in step.
-                    validStatusReportFiles.Add(new BusinessFile(file, FileFormats.Xml, "3"));
+                    validStatusReportFiles.Add(new BusinessFile(file, FileFormats.Pain002, "3"));
                 }
                 else
                 {

@@ -38,13 +38,13 @@ namespace Quanotra.Payment.Business.Implementation.StatusReport
         }
 
         /// <summary>
-        /// Precedence is AcceptedWithChange, then Rejected, then Accepted. A group with one
+        /// Precedence is Changed, then Rejected, then Accepted. A group with one
         /// Rejected and several Accepted reports therefore ends as Rejected.
         /// </summary>
         private static StatusReportTypes GetFinalType(IGrouping<string, IStatusReport> statusReports)
         {
             var finalType = StatusReportTypes.Accepted;
-            var isStatusReportApproved = statusReports.Any((n) => n.Type == StatusReportTypes.AcceptedWithChange);
+            var isStatusReportApproved = statusReports.Any((n) => n.Type == StatusReportTypes.Changed);
             var isStatusReportRejected = statusReports.Any((n) => n.Type == StatusReportTypes.Rejected);
 
             // A payment cannot be both changed and rejected; this throws, and Parse wraps it in a
@@ -57,7 +57,7 @@ namespace Quanotra.Payment.Business.Implementation.StatusReport
 
             if (isStatusReportApproved)
             {
-                finalType = StatusReportTypes.AcceptedWithChange;
+                finalType = StatusReportTypes.Changed;
             }
             else if (isStatusReportRejected)
             {

@@ -23,7 +23,7 @@ namespace Quanotra.Payment.Business.Implementation.StatusReport
                 // This cast assumes the classification came from StatusReportClassifier; any other
                 // implementation gives null here and fails inside the try.
                 var defs = (files as FileClassification).Definitions;
-                var statusReports = files.OfFormat(FileFormats.Xml, "3")
+                var statusReports = files.OfFormat(FileFormats.Pain002, "3")
                     .SelectMany(file =>
                     {
                         // The report's document identification is formatted as a 32-digit hex Guid
@@ -47,7 +47,7 @@ namespace Quanotra.Payment.Business.Implementation.StatusReport
             {
                 // Any failure in any file fails the entire batch, with the original exception kept
                 // as the inner exception.
-                throw new ParsingException("Some of the received status report files could not be processed", ParsingException.Errors.StatusReportProblem, ex);
+                throw new ParsingException("Some of the received status report files could not be processed", ParsingException.Errors.StatusReportProcessingError, ex);
             }
         }
 

@@ -143,7 +143,7 @@ namespace Quanotra.Payment.Business.Implementation.StatusReport
         }
 
         /// <summary>
-        /// Null is returned when the id, reason messages or reference fields are missing.
+        /// Null is returned when the id or reference fields are missing.
         /// </summary>
         private static IStatusReport Parse(this PaymentTransactionInformation25 transaction, IUserConfig config, Guid fileId)
         {
@@ -164,7 +164,7 @@ namespace Quanotra.Payment.Business.Implementation.StatusReport
                         {
                             case TransactionIndividualStatus3Code.ACWC:
                                 return InterfaceProvider.Provide<IStatusReportFactory>()
-                                    .Create(fileId, transaction.OrgnlEndToEndId, StatusReportTypes.AcceptedWithChange, statusReportMessages, fields);
+                                    .Create(fileId, transaction.OrgnlEndToEndId, StatusReportTypes.Changed, statusReportMessages, fields);
                             case TransactionIndividualStatus3Code.RJCT:
                                 return InterfaceProvider.Provide<IStatusReportFactory>()
                                     .Create(fileId, transaction.OrgnlEndToEndId, StatusReportTypes.Rejected, statusReportMessages, fields);
@@ -218,8 +218,6 @@ namespace Quanotra.Payment.Business.Implementation.StatusReport
 
                 var statusReportMessages = paymentOrder.StsRsnInf.Parse(config);
 
-                // Without reason messages, neither the order-level reports nor its transaction
-                // reports are produced.
                 if (statusReportMessages != null)
                 {
                     var reports = orderDef.CreateStatusReports(fileId, paymentOrder.PmtInfSts,

@@ -7,7 +7,6 @@ using Quanotra.Payment.Base;
 using Quanotra.Payment.Base.Config;
 using Quanotra.Payment.Business.Implementation.Resources.Camt053.V4;
 using Quanotra.Payment.Base.Extensions;
-using Quanotra.Payment.Business.Extensions;
 using Quanotra.Payment.Model.Bvr;
 using Quanotra.Payment.Storage.Log;
 using Quanotra.Payment.Business.Utils;

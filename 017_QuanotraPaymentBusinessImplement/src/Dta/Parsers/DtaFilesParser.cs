@@ -102,7 +102,7 @@ namespace Quanotra.Payment.Business.Implementation.Dta.Parsers
 			// Reason
 			var reason = group.ExtractReason();
 
-			return factory.Create(identification, debtor, creditor, amount, currency, remmitance, requestedDate, null, chargeBearer, null, null, reason);
+			return factory.Create(identification, "", debtor, creditor, amount, currency, remmitance, requestedDate, null, chargeBearer, null, null, reason);
 		}
 
 		#endregion

@@ -15,11 +15,11 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Generation
             {
                 case AdviceModes.NoAdvice:
                     return "NOA";
-                case AdviceModes.StandardAdvice:
+                case AdviceModes.SingleAdvice:
                     return "SIA";
-                case AdviceModes.ContactWhenDifficulty:
+                case AdviceModes.CollectiveAdviceWithDetails:
                     return "CWD";
-                case AdviceModes.ContactNecessary:
+                case AdviceModes.CollectiveAdviceWithNoDetails:
                     return "CND";
                 default:
                     return null;

@@ -6,7 +6,6 @@ using Quanotra.Payment.Model.Payment;
 using Quanotra.Payment.Storage.Log;
 using System;
 using Quanotra.Payment.Base;
-using sinkien.IBAN4Net;
 using Quanotra.Payment.Base.Extensions;
 using Quanotra.Payment.Base.Core;
 using Quanotra.Payment.Business.Implementation.Resources;
@@ -18,7 +17,7 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Generation
     /// </summary>
     internal class PaymentFileFactory : IPaymentFileFactory
     {
-        private static readonly string TargetNamespace = "urn:iso:std:iso:20022:tech:xsd:pain.001.001.03";
+        private static readonly string TargetNamespace = "http://www.six-interbank-clearing.com/de/pain.001.001.03.ch.02.xsd";
 
         public string GetIdentificationFromFileName(string fileName)
         {
@@ -42,7 +41,7 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Generation
                 catch (Exception ex)
                 {
                     // Any failure, including a missing schema, is reported as an invalid file.
-                    throw new XmlValidationException($"Generated xml file not valid. Please check every field, remove the incorrect payments and try again", XmlValidationException.Errors.InvalidXmlFile, ex);
+                    throw new XmlValidationException($"Generated xml file not valid. Please check every field, remove the incorrect payments and try again", XmlValidationException.Errors.InvalidPaymentXmlFile, ex);
                 }
             }
         }

@@ -30,7 +30,7 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Generation
             // without null checks.
             if (this.Debtor == null || this.RequestedExecutionDate == null || this.Currency == null)
             {
-                throw new PaymentGenerationException("The payment order cannot be created because either the debtor, the requested execution date or the currency is not set", PaymentGenerationException.Errors.MissingPaymentOrderInformation, null);
+                throw new PaymentGenerationException("The payment order cannot be created because either the debtor, the requested execution date or the currency is not set", PaymentGenerationException.Errors.MissingOrderAttributes, null);
             }
         }
 

@@ -24,7 +24,7 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Generation
         /// Returns null when there is no content or every item is null, and XElement skips null
         /// children, so empty optional elements vanish from the output.
         /// </summary>
-        public static XElement GetXElement(this string name, params object[] content)
+        public static XElement GetXElement(string name, params object[] content)
         {
             if (content == null || content.All(e => e == null))
             {

@@ -22,9 +22,9 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Validation
             {
                 // For these types the bearer is required and must be one of debtor, creditor or
                 // shared.
-                case PaymentTypes.Dtazv:
-                case PaymentTypes.Dtazvr:
-                case PaymentTypes.Dtaavs:
+                case PaymentTypes.ChequePayment:
+                case PaymentTypes.DomesticForeignCurrencyPayment:
+                case PaymentTypes.InternationalPayment:
                     return new ValidationReport
                     (
                         chargeBearer.CheckDoesExist(config, name),
@@ -37,7 +37,7 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Validation
                         )
                     );
                 // Cash management needs the bearer, and only Slev is accepted.
-                case PaymentTypes.Cashmgt:
+                case PaymentTypes.SepaPayment:
                     return new ValidationReport
                     (
                         chargeBearer.CheckDoesExist(config, name),

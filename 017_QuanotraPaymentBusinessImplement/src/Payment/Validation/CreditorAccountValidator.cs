@@ -29,7 +29,7 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Validation
         }
 
         /// <summary>
-        /// For Dtazv and BvrOrangeOnEsr the account must be absent. Every other type requires it.
+        /// For ChequePayment and DomesticPostalOrderPayment the account must be absent. Every other type requires it.
         /// </summary>
         private static ValidationReport ValidateExistance(
             this IAccount account,
@@ -39,8 +39,8 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Validation
         {
             switch (config.PaymentType)
             {
-                case PaymentTypes.Dtazv:
-                case PaymentTypes.BvrOrangeOnEsr:
+                case PaymentTypes.ChequePayment:
+                case PaymentTypes.DomesticPostalOrderPayment:
                     return account.CheckDoesNotExist(config, name);
                 default:
                     return account.CheckDoesExist(config, name);
@@ -81,8 +81,8 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Validation
             switch (config.PaymentType)
             {
                 // Red and orange slips use a postal account number, never an IBAN.
-                case PaymentTypes.BvrRed:
-                case PaymentTypes.BvrOrange:
+                case PaymentTypes.PostalIsPayment:
+                case PaymentTypes.IsrPayment:
                     return new ValidationReport
                     (
                         account.Iban.CheckDoesNotExist(config, name.Add("Iban")),
@@ -90,15 +90,15 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Validation
                         account.Number.CheckPostalAccountFormat(config, name.Add("Number"))
                     );
                 // These types take either an IBAN or an account number, but not both.
-                case PaymentTypes.Dtabank:
-                case PaymentTypes.Dtazvr:
-                case PaymentTypes.Dtaavs:
+                case PaymentTypes.DomesticPayment:
+                case PaymentTypes.DomesticForeignCurrencyPayment:
+                case PaymentTypes.InternationalPayment:
                     return account.CheckIbanOrNumber(config, name);
-                // Dtacor also accepts a codeline, and exactly one of the three may be set.
-                case PaymentTypes.Dtacor:
+                // BankIsPayment also accepts a codeline, and exactly one of the three may be set.
+                case PaymentTypes.BankIsPayment:
                     return account.CheckIsUnique(config, name);
                 // Cash management accepts only an IBAN.
-                case PaymentTypes.Cashmgt:
+                case PaymentTypes.SepaPayment:
                     return new ValidationReport
                     (
                         account.Iban.CheckDoesExist(config, name.Add("Iban")),
@@ -110,7 +110,7 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Validation
         }
 
         /// <summary>
-        /// The codeline must be absent for every type except Dtacor, where it is optional.
+        /// The codeline must be absent for every type except BankIsPayment, where it is optional.
         /// </summary>
         private static ValidationReport ValidateCodelineExistance(
             this string codeline,
@@ -118,7 +118,7 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Validation
             ValidationReportFieldName name
         )
         {
-            if (config.PaymentType != PaymentTypes.Dtacor)
+            if (config.PaymentType != PaymentTypes.BankIsPayment)
             {
                 return codeline.CheckDoesNotExist(config, name);
             }

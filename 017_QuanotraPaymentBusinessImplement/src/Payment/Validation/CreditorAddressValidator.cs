@@ -4,7 +4,6 @@ using Quanotra.Payment.Base.Extensions;
 using Quanotra.Payment.Business.Exceptions;
 using Quanotra.Payment.Business.Payment;
 using Quanotra.Payment.Business.Payment.Validation;
-using Quanotra.Payment.Business.Reader.Csv;
 using Quanotra.Payment.Model.Payment;
 using Quanotra.Payment.Storage.Log;
 
@@ -24,7 +23,7 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Validation
         {
             InterfaceProvider.Provide<ILogger>().WriteLine(config.UserConfig, "Business::Validation - Starting creditor address validation");
 
-            var name = parentName.Add(nameof(CreditorFromXml.Address));
+            var name = parentName.Add("Address");
 
             if(address != null)
             {
@@ -65,7 +64,7 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Validation
             {
                 // SEPA payments warn when a structured address is given, since only the country is
                 // expected there.
-                case PaymentTypes.GenericSepa:
+                case PaymentTypes.SepaPayment:
                     return new ValidationReport(
                         address.StreetName.CheckShouldNotExist(config, name.Add(nameof(address.StreetName))),
                         address.BuildingNumber.CheckShouldNotExist(config, name.Add(nameof(address.BuildingNumber))),
@@ -92,8 +91,8 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Validation
             // Postal payments and rejecting post slips cannot be sent without postcode, town and
             // country, so these are errors; other types only warn.
             if (
-                config.PaymentType == PaymentTypes.PaymentSlipPostReject
-                || config.PaymentType == PaymentTypes.Postal
+                config.PaymentType == PaymentTypes.DomesticPostalOrderPayment
+                || config.PaymentType == PaymentTypes.ChequePayment
             )
             {
                 return new ValidationReport(
@@ -120,7 +119,7 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Validation
         )
         {
             // Only the rejecting post slip is limited to Swiss or Liechtenstein addresses.
-            if (config.PaymentType == PaymentTypes.PaymentSlipPostReject)
+            if (config.PaymentType == PaymentTypes.DomesticPostalOrderPayment)
             {
                 return country.CheckEqual(config, name.Add(nameof(IAddress.Country)), "CH", "LI");
             }

@@ -30,7 +30,7 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Validation
         }
 
         /// <summary>
-        /// For slip payments and Dtazv the creditor bank must be absent. All other types require
+        /// For slip payments and ChequePayment the creditor bank must be absent. All other types require
         /// it.
         /// </summary>
         private static ValidationReport ValidateExistance(
@@ -41,10 +41,10 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Validation
         {
             switch (config.PaymentType)
             {
-                case PaymentTypes.BvrRed:
-                case PaymentTypes.Dtazv:
-                case PaymentTypes.BvrOrange:
-                case PaymentTypes.BvrOrangeOnEsr:
+                case PaymentTypes.PostalIsPayment:
+                case PaymentTypes.ChequePayment:
+                case PaymentTypes.IsrPayment:
+                case PaymentTypes.DomesticPostalOrderPayment:
                     return financialInstitution.CheckDoesNotExist(config, name);
                 default:
                     return financialInstitution.CheckDoesExist(config, name);
@@ -86,16 +86,16 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Validation
         {
             switch (config.PaymentType)
             {
-                // Dtacor forbids a BIC and an address. The remaining fields must form one of the
+                // BankIsPayment forbids a BIC and an address. The remaining fields must form one of the
                 // ValidateOnBankIs combinations.
-                case PaymentTypes.Dtacor:
+                case PaymentTypes.BankIsPayment:
                     return new ValidationReport
                     (
                         financialInstitution.Bic.CheckDoesNotExist(config, name.Add("Bic")),
                         financialInstitution.Address.CheckDoesNotExist(config, name.Add("Address")),
                         financialInstitution.ValidateOnBankIs(config, name)
                     );
-                case PaymentTypes.Dtabank:
+                case PaymentTypes.DomesticPayment:
                     return new ValidationReport
                     (
                         financialInstitution.Name.CheckDoesNotExist(config, name.Add("Name")),
@@ -103,14 +103,14 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Validation
                         financialInstitution.PostalAccount.CheckDoesNotExist(config, name.Add("PostalAccount")),
                         financialInstitution.ValidateOnDomestic(config, name)
                     );
-                case PaymentTypes.Dtazvr:
+                case PaymentTypes.DomesticForeignCurrencyPayment:
                     return new ValidationReport
                     (
                         financialInstitution.PostalAccount.CheckDoesNotExist(config, name.Add("PostalAccount")),
                         financialInstitution.ValidateOnDomesticForeign(config, name)
                     );
                 // Cash management identifies the bank by BIC alone.
-                case PaymentTypes.Cashmgt:
+                case PaymentTypes.SepaPayment:
                     return new ValidationReport
                     (
                         financialInstitution.Name.CheckDoesNotExist(config, name.Add("Name")),
@@ -119,7 +119,7 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Validation
                         financialInstitution.BankCode.CheckDoesNotExist(config, name.Add("BankCode")),
                         financialInstitution.Bic.CheckDoesExist(config, name.Add("Bic"))
                     );
-                case PaymentTypes.Dtaavs:
+                case PaymentTypes.InternationalPayment:
                     return new ValidationReport
                     (
                         financialInstitution.PostalAccount.CheckDoesNotExist(config, name.Add("PostalAccount")),

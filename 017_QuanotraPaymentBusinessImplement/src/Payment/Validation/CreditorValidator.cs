@@ -58,7 +58,7 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Validation
             ValidationReportFieldName name
         )
         {
-            if (config.PaymentType == PaymentTypes.BvrRed)
+            if (config.PaymentType == PaymentTypes.PostalIsPayment)
             {
                 return new ValidationReport
                 (

@@ -38,10 +38,10 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Validation
             {
                 switch (config.PaymentType)
                 {
-                    case PaymentTypes.BvrRed:
-                    case PaymentTypes.Dtacor:
-                    case PaymentTypes.BvrOrange:
-                    case PaymentTypes.Dtabank:
+                    case PaymentTypes.PostalIsPayment:
+                    case PaymentTypes.BankIsPayment:
+                    case PaymentTypes.IsrPayment:
+                    case PaymentTypes.DomesticPayment:
                         return currency.CheckEqual(
                             config,
                             name,
@@ -49,21 +49,21 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Validation
                             CurrencyCodes.Euro
                         );
                     // Cash management is limited to euro.
-                    case PaymentTypes.Cashmgt:
+                    case PaymentTypes.SepaPayment:
                         return currency.CheckEqual(
                             config,
                             name,
                             CurrencyCodes.Euro
                         );
-                    case PaymentTypes.BvrOrangeOnEsr:
+                    case PaymentTypes.DomesticPostalOrderPayment:
                         return currency.CheckEqual(
                             config,
                             name,
                             CurrencyCodes.SwissFranc
                         );
-                    // Dtazvr is the foreign-currency type: any three-letter code other than francs
+                    // DomesticForeignCurrencyPayment takes any three-letter code other than francs
                     // and euro.
-                    case PaymentTypes.Dtazvr:
+                    case PaymentTypes.DomesticForeignCurrencyPayment:
                         return new ValidationReport
                         (
                             currency.CheckNotEqual(

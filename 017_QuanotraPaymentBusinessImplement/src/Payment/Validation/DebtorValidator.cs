@@ -3,7 +3,6 @@ using Quanotra.Payment.Base.Config;
 using Quanotra.Payment.Base.Extensions;
 using Quanotra.Payment.Business.Exceptions;
 using Quanotra.Payment.Business.Payment.Validation;
-using Quanotra.Payment.Business.Reader.Csv;
 using Quanotra.Payment.Model.Payment;
 using Quanotra.Payment.Storage.Log;
 
@@ -23,7 +22,7 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Validation
         {
             InterfaceProvider.Provide<ILogger>().WriteLine(config.UserConfig, "Business::Validation - Starting debtor validation");
 
-            var name = parentName.Add(nameof(PaymentFromXml.Debtor));
+            var name = parentName.Add("Debtor");
 
             return new ValidationReport(
                 debtor.CheckDoesExist(config, name),

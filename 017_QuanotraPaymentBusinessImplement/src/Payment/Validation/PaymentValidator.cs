@@ -27,7 +27,7 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Validation
             // entry.
             if(string.IsNullOrEmpty(payment.Identification) || payment.Identification.Length > 35)
             {
-                throw new PaymentValidationException("The payment identification is invalid (bigger than 35 chars, null or empty)", PaymentValidationException.Errors.InvalidIdentification, null);
+                throw new PaymentValidationException("The payment identification is invalid (bigger than 35 chars, null or empty)", PaymentValidationException.Errors.InvalidPaymentIdentification, null);
             }
 
             // Any exception inside a validator is wrapped, so callers see only
@@ -55,7 +55,7 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Validation
             }
             catch(Exception ex)
             {
-                throw new PaymentValidationException("An error has occurred during the payment validation", PaymentValidationException.Errors.ValidationError, ex);
+                throw new PaymentValidationException("An error has occurred during the payment validation", PaymentValidationException.Errors.InvalidPayment, ex);
             }
         }
     }

@@ -4,7 +4,6 @@ using Quanotra.Payment.Base.Extensions;
 using Quanotra.Payment.Business.Exceptions;
 using Quanotra.Payment.Business.Payment;
 using Quanotra.Payment.Business.Payment.Validation;
-using Quanotra.Payment.Business.Reader.Csv;
 using Quanotra.Payment.Model.Payment;
 using Quanotra.Payment.Storage.Log;
 
@@ -26,7 +25,7 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Validation
 
             // Field names in the report are dotted paths built from the parent, for example
             // "Payment.RemittanceInformation.ReferenceNumber".
-            var name = parentName.Add(nameof(PaymentFromXml.RemittanceInformation));
+            var name = parentName.Add("RemittanceInformation");
 
             return new ValidationReport(
                 remittanceInformation.ValidateExistance(config, name),
@@ -47,8 +46,8 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Validation
         {
             switch (config.PaymentType)
             {
-                case PaymentTypes.PaymentSlipReferenceNumber:
-                case PaymentTypes.GenericSepa:
+                case PaymentTypes.IsrPayment:
+                case PaymentTypes.SepaPayment:
                     return new ValidationReport(
                         remittanceInformation.CheckDoesExist(config, name)
                     );
@@ -74,7 +73,7 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Validation
                     // A reference-number slip carries only a reference number of at most 100
                     // characters in the checked format; creditor reference and free communication
                     // must be absent.
-                    case PaymentTypes.PaymentSlipReferenceNumber:
+                    case PaymentTypes.IsrPayment:
                         return new ValidationReport(
                             remittanceInformation.ReferenceNumber.CheckDoesExist(config, name.Add(nameof(remittanceInformation.ReferenceNumber))),
                             remittanceInformation.ReferenceNumber.CheckMaxLength(100, config, name.Add(nameof(remittanceInformation.ReferenceNumber))),
@@ -84,7 +83,7 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Validation
                         );
                     // Generic SEPA carries only a creditor reference of at most 40 characters;
                     // reference number and communication must be absent.
-                    case PaymentTypes.GenericSepa:
+                    case PaymentTypes.SepaPayment:
                         return new ValidationReport(
                             remittanceInformation.CreditorReference.CheckDoesExist(config, name.Add(nameof(remittanceInformation.CreditorReference))),
                             remittanceInformation.CreditorReference.CheckMaxLength(40, config, name.Add(nameof(remittanceInformation.CreditorReference))),

@@ -11,7 +11,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
-using static Quanotra.Payment.Business.Implementation.Utils.XmlExtensions;
+using static Quanotra.Payment.Business.Implementation.Payment.Generation.XmlExtensions;
 
 namespace Quanotra.Payment.Business.Implementation.Payment.Generation.Generators
 {
@@ -30,7 +30,7 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Generation.Generators
             // the initiating party.
             if (paymentOrders.Count() == 0)
             {
-                throw new PaymentGenerationException("Cannot generate a file if no payment order is given", PaymentGenerationException.Errors.NoPaymentOrder, null);
+                throw new PaymentGenerationException("Cannot generate a file if no payment order is given", PaymentGenerationException.Errors.MissingPaymentOrders, null);
             }
         
             var paymentFileContent = paymentOrders.GenerateXDocument(config, paymentFileId, generationOptions);
@@ -71,9 +71,9 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Generation.Generators
             var isSalary      = generationOptions.IsSalary != null && generationOptions.IsSalary.Value;
             // Salary payments always use batch booking, whatever the BatchBooking option says.
             var batchBooking = isSalary || (generationOptions.BatchBooking != null && generationOptions.BatchBooking.Value);
-            // Salary forces BeneficiaryAndMsisdn; otherwise the given mode is used, and
-            // Beneficiary is the fallback when none is given.
-            var adviceMode   = isSalary ? AdviceModes.BeneficiaryAndMsisdn : generationOptions.AdviceMode != null ? generationOptions.AdviceMode.Value : AdviceModes.Beneficiary;
+            // Salary forces CollectiveAdviceWithNoDetails; otherwise the given mode is used, and
+            // SingleAdvice is the fallback when none is given.
+            var adviceMode   = isSalary ? AdviceModes.CollectiveAdviceWithNoDetails : generationOptions.AdviceMode != null ? generationOptions.AdviceMode.Value : AdviceModes.SingleAdvice;
 
             foreach (var paymentOrder in paymentOrders)
             {

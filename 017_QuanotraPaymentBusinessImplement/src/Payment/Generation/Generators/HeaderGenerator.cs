@@ -9,7 +9,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
-using static Quanotra.Payment.Business.Implementation.Utils.XmlExtensions;
+using static Quanotra.Payment.Business.Implementation.Payment.Generation.XmlExtensions;
 
 namespace Quanotra.Payment.Business.Implementation.Payment.Generation.Generators
 {

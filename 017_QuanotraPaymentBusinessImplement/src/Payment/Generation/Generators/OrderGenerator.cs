@@ -5,7 +5,6 @@ using Quanotra.Payment.Business.Exceptions;
 using Quanotra.Payment.Business.Implementation.Utils;
 using Quanotra.Payment.Business.Payment;
 using Quanotra.Payment.Model.Payment;
-using Quanotra.Payment.Model.Utils;
 using Quanotra.Payment.Storage.Log;
 using System;
 using System.Collections.Generic;
@@ -13,7 +12,7 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Xml.Linq;
-using static Quanotra.Payment.Business.Implementation.Utils.XmlExtensions;
+using static Quanotra.Payment.Business.Implementation.Payment.Generation.XmlExtensions;
 
 namespace Quanotra.Payment.Business.Implementation.Payment.Generation.Generators
 {
@@ -32,7 +31,7 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Generation.Generators
             // without transactions.
             if (paymentOrder.Count() == 0)
             {
-                throw new PaymentGenerationException("Cannot generate an order if no payment is given", PaymentGenerationException.Errors.NoPayment, null);
+                throw new PaymentGenerationException("Cannot generate an order if no payment is given", PaymentGenerationException.Errors.MissingPayments, null);
             }
 
             // A new GUID is used for each order, so regenerating the same payments gives different
