@@ -55,7 +55,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
 					}
 					else // if not valid file
 					{
-						this.DispatchWarning(this.Command.Identification, this.Command.UserConfig, WarningCodes.UnrecognizedFile, file.FileName);
+						this.DispatchWarning(this.Command.Identification, this.Command.UserConfig, WarningCodes.InvalidFileFormat, file.FileName);
 					}
 				}
 			}

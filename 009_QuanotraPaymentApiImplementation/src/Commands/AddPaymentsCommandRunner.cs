@@ -11,7 +11,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
     /// <summary>
     /// Adds payments to an order and reports back the identifications the engine accepted.
     /// </summary>
-    class AddPaymentsCommandRunner : CommandRunner<Requests.AddPaymentsCommand>
+    class AddPaymentsCommandRunner : CommandRunner<AddPaymentsCommand>
     {
         public override async Task Run()
         {
@@ -38,7 +38,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
         {
             if (!this.Token.IsCancellationRequested)
             {
-                var paymentEngine = Engine.EngineProvider.Get<Engine.Payment.IPaymentEngine>();
+                var paymentEngine = this.EngineProvider.Get<Engine.Payment.IPaymentEngine>();
 
                 // The event reports the identifications returned here, not the ones requested.
                 var payments = paymentEngine.AddPayments
@@ -51,7 +51,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
                 // No commit when nothing was added.
                 if (payments.Count() > 0)
                 {
-                    await Engine.EngineProvider.Get<Engine.ICommitEngine>()
+                    await this.EngineProvider.Get<Engine.ICommitEngine>()
                         .ApplyChanges(Command.UserConfig, $"Add payments to order with id {Command.OrderId}")
                         .ConfigureAwait(false);
                 }

@@ -11,7 +11,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
     /// </summary>
     internal abstract class Command : ICommand
     {
-        public Command(Guid identification, IUserConfig userConfig, CommandTypes type, FluxTypes flux = FluxTypes.NONE)
+        public Command(Guid identification, IUserConfig userConfig, CommandTypes type, FluxTypes flux = FluxTypes.None)
         {
             this.Identification = identification;
             this.UserConfig = userConfig;

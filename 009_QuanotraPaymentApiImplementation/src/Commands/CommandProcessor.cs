@@ -39,7 +39,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
 
                 // Only commands created with a flux type (ImportPaymentsCommand uses
                 // FluxTypes.Import) get events and warnings collected into a FluxEvent.
-                if ((command as Command).Flux != Api.Responses.FluxTypes.NONE)
+                if ((command as Command).Flux != Api.Responses.FluxTypes.None)
                 {
                     // Add flux event at the end of the runner
                     var accumulator = new Tuple<IApiResponse, Api.Responses.IFluxEvent>(null, new Api.Implementation.Responses.FluxEvent((command as Command).Flux, command, new System.Collections.Generic.List<Api.Responses.IEvent>(), new System.Collections.Generic.List<Api.Responses.Types.IWarningResponse>()));

@@ -25,7 +25,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
             // run.
             if (!this.IbanExists(this.Command.DebtorIban))
             {
-                this.DispatchWarning(this.Command.Identification, this.Command.UserConfig, WarningCodes.InvalidDebtorIban, this.Command.DebtorIban);
+                this.DispatchWarning(this.Command.Identification, this.Command.UserConfig, WarningCodes.UnsetAccount, this.Command.DebtorIban);
             }
 
             Logger.WriteLine(this.Command.UserConfig, $"Api::CommandProcessor - Creation of order with id {this.Command.OrderId.ToString()} correctly executed");

@@ -10,7 +10,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
     /// <summary>
     /// Deletes payments by identification alone, with no order id, and reports the ones deleted.
     /// </summary>
-    class DeletePaymentsCommandRunner : CommandRunner<Requests.DeletePaymentsCommand>
+    class DeletePaymentsCommandRunner : CommandRunner<DeletePaymentsCommand>
     {
         public override async Task Run()
         {
@@ -28,7 +28,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
         {
             if (!this.Token.IsCancellationRequested)
             {
-                var paymentEngine = Engine.EngineProvider.Get<Engine.Payment.IPaymentEngine>();
+                var paymentEngine = this.EngineProvider.Get<Engine.Payment.IPaymentEngine>();
 
                 // The returned identifications, not the requested ones, are what the event
                 // reports.
@@ -41,7 +41,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
                 // No commit when nothing was deleted.
                 if (payments.Count() > 0)
                 {
-                    await Engine.EngineProvider.Get<Engine.ICommitEngine>()
+                    await this.EngineProvider.Get<Engine.ICommitEngine>()
                         .ApplyChanges(Command.UserConfig, "Remove payments from the Pending queue")
                         .ConfigureAwait(false);
                 }

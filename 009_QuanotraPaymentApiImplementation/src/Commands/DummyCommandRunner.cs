@@ -10,7 +10,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
     /// Test command whose comma-separated payload selects behaviours: "event", "error" and
     /// "streamerror".
     /// </summary>
-    class DummyCommandRunner : CommandRunner<Requests.DummyCommand>
+    class DummyCommandRunner : CommandRunner<DummyCommand>
     {
         public override async Task Run()
         {

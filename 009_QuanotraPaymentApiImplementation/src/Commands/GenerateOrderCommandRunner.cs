@@ -7,9 +7,9 @@ namespace Quanotra.Payment.Api.Implementation.Commands
 {
     /// <summary>
     /// Stores an order's payment file, either as the raw file already held for a DTA order or by
-    /// generating it from pending payments.
+    /// generating it from released payments.
     /// </summary>
-    class GenerateOrderCommandRunner : CommandRunner<Requests.GenerateOrderCommand>
+    class GenerateOrderCommandRunner : CommandRunner<GenerateOrderCommand>
     {
         public override async Task Run()
         {
@@ -29,7 +29,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
 
         async Task GenerateOrder()
         {
-            var engine = Engine.EngineProvider.Get<Engine.Payment.IPaymentEngine>();
+            var engine = this.EngineProvider.Get<Engine.Payment.IPaymentEngine>();
 
             var orderInfo = engine.GetOrderInfo(Command.UserConfig, Command.OrderId);
 
@@ -59,7 +59,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
         /// </summary>
         IFile GenerateDtaOrder(Model.Payment.IOrderInfo orderInfo)
         {
-            var rawPaymentFileEngine = Engine.EngineProvider.Get<Engine.Payment.IRawPaymentFileEngine>();
+            var rawPaymentFileEngine = this.EngineProvider.Get<Engine.Payment.IRawPaymentFileEngine>();
 
             return rawPaymentFileEngine.GetRawFile
             (
@@ -77,10 +77,10 @@ namespace Quanotra.Payment.Api.Implementation.Commands
             }
 
             // Register the file (to delete it afterwards if necessary)
-            Engine.EngineProvider.Get<Engine.Tff.ITemporaryFilesFolder>()
+            this.EngineProvider.Get<Engine.Tff.ITemporaryFilesFolder>()
                 .AddFiles(Command.UserConfig, new[] { dtaFile });
 
-            await Engine.EngineProvider.Get<Engine.ICommitEngine>()
+            await this.EngineProvider.Get<Engine.ICommitEngine>()
                 .ApplyChanges(Command.UserConfig, $"Store order file from order with id {Command.OrderId}")
                 .ConfigureAwait(false);
         }
@@ -89,14 +89,14 @@ namespace Quanotra.Payment.Api.Implementation.Commands
         {
             var paymentGenerator = Base.InterfaceProvider.Provide<Business.Payment.Generation.IPaymentGenerator>();
 
-            // Only Pending payments go into the file; the observable is read as a plain sequence
-            // for the generator.
-            var paymentsWaiting = Engine.EngineProvider.Get<Engine.Payment.IPaymentEngine>()
+            // Only Released payments (where AddPayments puts them) go into the file; the
+            // observable is read as a plain sequence for the generator.
+            var paymentsWaiting = this.EngineProvider.Get<Engine.Payment.IPaymentEngine>()
                 .GetPaymentsFromOrder
                 (
                     Command.UserConfig,
                     Command.OrderId,
-                    Engine.Payment.PaymentStatuses.Pending
+                    Engine.Payment.PaymentStatuses.Released
                 )
                 .ToEnumerable();
 
@@ -122,8 +122,8 @@ namespace Quanotra.Payment.Api.Implementation.Commands
                 return;
             }
 
-            var paymentEngine = Engine.EngineProvider.Get<Engine.Payment.IPaymentEngine>();
-            var rawPaymentFileEngine = Engine.EngineProvider.Get<Engine.Payment.IRawPaymentFileEngine>();
+            var paymentEngine = this.EngineProvider.Get<Engine.Payment.IPaymentEngine>();
+            var rawPaymentFileEngine = this.EngineProvider.Get<Engine.Payment.IRawPaymentFileEngine>();
 
             // The raw file is built once, and the same instance is registered with the raw file
             // engine and the temporary folder.
@@ -134,12 +134,12 @@ namespace Quanotra.Payment.Api.Implementation.Commands
             rawPaymentFileEngine.AddRawFile(Command.UserConfig, false, Command.OrderId, file);
 
             // Register the file (to delete it afterwards if necessary)
-            Engine.EngineProvider.Get<Engine.Tff.ITemporaryFilesFolder>()
+            this.EngineProvider.Get<Engine.Tff.ITemporaryFilesFolder>()
                 .AddFiles(Command.UserConfig, new[] { file });
 
             // The commit comes last so the definition, the raw file and its temporary registration
             // are applied together.
-            await Engine.EngineProvider.Get<Engine.ICommitEngine>()
+            await this.EngineProvider.Get<Engine.ICommitEngine>()
                 .ApplyChanges(Command.UserConfig, $"Store order file from order with id {Command.OrderId.ToString()}")
                 .ConfigureAwait(false);
         }

@@ -12,7 +12,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
     /// Streams an order's payments, grouped by status, from either the live store or the archive,
     /// never both.
     /// </summary>
-    class GetOrderPaymentsCommandRunner : CommandRunner<Requests.GetOrderPaymentsCommand>
+    class GetOrderPaymentsCommandRunner : CommandRunner<GetOrderPaymentsCommand>
     {
         public override async Task Run()
         {
@@ -32,8 +32,8 @@ namespace Quanotra.Payment.Api.Implementation.Commands
 
         async Task DispatchPayments()
         {
-            var engine = Engine.EngineProvider.Get<Engine.Payment.IPaymentEngine>();
-            var archive = Engine.EngineProvider.Get<Engine.Payment.IArchiveEngine>();
+            var engine = this.EngineProvider.Get<Engine.Payment.IPaymentEngine>();
+            var archive = this.EngineProvider.Get<Engine.Payment.IArchiveEngine>();
 
             var count = 0;
 
@@ -42,12 +42,12 @@ namespace Quanotra.Payment.Api.Implementation.Commands
             var range = Command.Range != null ? Command.Range.Value : Completion.DefaultRetrievingItemsRange;
 
             // The first pass only counts, so the progress total is set before any chunk is sent.
-            // Error payments are skipped in both passes.
+            // Pending payments (not an order folder) are skipped in both passes.
             foreach (var enumStatus in Enum.GetNames(typeof(Engine.Payment.PaymentStatuses)))
             {
                 var paymentStatus = enumStatus.ToEnum<Engine.Payment.PaymentStatuses>();
 
-                if (paymentStatus != Engine.Payment.PaymentStatuses.Error)
+                if (paymentStatus != Engine.Payment.PaymentStatuses.Pending)
                 {
                     // A null or false FromArchive reads the live store; only true reads the
                     // archive.
@@ -81,7 +81,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
             foreach (var enumStatus in Enum.GetNames(typeof(Engine.Payment.PaymentStatuses)))
             {
                 var paymentStatus = enumStatus.ToEnum<Engine.Payment.PaymentStatuses>();
-                if (paymentStatus != Engine.Payment.PaymentStatuses.Error)
+                if (paymentStatus != Engine.Payment.PaymentStatuses.Pending)
                 {
                     if (Command.FromArchive != null)
                     {

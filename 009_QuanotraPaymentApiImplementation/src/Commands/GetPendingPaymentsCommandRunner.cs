@@ -26,13 +26,13 @@ namespace Quanotra.Payment.Api.Implementation.Commands
             int range = this.Command.Range.HasValue ? this.Command.Range.Value : Completion.DefaultRetrievingItemsRange;
             // The total comes from a separate count query made before streaming starts.
             Completion.SetTotalOperations(engine.GetPendingPaymentsCount(this.Command.UserConfig));
-            // Every chunk is sent tagged PaymentStatuses.Valid, whatever payments it contains.
+            // Every chunk is sent tagged PaymentStatuses.Pending, whatever payments it contains.
             await engine.GetPendingPayments(this.Command.UserConfig)
                 .ChunkifyAndDispatchProgression(
                     this.Completion,
                     chunk => this.DispatchEvent(
                         this.Command.Identification,
-                        new PaymentsContentEvent(PaymentStatuses.Valid, chunk),
+                        new PaymentsContentEvent(PaymentStatuses.Pending, chunk),
                         this.Command.UserConfig),
                     this.Token,
                     range)

@@ -1,5 +1,4 @@
 using Quanotra.Payment.Api.Commands;
-using Quanotra.Payment.Api.Extensions;
 using Quanotra.Payment.Api.Implementation.Responses;
 using Quanotra.Payment.Engine.Tff;
 using System.Linq;

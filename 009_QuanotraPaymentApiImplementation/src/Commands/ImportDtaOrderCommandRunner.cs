@@ -28,7 +28,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
                       .ConfigureAwait(false);
             if (!this.IbanExists())
             {
-                this.DispatchWarning(this.Command.Identification, this.Command.UserConfig, WarningCodes.InvalidDebtorIban, this.Command.DebtorIban);
+                this.DispatchWarning(this.Command.Identification, this.Command.UserConfig, WarningCodes.UnsetAccount, this.Command.DebtorIban);
             }
             Logger.WriteLine(this.Command.UserConfig, "Api::CommandProcessor - Importing of dta payments correctly executed");
         }
@@ -47,16 +47,16 @@ namespace Quanotra.Payment.Api.Implementation.Commands
                 // not removed here.
                 if (!paymentEngine.CreatePayment(this.Command.UserConfig, payment.Identification, payment))
                 {
-                    throw new CommandOperationException("A payment having the same ID already exists and is not archived", CommandOperationException.Errors.ResourceAlreadyExists);
+                    throw new CommandOperationException("A payment having the same ID already exists and is not archived", CommandOperationException.Errors.DtaPaymentAlreadyExists);
                 }
             }
-            paymentEngine.CreateOrder(this.Command.UserConfig, this.Command.OrderId, this.Command.DebtorIban, this.Command.Title, this.Command.Text, this.Command.IsSalary, false, AdviceModes.None);
+            paymentEngine.CreateOrder(this.Command.UserConfig, this.Command.OrderId, this.Command.DebtorIban, this.Command.Title, this.Command.Text, this.Command.IsSalary, false, AdviceModes.NoAdvice);
             paymentEngine.SetOrderAsDta(this.Command.UserConfig, this.Command.OrderId);
             // AddPayments returns the payments it accepted. Fewer accepted than parsed is reported
             // as a debtor IBAN mismatch.
             if (paymentEngine.AddPayments(this.Command.UserConfig, this.Command.OrderId, payments.Select(p => p.Identification).ToArray()).Count() != payments.Count())
             {
-                throw new CommandOperationException("Some of the payments have an invalid debtor IBAN", CommandOperationException.Errors.WrongDebtorIban);
+                throw new CommandOperationException("Some of the payments have an invalid debtor IBAN", CommandOperationException.Errors.DtaPaymentDebtorIbanError);
             }
             paymentEngine.CommitOrder(this.Command.UserConfig, this.Command.OrderId);
         }

@@ -85,7 +85,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
                 // with the IBAN used as its title.
                 if (!this.IbanExists(paymentOrder.Key))
                 {
-                    this.DispatchWarning(this.Command.Identification, this.Command.UserConfig, Api.Responses.Codes.WarningCodes.IbanDoesntExist, paymentOrder.Key);
+                    this.DispatchWarning(this.Command.Identification, this.Command.UserConfig, Api.Responses.Codes.WarningCodes.UnsetAccount, paymentOrder.Key);
                 }
 
                 this.Completion.DispatchProgression();

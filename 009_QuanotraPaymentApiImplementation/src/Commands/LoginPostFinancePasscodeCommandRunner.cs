@@ -7,7 +7,6 @@ namespace Quanotra.Payment.Api.Implementation.Commands
     using Quanotra.Payment.Api.Implementation.Responses;
     using Quanotra.Payment.Base;
     using Quanotra.Payment.Base.Config;
-    using Quanotra.Payment.Base.Notifications;
     using Quanotra.Payment.Base.Utils;
     using Quanotra.Payment.Model;
     using Quanotra.Payment.Model.StatusReport;
@@ -57,12 +56,12 @@ namespace Quanotra.Payment.Api.Implementation.Commands
             catch (LoginException)
             {
                 Logger.WriteLine(this.Command.UserConfig, "The passcode is incorrect");
-                this.DispatchWarning(this.Command.Identification, this.Command.UserConfig, Quanotra.Payment.Api.Responses.Codes.WarningCodes.WrongLoginPasscode, "The passcode is incorrect");
+                this.DispatchWarning(this.Command.Identification, this.Command.UserConfig, Quanotra.Payment.Api.Responses.Codes.WarningCodes.IncorrectPasscode, "The passcode is incorrect");
             }
             catch (SessionExpiredException)
             {
                 Logger.WriteLine(this.Command.UserConfig, "The session has expired");
-                this.DispatchWarning(this.Command.Identification, this.Command.UserConfig, Quanotra.Payment.Api.Responses.Codes.WarningCodes.InvalidChallengeSession, "The session has expired");
+                this.DispatchWarning(this.Command.Identification, this.Command.UserConfig, Quanotra.Payment.Api.Responses.Codes.WarningCodes.SessionExpired, "The session has expired");
             }
         }
     }

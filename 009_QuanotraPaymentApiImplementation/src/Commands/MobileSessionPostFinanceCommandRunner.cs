@@ -35,12 +35,12 @@ namespace Quanotra.Payment.Api.Implementation.Commands
             catch (LoginException)
             {
                 Logger.WriteLine(this.Command.UserConfig, "The pin is incorrect");
-                this.DispatchWarning(this.Command.Identification, this.Command.UserConfig, WarningCodes.InvalidPostFinancePin, "The pin is incorrect");
+                this.DispatchWarning(this.Command.Identification, this.Command.UserConfig, WarningCodes.IncorrectPasscode, "The pin is incorrect");
             }
             catch (SessionExpiredException)
             {
                 Logger.WriteLine(this.Command.UserConfig, "The session has expired");
-                this.DispatchWarning(this.Command.Identification, this.Command.UserConfig, WarningCodes.ExpiredSession, "The session has expired");
+                this.DispatchWarning(this.Command.Identification, this.Command.UserConfig, WarningCodes.SessionExpired, "The session has expired");
             }
             // Session stays null after either caught failure, so the Timeout warning also follows
             // the pin or expiry warning. A null result from MobileLoginPhase2 with no exception
@@ -51,7 +51,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
             } 
             else
             {
-                this.DispatchWarning(this.Command.Identification, this.Command.UserConfig, WarningCodes.Timeout, "The PostFinance Mobile connection timeout has expired. Please try it again.");
+                this.DispatchWarning(this.Command.Identification, this.Command.UserConfig, WarningCodes.UserConnectionTimeout, "The PostFinance Mobile connection timeout has expired. Please try it again.");
             }
         }
     }

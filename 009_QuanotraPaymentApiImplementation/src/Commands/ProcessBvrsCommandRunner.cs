@@ -9,7 +9,6 @@ namespace Quanotra.Payment.Api.Implementation.Commands
     using Quanotra.Payment.Api.Implementation.Commands.Helpers;
     using Quanotra.Payment.Base;
     using Quanotra.Payment.Base.Config;
-    using Quanotra.Payment.Base.Notifications;
     using Quanotra.Payment.Base.Utils;
     using Quanotra.Payment.Business.Bvr;
     using Quanotra.Payment.Engine;

@@ -1,5 +1,4 @@
 using Quanotra.Payment.Api.Implementation.Responses;
-using Quanotra.Payment.Api.Requests;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Linq;
@@ -35,7 +34,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
         {
             var files = GetInputFiles();
 
-            var paymentFileDefinitions = Engine.EngineProvider.Get<Engine.Payment.IPaymentEngine>().GetAllPaymentFileDefinitions(Command.UserConfig).ToEnumerable();
+            var paymentFileDefinitions = this.EngineProvider.Get<Engine.Payment.IPaymentEngine>().GetAllPaymentFileDefinitions(Command.UserConfig).ToEnumerable();
 
             var classifier = Base.InterfaceProvider.Provide<Business.Notification.INotificationClassifier>();
             var classifiedFiles = classifier.Classify(Command.UserConfig, files, paymentFileDefinitions);
@@ -91,7 +90,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
 
             if (!this.Token.IsCancellationRequested)
             {
-                var engine = Engine.EngineProvider.Get<Engine.Payment.IPaymentEngine>();
+                var engine = this.EngineProvider.Get<Engine.Payment.IPaymentEngine>();
 
                 await reports.ToObservable()
                     .ChunkifyAndDispatchProgression(this.Completion, reportsChunk =>
@@ -112,12 +111,12 @@ namespace Quanotra.Payment.Api.Implementation.Commands
                     }, this.Token, 0);
 
                 // Remove all files in the TFF (they are no more usefull)
-                Engine.EngineProvider.Get<Engine.Tff.ITemporaryFilesFolder>()
+                this.EngineProvider.Get<Engine.Tff.ITemporaryFilesFolder>()
                     .DeleteAllFiles(Command.UserConfig);
 
                 // One commit after all chunks, so every order updated by these notifications is
                 // applied together.
-                await Engine.EngineProvider.Get<Engine.ICommitEngine>()
+                await this.EngineProvider.Get<Engine.ICommitEngine>()
                     .ApplyChanges(Command.UserConfig, "Set as Executed some transmitted payments")
                     .ConfigureAwait(false);
             }

@@ -10,7 +10,6 @@ namespace Quanotra.Payment.Api.Implementation.Commands
     using Quanotra.Payment.Api.Responses.Codes;
     using Quanotra.Payment.Base;
     using Quanotra.Payment.Base.Config;
-    using Quanotra.Payment.Base.Notifications;
     using Quanotra.Payment.Base.Utils;
     using Quanotra.Payment.Business.Format;
     using Quanotra.Payment.Business.Statement;

@@ -8,9 +8,9 @@ namespace Quanotra.Payment.Api.Implementation.Commands
     using Quanotra.Payment.Api.Commands;
     using Quanotra.Payment.Api.Implementation.Commands.Helpers;
     using Quanotra.Payment.Api.Responses.Codes;
+    using Quanotra.Payment.Api.Implementation.Responses;
     using Quanotra.Payment.Base;
     using Quanotra.Payment.Base.Config;
-    using Quanotra.Payment.Base.Notifications;
     using Quanotra.Payment.Base.Utils;
     using Quanotra.Payment.Business.Format;
     using Quanotra.Payment.Business.StatusReport;

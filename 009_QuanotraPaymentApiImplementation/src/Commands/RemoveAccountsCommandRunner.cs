@@ -35,10 +35,13 @@ namespace Quanotra.Payment.Api.Implementation.Commands
                 var accountInfoEngine = EngineProvider.Get<IAccountInfoEngine>();
                 // A commit is written only when the engine returns a non-empty sequence, so a call
                 // that yields nothing leaves no commit behind.
-                if ((accountInfoEngine.RemoveAccountsInfos(this.Command.UserConfig, this.Command.Ibans.ToArray())).Count() > 0)
+                IEnumerable<string> ibansRemoved = accountInfoEngine.RemoveAccountsInfos(this.Command.UserConfig, this.Command.Ibans.ToArray());
+                if (ibansRemoved.Count() > 0)
                 {
                     await EngineProvider.Get<ICommitEngine>().ApplyChanges(this.Command.UserConfig, "Removing of accounts").ConfigureAwait(false);
                 }
+
+                return ibansRemoved;
             }
 
             return new List<string>();

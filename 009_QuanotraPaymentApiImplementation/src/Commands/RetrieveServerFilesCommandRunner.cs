@@ -56,7 +56,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
                 // On expiry, packets already received are dropped and an empty list is returned,
                 // so nothing is stored or acknowledged.
                 Logger.WriteLine(this.Command.UserConfig, "The session has expired");
-                this.DispatchWarning(this.Command.Identification, this.Command.UserConfig, WarningCodes.ExpiredSession, "The session has expired");
+                this.DispatchWarning(this.Command.Identification, this.Command.UserConfig, WarningCodes.SessionExpired, "The session has expired");
                 return new List<ITransmissionPacket>();
             }
         }
@@ -69,9 +69,9 @@ namespace Quanotra.Payment.Api.Implementation.Commands
             switch (this.Command.FilesType)
             {
                 case ServerFiles.Bvr: return transmitter.DownloadBvr(this.Command.UserConfig, this.Command.Session, archive);
-                case ServerFiles.Notifications: return transmitter.DownloadNotifications(this.Command.UserConfig, this.Command.Session, archive);
-                case ServerFiles.Statements: return transmitter.DownloadStatements(this.Command.UserConfig, this.Command.Session, archive);
-                case ServerFiles.StatusReports: return transmitter.DownloadStatusReports(this.Command.UserConfig, this.Command.Session, archive);
+                case ServerFiles.Notification: return transmitter.DownloadNotifications(this.Command.UserConfig, this.Command.Session, archive);
+                case ServerFiles.Statement: return transmitter.DownloadStatements(this.Command.UserConfig, this.Command.Session, archive);
+                case ServerFiles.StatusReport: return transmitter.DownloadStatusReports(this.Command.UserConfig, this.Command.Session, archive);
                 // This is thrown inside the try in RetrieveServerFiles but not caught there, since
                 // only SessionExpiredException is handled.
                 default: throw new ArgumentException($"The file type {this.Command.FilesType} is not supported");

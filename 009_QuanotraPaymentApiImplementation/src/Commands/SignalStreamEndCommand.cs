@@ -13,7 +13,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
         /// <summary>
         /// Constructor of the Signal Stream End command
         /// </summary>
-        public SignalStreamEndCommand(Guid identification, IUserConfig userConfig) : base(identification, userConfig, CommandTypes.SignalStreamEnd)
+        public SignalStreamEndCommand(Guid identification, IUserConfig userConfig) : base(identification, userConfig, CommandTypes.SignalStreamEndCommand)
         {
 
         }

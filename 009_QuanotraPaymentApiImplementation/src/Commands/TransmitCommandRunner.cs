@@ -15,7 +15,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
     /// Uploads every file in the temporary files folder and marks each order whose file the bank
     /// accepted as transmitted.
     /// </summary>
-    class TransmitCommandRunner : CommandRunner<Requests.TransmitCommand>
+    class TransmitCommandRunner : CommandRunner<TransmitCommand>
     {
         public override async Task Run()
         {
@@ -30,7 +30,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
 
         private async Task TransmitFiles()
         {
-            var tff = Engine.EngineProvider.Get<Engine.Tff.ITemporaryFilesFolder>();
+            var tff = this.EngineProvider.Get<Engine.Tff.ITemporaryFilesFolder>();
             var files = tff.GetAllFiles(Command.UserConfig);
 
             this.Completion.SetTotalOperations(tff.GetFilesCount(Command.UserConfig));
@@ -120,7 +120,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
             var transmitter = Base.InterfaceProvider.Provide<Transmission.ITransmitter>();
 
             // The order's stored title is sent with the upload.
-            var orderTitle = Engine.EngineProvider.Get<Engine.Payment.IPaymentEngine>()
+            var orderTitle = this.EngineProvider.Get<Engine.Payment.IPaymentEngine>()
                 .GetOrderInfo(Command.UserConfig, orderId).Title;
 
             var transmitted = await transmitter.UploadPaymentFile(Command.UserConfig, session, orderTitle, file, this.Token)
@@ -135,17 +135,17 @@ namespace Quanotra.Payment.Api.Implementation.Commands
             // stays in the folder.
             if (!this.Token.IsCancellationRequested)
             {
-                var paymentEngine = Engine.EngineProvider.Get<Engine.Payment.IPaymentEngine>();
+                var paymentEngine = this.EngineProvider.Get<Engine.Payment.IPaymentEngine>();
 
-                paymentEngine.SetOrderTransmissionState(Command.UserConfig, orderId, Model.Payment.TransmissionStates.Transmitted);
+                paymentEngine.SetOrderTransmissionState(Command.UserConfig, orderId, Model.Payment.TransmissionStates.Automatically);
 
                 // Remove the transmitted file from the TFF (to avoid to delete it when the TFF is revoked)
-                Engine.EngineProvider.Get<Engine.Tff.ITemporaryFilesFolder>()
+                this.EngineProvider.Get<Engine.Tff.ITemporaryFilesFolder>()
                     .RemoveFiles(Command.UserConfig, new[] { file.FileName });
 
                 // One commit per transmitted file, so files already sent stay recorded even if a
                 // later one fails.
-                await Engine.EngineProvider.Get<Engine.ICommitEngine>()
+                await this.EngineProvider.Get<Engine.ICommitEngine>()
                     .ApplyChanges(Command.UserConfig, $"Transmit order with id {orderId}")
                     .ConfigureAwait(false);
             }

@@ -15,7 +15,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
   /// The unsubscribe from flux command.
   /// </summary>
   [CommandType(
-    CommandTypes.UnsubscribeToFlux,
+    CommandTypes.UnsubscribeFromFlux,
     FluxTypes.General,
     CommandCallbackTypes.Flux)]
   sealed class UnsubscribeFromFluxCommand : Command
@@ -30,7 +30,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
       Guid identification,
       IUserConfig userConfig,
       FluxTypes fluxType)
-      : base(identification, userConfig, CommandTypes.UnsubscribeToFlux, FluxTypes.General)
+      : base(identification, userConfig, CommandTypes.UnsubscribeFromFlux, FluxTypes.General)
     {
       // The command always travels on FluxTypes.General. FluxType names the flux to leave.
       FluxType = fluxType;

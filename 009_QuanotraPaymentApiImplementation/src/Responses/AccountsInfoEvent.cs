@@ -11,7 +11,7 @@ namespace Quanotra.Payment.Api.Implementation.Responses
     /// </summary>
     internal sealed class AccountsInfoEvent : Event
     {
-        public AccountsInfoEvent(IEnumerable<IAccountInfo> accounts) : base(EventTypes.AccountsInfoReport)
+        public AccountsInfoEvent(IEnumerable<IAccountInfo> accounts) : base(EventTypes.AccountsInfo)
         {
             this.Accounts = accounts;
         }

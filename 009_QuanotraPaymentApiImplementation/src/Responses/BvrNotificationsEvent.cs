@@ -9,7 +9,7 @@ namespace Quanotra.Payment.Api.Implementation.Responses
     /// </summary>
     internal sealed class BvrNotificationsEvent : Event
     {
-        public BvrNotificationsEvent(IEnumerable<IBvrNotification> notifications) : base(EventTypes.BvrNotificationsReport)
+        public BvrNotificationsEvent(IEnumerable<IBvrNotification> notifications) : base(EventTypes.BvrNotifications)
         {
             this.Notifications = notifications;
         }

@@ -8,7 +8,7 @@ namespace Quanotra.Payment.Api.Implementation.Responses
     /// </summary>
     internal sealed class CompletionPercentageEvent : Event
     {
-        public CompletionPercentageEvent(double percentage) : base(EventTypes.ProcessingCompletionPercentageReport)
+        public CompletionPercentageEvent(double percentage) : base(EventTypes.CompletionPercentage)
         {
             this.Percentage = percentage;
         }

@@ -8,7 +8,7 @@ namespace Quanotra.Payment.Api.Implementation.Responses
     /// </summary>
     internal sealed class FileContentEvent : Event
     {
-        public FileContentEvent(IFile file) : base(EventTypes.FileContentReport)
+        public FileContentEvent(IFile file) : base(EventTypes.FileContent)
         {
             this.File = file;
         }

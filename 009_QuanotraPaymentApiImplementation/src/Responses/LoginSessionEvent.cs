@@ -8,7 +8,7 @@ namespace Quanotra.Payment.Api.Implementation.Responses
     /// </summary>
     internal sealed class LoginSessionEvent : Event
     {
-        public LoginSessionEvent(ILoginSession session) : base(EventTypes.LoginSessionReport)
+        public LoginSessionEvent(ILoginSession session) : base(EventTypes.LoginSession)
         {
             this.Session = session;
         }

@@ -8,7 +8,7 @@ namespace Quanotra.Payment.Api.Implementation.Responses
     /// </summary>
     internal sealed class MigrationPercentageEvent : Event
     {
-        public MigrationPercentageEvent(double percentage) : base(EventTypes.MigrationPercentageReport)
+        public MigrationPercentageEvent(double percentage) : base(EventTypes.MigrationPercentage)
         {
             this.Percentage = percentage;
         }

@@ -8,7 +8,7 @@ namespace Quanotra.Payment.Api.Implementation.Responses
     /// </summary>
     internal sealed class MobileSessionEvent : Event
     {
-        public MobileSessionEvent(IPostFinanceMobileSession session) : base(EventTypes.MobileSessionReport)
+        public MobileSessionEvent(IPostFinanceMobileSession session) : base(EventTypes.MobileSession)
         {
             this.Session = session;
         }

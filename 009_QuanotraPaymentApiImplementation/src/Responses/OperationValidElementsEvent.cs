@@ -10,7 +10,7 @@ namespace Quanotra.Payment.Api.Implementation.Responses
     /// </summary>
     internal sealed class OperationValidElementsEvent : Event
     {
-        public OperationValidElementsEvent(IEnumerable<String> elements) : base(EventTypes.OperationValidElementsReport)
+        public OperationValidElementsEvent(IEnumerable<String> elements) : base(EventTypes.OperationValidElements)
         {
             this.Elements = elements;
         }

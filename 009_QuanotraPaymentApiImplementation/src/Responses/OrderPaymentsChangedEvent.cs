@@ -11,7 +11,7 @@ namespace Quanotra.Payment.Api.Implementation.Responses
     /// </summary>
     internal sealed class OrderPaymentsChangedEvent : Event
     {
-        public OrderPaymentsChangedEvent(Guid orderId, IEnumerable<String> paymentsIdentifications, PaymentStatuses newStatus) : base(EventTypes.OrderPaymentsChangesReport)
+        public OrderPaymentsChangedEvent(Guid orderId, IEnumerable<String> paymentsIdentifications, PaymentStatuses newStatus) : base(EventTypes.OrderPaymentsChanged)
         {
             this.OrderId = orderId;
             this.PaymentsIdentifications = paymentsIdentifications;

@@ -9,7 +9,7 @@ namespace Quanotra.Payment.Api.Implementation.Responses
     /// </summary>
     internal sealed class OrdersInfoEvent : Event
     {
-        public OrdersInfoEvent(IEnumerable<IOrderInfo> orders) : base(EventTypes.OrdersInfoReport)
+        public OrdersInfoEvent(IEnumerable<IOrderInfo> orders) : base(EventTypes.OrdersInfo)
         {
             this.Orders = orders;
         }

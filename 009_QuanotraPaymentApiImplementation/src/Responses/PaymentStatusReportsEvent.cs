@@ -10,7 +10,7 @@ namespace Quanotra.Payment.Api.Implementation.Responses
     /// </summary>
     internal sealed class PaymentStatusReportsEvent : Event
     {
-        public PaymentStatusReportsEvent(IEnumerable<IStatusReport> statusReports) : base(EventTypes.PaymentStatusReport)
+        public PaymentStatusReportsEvent(IEnumerable<IStatusReport> statusReports) : base(EventTypes.PaymentStatusReports)
         {
             this.StatusReports = statusReports;
         }

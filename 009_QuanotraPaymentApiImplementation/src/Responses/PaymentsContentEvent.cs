@@ -11,7 +11,7 @@ namespace Quanotra.Payment.Api.Implementation.Responses
     /// </summary>
     internal sealed class PaymentsContentEvent : Event
     {
-        public PaymentsContentEvent(PaymentStatuses status, IEnumerable<IAtomicPayment> payments) : base(EventTypes.PaymentsContentReport)
+        public PaymentsContentEvent(PaymentStatuses status, IEnumerable<IAtomicPayment> payments) : base(EventTypes.PaymentsContent)
         {
             this.Status = status;
             this.Payments = payments;

@@ -8,7 +8,7 @@ namespace Quanotra.Payment.Api.Implementation.Responses
     /// </summary>
     internal sealed class PostFinanceChallengeEvent : Event
     {
-        public PostFinanceChallengeEvent(IPostFinanceLoginChallenge challenge) : base(EventTypes.PostFinanceChallengeReport)
+        public PostFinanceChallengeEvent(IPostFinanceLoginChallenge challenge) : base(EventTypes.PostFinanceChallenge)
         {
             this.Challenge = challenge;
         }

@@ -10,7 +10,7 @@ namespace Quanotra.Payment.Api.Implementation.Responses
     /// </summary>
     internal sealed class StatementsEvent : Event
     {
-        public StatementsEvent(IEnumerable<IStatementReport> statements) : base(EventTypes.StatementReport)
+        public StatementsEvent(IEnumerable<IStatementReport> statements) : base(EventTypes.Statements)
         {
             this.Statements = statements;
         }

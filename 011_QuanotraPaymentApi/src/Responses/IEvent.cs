@@ -83,7 +83,11 @@ namespace Quanotra.Payment.Api.Responses
 	{
 		None,
 		Payments,
-		Bvrs
+		Bvrs,
+		General,
+		Messages,
+		PaymentsReturnsBV,
+		Import
 	}
 
 	/// <summary>

@@ -44,7 +44,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands.Helpers
 				dispatchWarning(
 					cmd.Identification,
 					cmd.UserConfig,
-					WarningCodes.UnrecognizedFile,
+					WarningCodes.InvalidFileFormat,
 					file);
 			}
 		}

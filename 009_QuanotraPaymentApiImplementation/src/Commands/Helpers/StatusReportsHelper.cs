@@ -41,14 +41,14 @@ namespace Quanotra.Payment.Api.Implementation.Commands.Helpers
 					switch (statusReport.Type)
 					{
 						case StatusReportTypes.Accepted:
-						// Reports of type None are counted as accepted. Other types not listed
+						// Reports of type Changed are counted as accepted. Other types not listed
 						// here are ignored, and the summary is still returned even if it stays
 						// empty.
-						case StatusReportTypes.None:
+						case StatusReportTypes.Changed:
 							summary.AddAcceptedPayments(statusReport.PaymentIdentification);
 							break;
 
-						case StatusReportTypes.Refused:
+						case StatusReportTypes.Rejected:
 							summary.AddRejectedPayments(statusReport.PaymentIdentification);
 							break;
 					}

@@ -1,5 +1,6 @@
 using System;
 using NDesk.Options;
+using Mono.Options;
 
 namespace NDesk.Options
 {

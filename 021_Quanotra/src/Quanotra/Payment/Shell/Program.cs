@@ -6,6 +6,7 @@ using Quanotra.Payment.Shell.Backend;
 using Quanotra.Payment.Shell.Communication.Messages;
 using Quanotra.Payment.Shell.Config;
 using NDesk.Options;
+using Mono.Options;
 using System;
 using System.Globalization;
 using System.Net;
