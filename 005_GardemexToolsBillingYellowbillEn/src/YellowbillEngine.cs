@@ -156,7 +156,7 @@ namespace Gardemex.Tools.Billing.Yellowbill.Engine
         /// </summary>
         private static List<ResultSet> UploadNativeInvoices(YellowbillManager b2b, string[] paths)
         {
-            var invoices = b2b.CreateInvoiceList(InvoiceSourceWrapper.NATIVE, paths);
+            var invoices = b2b.CreateInvoiceList(InvoiceSourceWrapper.NativeXml, paths);
 
             var uploadResults = new List<ResultSet>();
 
@@ -174,14 +174,15 @@ namespace Gardemex.Tools.Billing.Yellowbill.Engine
 
             try
             {
-                // The returned names of failed files are matched against each path by substring.
+                // The returned names of failed files ("<billerId>_<transactionId>.<TYPE>") are
+                // matched against each path by their name without the type.
                 var exceptionFiles = b2b.UploadInvoice(invoices).ToList();
 
                 foreach (var path in paths)
                 {
                     var uploadResult = new ResultSet(path);
 
-                    if (exceptionFiles.Exists(s => path.Contains(s)))
+                    if (exceptionFiles.Exists(s => path.Contains(Path.GetFileNameWithoutExtension(s))))
                     {
                         uploadResult.Exception = new NetworkException("The yellowbill transaction failed",
                             UserMessages.NetworkMsg.Get());
@@ -336,8 +337,8 @@ namespace Gardemex.Tools.Billing.Yellowbill.Engine
                             UserMessages.InvalidFileNameMsg.Get(invoiceName));
                     }
                     
-                    b2b.CreateInvoice(invoices, path + ".xml", InvoiceSourceWrapper.GARDEMEX_INVOICE);
-                    b2b.CreateInvoice(invoices, path + ".pdf", InvoiceSourceWrapper.GARDEMEX_INVOICE);
+                    b2b.CreateInvoice(invoices, path + ".xml", InvoiceSourceWrapper.GardemexXml);
+                    b2b.CreateInvoice(invoices, path + ".pdf", InvoiceSourceWrapper.GardemexXml);
                 }
                 catch (Exception e)
                 {
@@ -358,7 +359,7 @@ namespace Gardemex.Tools.Billing.Yellowbill.Engine
                     {
                         var uploadResult = uploadResults.Find(r => r.Path == path);
 
-                        if (exceptionFiles.Exists(s => path.Contains(s)))
+                        if (exceptionFiles.Exists(s => path.Contains(Path.GetFileNameWithoutExtension(s))))
                         {
                             uploadResult.Exception =
                                 new NetworkException("The yellowbill transaction failed", UserMessages.NetworkMsg.Get());

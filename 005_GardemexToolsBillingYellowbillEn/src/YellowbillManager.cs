@@ -102,8 +102,8 @@ namespace Gardemex.Tools.Billing.Yellowbill.Engine
 			switch (source)
 			{
 				// B2B XML is sent byte for byte; only B2C XML is wrapped, corrected and validated.
-				case InvoiceSourceWrapper.B2B: return GetBinaryFile(path);
-				case InvoiceSourceWrapper.B2C: return GetIsoXmlFile(path);
+				case InvoiceSourceWrapper.NativeXml: return GetBinaryFile(path);
+				case InvoiceSourceWrapper.GardemexXml: return GetIsoXmlFile(path);
 				default: throw new ApplicationException(string.Format("Invalid source type: {0} not supported", source.ToString()));
 			}
 		}

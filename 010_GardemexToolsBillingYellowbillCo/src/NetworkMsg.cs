@@ -136,7 +136,10 @@ namespace Gardemex.Tools.Billing.Yellowbill.Connector
                 // The whole message, username and password included, is serialized into the
                 // request body for every command.
                 Byte[] packet = System.Text.Encoding.UTF8.GetBytes(serializer.Serialize(msg));
-                const String url = "https://billing-relay.example/yellowbillserver/";
+                // The relay address comes from the appSettings key "YellowbillRelayUrl" of the
+                // running program's .config; without it the named relay is used.
+                String url = System.Configuration.ConfigurationManager.AppSettings["YellowbillRelayUrl"]
+                    ?? "https://billing-relay.example/yellowbillserver/";
                 // This must match the bytes above, since the packet is encoded as UTF-8.
                 const String encoding = "utf-8";
 

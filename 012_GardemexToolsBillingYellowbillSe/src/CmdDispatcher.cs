@@ -78,7 +78,7 @@ namespace Gardemex.Tools.Billing.Yellowbill.Server
                         break;
                     case "GetRegistration":
                         reply.DownloadFiles = WebClientProxy.GetRegistration(query.Username, query.Password,
-                            query.BillerId, query.DeliveryDate, query.ArchiveData);
+                            query.BillerId, query.CreationDate, query.ArchiveData);
                         break;
                 }
                 // Reached only when the called proxy method returned without throwing.

@@ -33,10 +33,13 @@ namespace Gardemex.Tools.Billing.Shared.Network
             stream.Write(data, 0, data.Length);
             stream.Close();
 
-            // get the response
-            var streamReader = new StreamReader(request.GetResponse().GetResponseStream());
+            // get the response; closing it frees the connection for the next request
+            using (var response = request.GetResponse())
+            {
+                var streamReader = new StreamReader(response.GetResponseStream());
 
-            return streamReader.ReadToEnd();
+                return streamReader.ReadToEnd();
+            }
         }
     }
 }
