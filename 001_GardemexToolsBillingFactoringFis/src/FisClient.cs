@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using static System.Text.Encoding;
 using static System.Convert;
 using Gardemex.Tools.Billing.Shared.Network;
@@ -44,10 +45,10 @@ namespace Gardemex.Tools.Billing.Factoring.Fis.Engine
             switch (mode.ToLowerInvariant())
             {
                 case ModeTest:
-                    return "https://service-test.swisspost.ch/FisInterfaceSvc/DebtClaimDeliveryRequest.aspx";
+                    return ConfigurationManager.AppSettings["FisTestUrl"] ?? "https://service-test.swisspost.ch/FisInterfaceSvc/DebtClaimDeliveryRequest.aspx";
 
                 case ModeProduction:
-                    return "https://service.swisspost.ch/FisInterfaceSvc/DebtClaimDeliveryRequest.aspx";
+                    return ConfigurationManager.AppSettings["FisProductionUrl"] ?? "https://service.swisspost.ch/FisInterfaceSvc/DebtClaimDeliveryRequest.aspx";
 
                 default:
                     // Any mode other than test or production stops here before anything is sent.

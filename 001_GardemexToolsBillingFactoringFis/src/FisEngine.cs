@@ -8,7 +8,6 @@ using Gardemex.Tools.Billing.Shared;
 using Gardemex.Tools.Billing.Shared.Core;
 using static Gardemex.Tools.Billing.Shared.Core.ErrorHandlers;
 using Gardemex.Tools.Billing.Shared.Exception;
-using Gardemex.Tools.Billing.Shared.Resources.Resolvers;
 using Gardemex.Tools.Billing.Shared.Signature;
 using Gardemex.Tools.Billing.Shared.Xml;
 using static Gardemex.Tools.Billing.Shared.Xml.InvoiceProducer;

@@ -1,4 +1,3 @@
-using Gardemex.Tools.Billing.Shared.Resources.Resolvers;
 using Gardemex.Tools.Billing.Shared.Xml;
 
 namespace Gardemex.Tools.Billing.Factoring.Fis.Engine
@@ -11,6 +10,11 @@ namespace Gardemex.Tools.Billing.Factoring.Fis.Engine
     {
         public FisInvoiceResolver(string templateName) : base(templateName)
         {
+        }
+
+        public override bool IsRawXml(string keyword)
+        {
+            return keyword == "@fisLineItems" || keyword == "@fisTaxDetails";
         }
     }
 }

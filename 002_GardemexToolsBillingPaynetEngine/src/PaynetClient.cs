@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using Gardemex.Tools.Billing.Paynet.Connector;
 using System.Text;
 using Gardemex.Tools.Billing.Shared.Network;
@@ -136,16 +137,19 @@ namespace Gardemex.Tools.Billing.Paynet.Engine
 
         PaynetDocumentWebService GetWebService()
         {
-            var service = new PaynetDocumentWebService();
             // Unlike CleanUserName, this throws on a null UserName, so UserName must be set before
             // any service call.
-            if (UserName.StartsWith("TEST:"))
-                service.Url = "https://dws-test.paynet.ch/DWS/DWS";
-            else
-                service.Url = "https://dws.paynet.ch/DWS/DWS";
+            string url = UserName.StartsWith("TEST:") ? TestUrl : ProductionUrl;
+            var service = new PaynetDocumentWebService();
+            service.Url = url;
 
             return service;
         }
+
+        // Settings read once, before the first proxy is made: under Mono that proxy replaces the
+        // configuration by System.Web's in a process without an entry assembly (a test host).
+        static readonly string TestUrl = ConfigurationManager.AppSettings["PaynetTestUrl"] ?? "https://dws-test.paynet.ch/DWS/DWS";
+        static readonly string ProductionUrl = ConfigurationManager.AppSettings["PaynetProductionUrl"] ?? "https://dws.paynet.ch/DWS/DWS";
 
         Authorization GetAuthorization()
         {

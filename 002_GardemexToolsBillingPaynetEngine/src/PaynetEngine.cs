@@ -88,7 +88,7 @@ namespace Gardemex.Tools.Billing.Paynet.Engine
             string fileName = string.Format("{0} Paynet {1}.xml", DateTime.Now.ToString("yyyy-MM-dd"), config.DocumentID);
 
             string path = Path.Combine(wd, "Paynet", fileName);
-            FileManager.Write(path, xmlInvoiceText, Encoding.UTF8);
+            FileManager.Write(path, xmlInvoiceText, System.Text.Encoding.UTF8);
         }
 
         void UploadToServer(string path, string xmlInvoiceText, PaynetConfig config, string wsUser, string wsPassword)

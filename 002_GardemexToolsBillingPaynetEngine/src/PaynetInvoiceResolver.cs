@@ -12,7 +12,7 @@ namespace Gardemex.Tools.Billing.Paynet.Engine
         /// Self-closing forms are normalized first, so both empty spellings of Line-70 and Line-35
         /// are removed. Order matters: the self-closing replacements must follow the expansions.
         /// </summary>
-        public string ApplyPostProcessing(string input)
+        public override string ApplyPostProcessing(string input)
         {
             return input
               .Replace("<Line-70></Line-70>", "<Line-70/>")
@@ -21,6 +21,11 @@ namespace Gardemex.Tools.Billing.Paynet.Engine
               .Replace("<Line-35/>", "")
               .Replace("<GENERAL-INFO></GENERAL-INFO>", "")
               .Replace(@"<Back-Pack-Container Encode=""Base64""></Back-Pack-Container>", "");
+        }
+
+        public override bool IsRawXml(string keyword)
+        {
+            return keyword == "@pnTax";
         }
     }
 }
