@@ -12,10 +12,9 @@ namespace ClientStub
 	public sealed class ClientListener : IDisposable
 	{
 		private readonly HttpListener Listener = new HttpListener();
-		private readonly Thread Worker;
 
 		/// <summary>
-		/// Raised with the body of every PUT received.
+		/// Raised with the body of every request received.
 		/// </summary>
 		public event Action<string> Received;
 
@@ -24,8 +23,7 @@ namespace ClientStub
 			this.Url = string.Format("http://127.0.0.1:{0}/", port);
 			this.Listener.Prefixes.Add(this.Url);
 			this.Listener.Start();
-			this.Worker = new Thread(this.Serve) { IsBackground = true };
-			this.Worker.Start();
+			new Thread(this.Serve) { IsBackground = true }.Start();
 		}
 
 		/// <summary>
@@ -53,13 +51,10 @@ namespace ClientStub
 					body = reader.ReadToEnd();
 				}
 
-				context.Response.StatusCode = context.Request.HttpMethod == "PUT" ? 200 : 405;
+				context.Response.StatusCode = 200;
 				context.Response.Close();
 
-				if (context.Request.HttpMethod == "PUT")
-				{
-					this.Received?.Invoke(body);
-				}
+				this.Received?.Invoke(body);
 			}
 		}
 

@@ -6,7 +6,7 @@ using System;
 namespace Quanotra.Payment.Api.Implementation.Commands
 {
     /// <summary>
-    /// Flux defaults to NONE, so only subclasses that pass a flux type get event accumulation in
+    /// Flux defaults to None, so only subclasses that pass a flux type get event accumulation in
     /// CommandProcessor.
     /// </summary>
     internal abstract class Command : ICommand

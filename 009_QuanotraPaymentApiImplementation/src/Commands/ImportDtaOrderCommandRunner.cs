@@ -35,7 +35,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
 
         /// <summary>
         /// Payments are created first because AddPayments attaches existing payment IDs. Imported
-        /// orders always have batch booking off and advice mode None.
+        /// orders always have batch booking off and advice mode NoAdvice.
         /// </summary>
         private void CreateDtaOrder(IEnumerable<IAtomicPayment> payments)
         {

@@ -42,9 +42,9 @@ namespace Quanotra.Payment.Api.Implementation.Commands
                 Logger.WriteLine(this.Command.UserConfig, "The session has expired");
                 this.DispatchWarning(this.Command.Identification, this.Command.UserConfig, WarningCodes.SessionExpired, "The session has expired");
             }
-            // Session stays null after either caught failure, so the Timeout warning also follows
-            // the pin or expiry warning. A null result from MobileLoginPhase2 with no exception
-            // also ends here.
+            // Session stays null after either caught failure, so the UserConnectionTimeout warning
+            // also follows the pin or expiry warning. A null result from MobileLoginPhase2 with no
+            // exception also ends here.
             if (session != null)
             {
                 this.DispatchEvent(this.Command.Identification, new LoginSessionEvent(session), this.Command.UserConfig);

@@ -7,8 +7,8 @@ namespace Quanotra.Payment.Api.Implementation.Commands
     using System.Threading.Tasks;
     using Quanotra.Payment.Api.Commands;
     using Quanotra.Payment.Api.Implementation.Commands.Helpers;
-    using Quanotra.Payment.Api.Responses.Codes;
     using Quanotra.Payment.Api.Implementation.Responses;
+    using Quanotra.Payment.Api.Responses.Codes;
     using Quanotra.Payment.Base;
     using Quanotra.Payment.Base.Config;
     using Quanotra.Payment.Base.Utils;

@@ -31,7 +31,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands.Helpers
 		}
 
 		/// <summary>
-		/// This sends one UnrecognizedFile warning per name, so duplicates are warned twice and an
+		/// This sends one InvalidFileFormat warning per name, so duplicates are warned twice and an
 		/// empty list sends nothing. Any function with the DispatchWarning shape can be passed in.
 		/// </summary>
 		public void DispatchIgnoredFiles(
