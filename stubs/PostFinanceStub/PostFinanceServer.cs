@@ -214,8 +214,7 @@ namespace PostFinanceStub
 			var files = Directory.Exists(folder) ? Directory.GetFiles(folder).OrderBy(f => f, StringComparer.Ordinal) : Enumerable.Empty<string>();
 			return Answer(0, "", files.Select(path => new XElement("FILE",
 				new XElement("FILE_ID", this.GetFileId(path)),
-				new XElement("FILE_NAME", Path.GetFileName(path)),
-				new XElement("FILE_SIZE", new FileInfo(path).Length))).ToArray());
+				new XElement("FILE_NAME", Path.GetFileName(path)))).ToArray());
 		}
 
 		private XElement Download(Dictionary<string, string> form)

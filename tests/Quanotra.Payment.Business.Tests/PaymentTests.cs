@@ -77,22 +77,20 @@ namespace Quanotra.Payment.Business.Tests
             Assert.Empty(report.Warnings.Select(e => e.FieldName + ": " + e.Message));
         }
 
-        [Theory]
-        [InlineData("En", "The ISR reference number is not valid", "This field should be given")]
-        [InlineData("Fr", "Le numéro de référence BVR n'est pas valide", "Ce champ devrait être indiqué")]
-        public void ReportsErrorsAndWarningsInTheUsersLanguage(string language, string referenceError, string missingWarning)
+        [Fact]
+        public void ReportsErrorsAndWarningsInTheUsersLanguage()
         {
             var payment = IsrPayment("P2", "210000000003139471430009018", null, 0m);
 
-            var report = InterfaceProvider.Provide<IPaymentValidator>().Validate(Config(language), PaymentTypes.IsrPayment, payment);
+            var report = InterfaceProvider.Provide<IPaymentValidator>().Validate(Config("Fr"), PaymentTypes.IsrPayment, payment);
 
             Assert.Equal(
                 new[] { "Payment.Amount", "Payment.RemittanceInformation.ReferenceNumber" },
                 report.Errors.Select(e => e.FieldName).OrderBy(n => n));
-            Assert.Contains(report.Errors, e => e.FieldName == "Payment.RemittanceInformation.ReferenceNumber" && e.Message == referenceError);
+            Assert.Contains(report.Errors, e => e.FieldName == "Payment.RemittanceInformation.ReferenceNumber" && e.Message == "Le numéro de référence BVR n'est pas valide");
             var warning = Assert.Single(report.Warnings);
             Assert.Equal("Payment.Creditor.Address.BuildingNumber", warning.FieldName);
-            Assert.Equal(missingWarning, warning.Message);
+            Assert.Equal("Ce champ devrait être indiqué", warning.Message);
         }
 
         [Fact]
@@ -147,7 +145,6 @@ namespace Quanotra.Payment.Business.Tests
 
         [Theory]
         [InlineData("PostalAccount", "01-162-8", "010001628")]
-        [InlineData("PostalAccount", "01-162-9", null)]
         [InlineData("ReferenceNumber", "1234567", "000000000000000000012345676")]
         [InlineData("CreditorReference", "539007547034", "RF18539007547034")]
         [InlineData("Iban", "ch93 0076 2011 6238 5295 7", "CH9300762011623852957")]

@@ -43,7 +43,7 @@ namespace Quanotra.Payment.Base.Implementation.Resources
 			catch (Exception e)
 			{
 				// Any read failure, including a missing file, is rethrown as a ResourceException
-				// of type GeneralError.
+				// of type UnknownError.
 				throw new ResourceException(e.Message, ResourceException.Errors.UnknownError, e);
 			}
 		}

@@ -29,7 +29,7 @@ namespace Quanotra.Payment.Base.Implementation.Resources
 			    var result = rm.GetString(resourceName);
                 
 			    // ResourceManager returns null for a missing key, so that case becomes
-			    // ResourceNotFound.
+			    // NotFound.
 			    if (result == null)
 			    {
 			        throw new ResourceException(String.Format(CultureInfo.InvariantCulture, "The resource \"{0}\" has not been found", resourceName), ResourceException.Errors.NotFound, null);

@@ -23,7 +23,7 @@ namespace Quanotra.Payment.Business.Implementation.Bvr
             try
             {
                 // ToList deserializes every camt file here, inside the try, so one broken file
-                // fails the whole batch as a BvrFileError.
+                // fails the whole batch as a BvrProcessingError.
                 var camt054v4 = files
                     .OfFormat(FileFormats.Camt054, "4")
                     .Select((file) => Utils.XmlExtensions.DeserializeXmlFile<Resources.Camt054.V4.Document>(XmlSerializers.Instance.Camt054v4, file))

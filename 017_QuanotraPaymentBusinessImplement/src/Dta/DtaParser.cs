@@ -15,7 +15,7 @@ namespace Quanotra.Payment.Business.Implementation.Dta
     internal class DtaParser : IDtaParser
     {
         /// <summary>
-        /// Any failure, including one from a single malformed record, is wrapped as a DtaFileError,
+        /// Any failure, including one from a single malformed record, is wrapped as a DtaProcessingError,
         /// so no payments are returned for the file.
         /// </summary>
         public IEnumerable<IAtomicPayment> Parse(IUserConfig config, IFile dtaFile)

@@ -1,11 +1,10 @@
 namespace Quanotra.Payment.Transmission.Implementation.Login
 {
     /// <summary>
-    /// The bank server a session or credentials belong to. Transmitter handles PostFinance only.
+    /// The bank server a session or credentials belong to.
     /// </summary>
     internal enum ServerDestinations
     {
-        PostFinance,
-        Six
+        PostFinance
     }
 }

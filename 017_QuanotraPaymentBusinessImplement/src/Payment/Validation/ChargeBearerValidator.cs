@@ -36,7 +36,7 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Validation
                             ChargeBearers.Shared
                         )
                     );
-                // Cash management needs the bearer, and only Slev is accepted.
+                // SEPA needs the bearer, and only Slev is accepted.
                 case PaymentTypes.SepaPayment:
                     return new ValidationReport
                     (

@@ -97,7 +97,7 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Validation
                 // BankIsPayment also accepts a codeline, and exactly one of the three may be set.
                 case PaymentTypes.BankIsPayment:
                     return account.CheckIsUnique(config, name);
-                // Cash management accepts only an IBAN.
+                // SEPA accepts only an IBAN.
                 case PaymentTypes.SepaPayment:
                     return new ValidationReport
                     (

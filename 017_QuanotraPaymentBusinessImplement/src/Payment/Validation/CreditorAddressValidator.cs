@@ -88,7 +88,7 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Validation
             ValidationReportFieldName name
         )
         {
-            // Postal payments and rejecting post slips cannot be sent without postcode, town and
+            // Postal orders and cheques cannot be sent without postcode, town and
             // country, so these are errors; other types only warn.
             if (
                 config.PaymentType == PaymentTypes.DomesticPostalOrderPayment
@@ -118,7 +118,7 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Validation
             ValidationReportFieldName name
         )
         {
-            // Only the rejecting post slip is limited to Swiss or Liechtenstein addresses.
+            // Only the postal order is limited to Swiss or Liechtenstein addresses.
             if (config.PaymentType == PaymentTypes.DomesticPostalOrderPayment)
             {
                 return country.CheckEqual(config, name.Add(nameof(IAddress.Country)), "CH", "LI");

@@ -109,7 +109,7 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Validation
                         financialInstitution.PostalAccount.CheckDoesNotExist(config, name.Add("PostalAccount")),
                         financialInstitution.ValidateOnDomesticForeign(config, name)
                     );
-                // Cash management identifies the bank by BIC alone.
+                // SEPA identifies the bank by BIC alone.
                 case PaymentTypes.SepaPayment:
                     return new ValidationReport
                     (

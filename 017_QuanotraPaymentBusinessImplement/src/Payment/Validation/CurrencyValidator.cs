@@ -48,7 +48,7 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Validation
                             CurrencyCodes.SwissFranc,
                             CurrencyCodes.Euro
                         );
-                    // Cash management is limited to euro.
+                    // SEPA is limited to euro.
                     case PaymentTypes.SepaPayment:
                         return currency.CheckEqual(
                             config,

@@ -126,15 +126,11 @@ namespace Quanotra.Payment.Business.Implementation.Resources.Camt054.V4
 
 	public class BankTransactionCodeStructure5
 	{
-		public string Cd { get; set; }
-
 		public BankTransactionCodeStructure6 Fmly { get; set; }
 	}
 
 	public class BankTransactionCodeStructure6
 	{
-		public string Cd { get; set; }
-
 		public string SubFmlyCd { get; set; }
 	}
 
