@@ -18,8 +18,7 @@ namespace Microsoft.Web.Services3
 		private readonly SoapContext requestSoapContext = new SoapContext();
 
 		/// <summary>
-		/// The logical address of the service (wsa:To); its Via, when set, is where the request is
-		/// sent.
+		/// The logical address of the service (wsa:To); its Via is where the request is sent.
 		/// </summary>
 		public EndpointReference Destination { get; set; }
 
@@ -30,11 +29,7 @@ namespace Microsoft.Web.Services3
 
 		protected override WebRequest GetWebRequest(Uri uri)
 		{
-			if (Destination != null)
-			{
-				uri = Destination.Via != null ? Destination.Via.Value : Destination.Address;
-			}
-			return base.GetWebRequest(uri);
+			return base.GetWebRequest(Destination.Via.Value);
 		}
 
 		protected override XmlWriter GetWriterForMessage(SoapClientMessage message, int bufferSize)
@@ -86,12 +81,9 @@ namespace Microsoft.Web.Services3
 				base.WriteStartElement("wsa", "MessageID", Wsa);
 				WriteString("urn:uuid:" + Guid.NewGuid());
 				WriteEndElement();
-				if (client.Destination != null)
-				{
-					base.WriteStartElement("wsa", "To", Wsa);
-					WriteString(client.Destination.Address.ToString());
-					WriteEndElement();
-				}
+				base.WriteStartElement("wsa", "To", Wsa);
+				WriteString(client.Destination.Address.ToString());
+				WriteEndElement();
 				base.WriteStartElement("wsse", "Security", Wsse);
 				base.WriteStartElement("wsu", "Timestamp", Wsu);
 				base.WriteStartElement("wsu", "Created", Wsu);
@@ -154,7 +146,7 @@ namespace Microsoft.Web.Services3.Security.Utility
 	public class Timestamp
 	{
 		/// <summary>Seconds between Created and Expires.</summary>
-		public int TtlInSeconds { get; set; } = 300;
+		public int TtlInSeconds { get; set; }
 	}
 }
 

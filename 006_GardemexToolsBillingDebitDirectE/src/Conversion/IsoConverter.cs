@@ -17,7 +17,7 @@ namespace Gardemex.Tools.Billing.DebitDirect.Engine.Conversion
             // The creditor is the same for the whole file: header of the first order, address from
             // the biller fields of its first transaction.
             var header = file.Orders.First().HeaderRecord;
-            var first = file.Orders.First().PartialRecords.FirstOrDefault() ?? string.Empty;
+            var first = file.Orders.First().PartialRecords.First();
             var creditor = new Party(
                 Field(header, 50, 35),
                 GetAddress(first, 616),
@@ -82,15 +82,10 @@ namespace Gardemex.Tools.Billing.DebitDirect.Engine.Conversion
         }
 
         /// <summary>
-        /// A trimmed field, or null when it is blank or past the end of the record.
+        /// A trimmed field, or null when it is blank.
         /// </summary>
         private static string Field(string record, int offset, int length)
         {
-            if (record.Length < offset + length)
-            {
-                return null;
-            }
-
             var value = record.Substring(offset, length).Trim();
             return value.Length == 0 ? null : value;
         }

@@ -23,7 +23,7 @@ namespace Gardemex.Tools.Billing.Shared.Xml
             return result;
         }
 
-        public static string ProcessTemplate(Assembly assembly, string templateName, Func<string, string> resolver, Func<string, string> postProcessing, Func<string, bool> isRawXml = null)
+        public static string ProcessTemplate(Assembly assembly, string templateName, Func<string, string> resolver, Func<string, string> postProcessing, Func<string, bool> isRawXml)
         {
             string templateProcessed = ApplyTransform(ReadXmlInvoiceTemplate(assembly, templateName), resolver, isRawXml);
 
@@ -69,7 +69,7 @@ namespace Gardemex.Tools.Billing.Shared.Xml
                 string value = template.Substring(index, end - index);
                 // Values are XML-escaped, so '&', '<' and quotes are safe inside elements and
                 // attributes; XML fragments are inserted as they stand.
-                result.Append(isRawXml != null && isRawXml(value) ? resolver(value) : System.Security.SecurityElement.Escape(resolver(value)));
+                result.Append(isRawXml(value) ? resolver(value) : System.Security.SecurityElement.Escape(resolver(value)));
 
                 start = end;
             }
