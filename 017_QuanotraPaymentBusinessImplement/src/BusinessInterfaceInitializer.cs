@@ -30,6 +30,17 @@ namespace Quanotra.Payment.Business.Implementation
 		{
 			// Each service is registered as a single instance created here, so every Provide call
 			// for that interface gets this same object.
+			InterfaceProvider.Register<IBankIsPaymentFactory>(new BankIsPaymentFactory());
+			InterfaceProvider.Register<IChequePaymentFactory>(new ChequePaymentFactory());
+			InterfaceProvider.Register<IDomesticForeignCurrencyPaymentFactory>(
+				new DomesticForeignCurrencyPaymentFactory());
+			InterfaceProvider.Register<IDomesticPaymentFactory>(new DomesticPaymentFactory());
+			InterfaceProvider.Register<IDomesticPostalOrderPaymentFactory>(
+				new DomesticPostalOrderPaymentFactory());
+			InterfaceProvider.Register<IInternationalPaymentFactory>(new InternationalPaymentFactory());
+			InterfaceProvider.Register<IIsrPaymentFactory>(new IsrPaymentFactory());
+			InterfaceProvider.Register<IPostalIsPaymentFactory>(new PostalIsPaymentFactory());
+			InterfaceProvider.Register<ISepaPaymentFactory>(new SepaPaymentFactory());
 			InterfaceProvider.Register<IPaymentTypeFactory>(new PaymentTypeFactory());
 
 			InterfaceProvider.Register<IPaymentValidator>(

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Xml.Linq;
 using Quanotra.Payment.Base;
 using Quanotra.Payment.Base.Config;
+using Quanotra.Payment.Base.Extensions;
 using Quanotra.Payment.Base.Implementation;
 using Quanotra.Payment.Business.Implementation;
 using Quanotra.Payment.Business.Payment;
@@ -121,6 +122,38 @@ namespace Quanotra.Payment.Business.Tests
             var definition = Assert.Single(file.Definition.Orders);
             Assert.Equal("PMT" + definition.Key, (string)order.Element(Pain + "PmtInfId"));
             Assert.Equal(new[] { "P3", "P4" }, definition.Value);
+        }
+
+        [Fact]
+        public void BuildsIsrAndSepaPaymentsOfTheirType()
+        {
+            var debtor = InterfaceProvider.Provide<IPartyFactory>().Create("Muster AG", null,
+                InterfaceProvider.Provide<IAccountFactory>().CreateFromIban("CH9300762011623852957"),
+                InterfaceProvider.Provide<IFinancialInstitutionFactory>().CreateFromBic("UBSWCHZH80A"));
+            var address = InterfaceProvider.Provide<IAddressFactory>().Create("Bahnhofstrasse", "1", "8001", "Zürich", "CH");
+            var creditor = InterfaceProvider.Provide<IPartyFactory>().Create("Exemple SARL",
+                InterfaceProvider.Provide<IAddressFactory>().Create("Rue de Rivoli", "10", "75001", "Paris", "FR"),
+                InterfaceProvider.Provide<IAccountFactory>().CreateFromIban("FR1420041010050500013M02606"),
+                InterfaceProvider.Provide<IFinancialInstitutionFactory>().CreateFromBic("PSSTFRPPPAR"));
+            var validator = InterfaceProvider.Provide<IPaymentValidator>();
+            var isr = InterfaceProvider.Provide<IIsrPaymentFactory>();
+
+            var good = isr.Create("P5", debtor, "Beispiel GmbH", address, "01-162-8", 10.25m, "CHF", new DateTime(2026, 3, 2),
+                "210000000003139471430009017", null);
+            var sepa = InterfaceProvider.Provide<ISepaPaymentFactory>().Create("P6", debtor, creditor, 20m,
+                new DateTime(2026, 3, 2), "RF18539007547034", null);
+            var bad = isr.Create("P7", debtor, "Beispiel GmbH", address, "01-162-8", 10.25m, "CHF", new DateTime(2026, 3, 2),
+                "210000000003139471430009018", null);
+
+            Assert.Equal("CH01", good.LocalInstrument);
+            Assert.Equal(new[] { "SEPA", "EUR", "SLEV" }, new[] { sepa.ServiceLevel, sepa.Currency, sepa.ChargeBearer });
+            foreach (var payment in new[] { good, sepa })
+            {
+                var report = validator.Validate(Config("En"), payment.Type.ToEnum<PaymentTypes>(), payment);
+                Assert.Empty(report.Errors.Select(e => e.FieldName + ": " + e.Message));
+            }
+            Assert.Equal("Payment.RemittanceInformation.ReferenceNumber",
+                Assert.Single(validator.Validate(Config("En"), PaymentTypes.IsrPayment, bad).Errors).FieldName);
         }
 
         [Theory]
