@@ -379,6 +379,13 @@ namespace Gardemex.Tools.Billing.Yellowbill.Engine
                     }
                 }
             }
+            else
+            {
+                // Nothing was sent, so the invoices that passed the checks failed too.
+                foreach (var uploadResult in uploadResults.Where(r => r.Exception == null))
+                    uploadResult.Exception = new ProcessingException("Not uploaded: another invoice of the batch failed the checks",
+                        UserMessages.NetworkMsg.Get());
+            }
 
             return uploadResults;
         }
@@ -421,8 +428,7 @@ namespace Gardemex.Tools.Billing.Yellowbill.Engine
         }
 
         /// <summary>
-        /// Files are written to the current working directory. GetInvoice is always called with
-        /// false, whatever the archive flag.
+        /// Files are written to the current working directory.
         /// </summary>
         static void DownloadInvoiceList(IWaitForm form, YellowbillManager b2b, Boolean archive)
         {
@@ -432,7 +438,7 @@ namespace Gardemex.Tools.Billing.Yellowbill.Engine
 
                 // Dates with no files are logged but not downloaded.
                 if (report.Count > 0)
-                    WriteDownloadFiles(b2b.GetInvoice(b2b.BillerID, report.DeliveryDate, false), Directory.GetCurrentDirectory());
+                    WriteDownloadFiles(b2b.GetInvoice(b2b.BillerID, report.DeliveryDate, archive), Directory.GetCurrentDirectory());
             }
         }
 

@@ -1,4 +1,5 @@
 using Gardemex.Tools.Billing.Shared;
+using System;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -27,8 +28,23 @@ namespace Gardemex.Tools.Billing.Host
             set
             {
                 label.Text = value;
-                Refresh();
+                Repaint();
             }
+        }
+
+        protected override void OnShown(EventArgs e)
+        {
+            base.OnShown(e);
+            Repaint();
+        }
+
+        /// <summary>
+        /// No message loop runs while the engine works: the window is painted here and now.
+        /// </summary>
+        private void Repaint()
+        {
+            Refresh();
+            Application.DoEvents();
         }
     }
 }

@@ -139,7 +139,7 @@ namespace Gardemex.Tools.Billing.FisPaynet.Tests
 			{
 				domain.SetData("id", shipmentId);
 				domain.DoCallBack(ReadShipment);
-				Assert.Equal("True;Ok;4200", domain.GetData("result"));
+				Assert.Equal("True;Ok;4200;0", domain.GetData("result"));
 			}
 			finally
 			{
@@ -160,8 +160,8 @@ namespace Gardemex.Tools.Billing.FisPaynet.Tests
 		}
 
 		/// <summary>
-		/// Lists and downloads the shipment with PaynetClient in a domain that reads the
-		/// start's settings, and reads the download with PaynetManager.
+		/// Lists, downloads and confirms the shipment with PaynetClient in a domain that reads the
+		/// start's settings, reads the download with PaynetManager, then lists again.
 		/// </summary>
 		private static void ReadShipment()
 		{
@@ -170,7 +170,8 @@ namespace Gardemex.Tools.Billing.FisPaynet.Tests
 			var client = new PaynetClient(null) { UserName = "TEST:" + StandIns.User, Password = StandIns.Password };
 			var listed = client.GetReadyList().Contains(id);
 			var status = PaynetManager.GetShipmentStatus(id, XDocument.Load(new MemoryStream(client.Download(id))));
-			domain.SetData("result", string.Join(";", listed, status.StatusCode, status.DocumentID));
+			client.ConfirmDownload(id);
+			domain.SetData("result", string.Join(";", listed, status.StatusCode, status.DocumentID, client.GetReadyList().Count()));
 		}
 
 		/// <summary>

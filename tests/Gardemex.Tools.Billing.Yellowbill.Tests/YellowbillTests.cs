@@ -146,6 +146,7 @@ namespace Gardemex.Tools.Billing.Yellowbill.Tests
 			servers.Run(download, "getinvoicelist", YellowbillServers.User, YellowbillServers.Password, biller);
 			servers.Run(download, "getpayerlist", YellowbillServers.User, YellowbillServers.Password, Account(biller), Path.Combine(download, "payers.txt"));
 			servers.Run(download, "getallpayerinvoices", YellowbillServers.User, YellowbillServers.Password, Account(biller), Path.Combine(download, "invoices.txt"), Folder(biller, "payer"));
+			servers.Run(Folder(biller, "archive"), "getinvoicelist-archive", YellowbillServers.User, YellowbillServers.Password, biller);
 
 			Assert.Equal("0000000001;1;0", FirstLogLine(invoice));
 			var text = File.ReadAllText(invoice + " (upload).xml", Encoding.UTF8);
@@ -155,6 +156,8 @@ namespace Gardemex.Tools.Billing.Yellowbill.Tests
 			Assert.Contains("Gärtnerei Muster &amp; Co", text);
 			Assert.Equal(uploaded, File.ReadAllBytes(Path.Combine(download, biller + "_0000000001.xml")));
 			Assert.Equal(File.ReadAllBytes(invoice + ".pdf"), File.ReadAllBytes(Path.Combine(download, biller + "_0000000001.pdf")));
+			Assert.Equal(Directory.GetFiles(download, biller + "*").Select(Path.GetFileName).OrderBy(n => n),
+				Directory.GetFiles(Folder(biller, "archive")).Select(Path.GetFileName).OrderBy(n => n));
 
 			Assert.Equal(new[] { ";0000000001;RGXMLSIG", ";0000000001;PDF" }, File.ReadAllLines(Path.Combine(download, "payers.txt")).Select(l => l.Substring(10)));
 			var payer = Folder(biller, "payer");
@@ -197,6 +200,25 @@ namespace Gardemex.Tools.Billing.Yellowbill.Tests
 			Assert.Equal("0000000003;1;0", FirstLogLine(accepted));
 			Assert.Equal("0000000004;0;10", FirstLogLine(refused));
 			Assert.Contains("The yellowbill transaction failed", File.ReadAllText(refused + ".log", Iso));
+		}
+
+		/// <summary>
+		/// One badly named invoice stops the whole batch: the good one is not sent either.
+		/// </summary>
+		[Fact]
+		public void BatchWithABadlyNamedInvoiceUploadsNothing()
+		{
+			const string biller = "41100000000000005";
+			var good = WriteInvoice(biller, "0000000007");
+			var badlyNamed = WriteInvoice(biller, "00000000008");
+			var download = Folder(biller, "download");
+
+			servers.Run(servers.Folder, "yb-upload", YellowbillServers.User, YellowbillServers.Password, good, badlyNamed);
+			servers.Run(download, "getinvoicelist", YellowbillServers.User, YellowbillServers.Password, biller);
+
+			Assert.Equal("0000000007;0;9", FirstLogLine(good));
+			Assert.Equal("00000000008;0;20", FirstLogLine(badlyNamed));
+			Assert.Empty(Directory.GetFiles(download));
 		}
 
 		[Fact]

@@ -119,8 +119,17 @@ namespace Gardemex.Tools.Billing.Paynet.Connector
     [XmlType(Namespace = PaynetDocumentWebService.Namespace)]
     public class ShipmentListMsgReply
     {
+        private Shipment[] shipment;
+
+        /// <summary>
+        /// Empty, not null, when the answer holds no Shipment.
+        /// </summary>
         [XmlElement("Shipment")]
-        public Shipment[] Shipment { get; set; }
+        public Shipment[] Shipment
+        {
+            get { return shipment ?? new Shipment[0]; }
+            set { shipment = value; }
+        }
     }
 
     [Serializable]
