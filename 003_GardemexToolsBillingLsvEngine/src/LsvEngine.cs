@@ -83,6 +83,8 @@ namespace Gardemex.Tools.Billing.Lsv.Engine
         {
             // The LSV+ folder sits beside the invoice XML, as in AddLsvRecord.
             string lsvFolder = LsvEngine.GetLsvFolder(Path.GetDirectoryName(path));
+            if (SystemSettings.CheckMode)
+                return;
             LsvHistoryManager.LoadFile(lsvFolder);
             string billerIdFromFilePath = BaseExtractor.GetBillerIdFromFilePath(path);
             // If the bill is in no file the path is empty, and the LsvFile starts with no records.

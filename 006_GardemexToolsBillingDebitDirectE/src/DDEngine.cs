@@ -117,6 +117,11 @@ namespace Gardemex.Tools.Billing.DebitDirect.Engine
             // subfolder.
             var ddFolder = GetDebitDirectFolder(Path.GetDirectoryName(path));
 
+            if (SystemSettings.CheckMode)
+            {
+                return;
+            }
+
             DDOrderHistoryManager.LoadFile(ddFolder);
             DDHistoryManager.LoadFile(ddFolder);
 
@@ -174,19 +179,12 @@ namespace Gardemex.Tools.Billing.DebitDirect.Engine
                     else // Sinon on retire l'ancienne transaction est on ajoute la nouvelle
                     {
                         // Removing first keeps the history indices consistent before the new entry
-                        // is appended. The file may then still be deleted even though a
-                        // transaction was just appended to it in memory.
-                        var shouldDelete = RemoveTransaction(ddFile, billId);
+                        // is appended. The file is then always saved, since it holds the
+                        // transaction just appended.
+                        RemoveTransaction(ddFile, billId);
                         AppendNewTransaction(ddFile, orderNumber, config, billId);
 
-                        if (shouldDelete)
-                        {
-                            ddFile.DeleteFile();
-                        }
-                        else
-                        {
-                            ddFile.SaveFile();
-                        }
+                        ddFile.SaveFile();
                     }
                 }
                 else

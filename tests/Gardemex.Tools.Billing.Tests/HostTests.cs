@@ -86,6 +86,12 @@ namespace Gardemex.Tools.Billing.Tests
             Assert.DoesNotContain("\"4100\"", history);
             var orders = File.ReadAllText(Path.Combine(folder, "Debit Direct", "order_history.json"));
             Assert.Contains(DateTime.Today.AddDays(10).ToString("yyMMdd") + ",\"Orders\":[1]", orders);
+
+            // A new due date moves the file's only bill to another order of the same file.
+            WriteInvoice("4101", 53.85m, DateTime.Today.AddDays(20));
+            Run("add-dd", "inv_4101");
+            Assert.Contains("0000000005385", File.ReadAllLines(ddPath, Iso)[2]);
+            Assert.Equal(DateTime.Today.AddDays(20).ToString("yyyy-MM-dd"), (string) XDocument.Load(ddPath + ".xml").Descendants(Pain + "ReqdColltnDt").Single());
         }
 
         /// <summary>
