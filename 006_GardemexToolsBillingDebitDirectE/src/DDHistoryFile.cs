@@ -36,9 +36,9 @@ namespace Gardemex.Tools.Billing.DebitDirect.Engine
 
         public DDHistoryFileOrder FindOrderFromBillId(string billId)
         {
-            // It throws when no entry holds the bill, because the result of FindEntryFromBillId is
-            // dereferenced without a check.
-            return FindEntryFromBillId(billId).FindOrderFromBillId(billId);
+            // It returns null when no entry holds the bill.
+            DDHistoryFileEntry entry = FindEntryFromBillId(billId);
+            return entry == null ? null : entry.FindOrderFromBillId(billId);
         }
 
         #endregion Public methodes
