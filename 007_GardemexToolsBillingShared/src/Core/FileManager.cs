@@ -103,7 +103,8 @@ namespace Gardemex.Tools.Billing.Shared.Core
         {
             if (!File.Exists(path))
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(path));
+                string directory = Path.GetDirectoryName(path);
+                if (!string.IsNullOrEmpty(directory)) Directory.CreateDirectory(directory);
                 // Close the handle at once so the next WriteAllText or WriteAllLines can open the
                 // file.
                 File.Create(path).Close();
