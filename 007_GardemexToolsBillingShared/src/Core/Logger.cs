@@ -64,7 +64,7 @@ namespace Gardemex.Tools.Billing.Shared.Core
             {
                 WriteIndentedLines(target, indent, ex.GetType().FullName);
                 WriteIndentedLines(target, indent, ex.Message);
-                WriteIndentedLines(target, indent, ex.StackTrace);
+                WriteIndentedLines(target, indent, ex.StackTrace ?? "");
                 WriteIndentedLines(target, indent, "");
 
                 // For an aggregate, log each inner exception one level deeper, then stop, so
