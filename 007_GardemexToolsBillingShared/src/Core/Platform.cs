@@ -62,8 +62,8 @@ namespace Gardemex.Tools.Billing.Shared.Core
             }
             else
             {
-                // On Mono, the path comes from the TMP variable and is null if that is unset.
-                return Environment.GetEnvironmentVariable("TMP");
+                // On Mono, the path comes from the TMP variable, or from the system temp path if that is unset.
+                return Environment.GetEnvironmentVariable("TMP") ?? Path.GetTempPath();
             }
         }
 
