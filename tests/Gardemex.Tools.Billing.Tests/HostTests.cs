@@ -95,6 +95,21 @@ namespace Gardemex.Tools.Billing.Tests
         }
 
         /// <summary>
+        /// An amount with a comma as decimal separator is refused, not read a hundredfold.
+        /// </summary>
+        [Fact]
+        public void CommaAmountIsADecimalError()
+        {
+            WriteInvoice("4300", 10.00m, DateTime.Today.AddDays(10));
+            var invoice = Path.Combine(folder, "inv_4300.xml");
+            File.WriteAllText(invoice, File.ReadAllText(invoice, Iso).Replace("10.00", "10,00"), Iso);
+
+            Run("add-lsv+", "inv_4300");
+
+            Assert.Equal("4300;0;3", FirstLogLine("inv_4300"));
+        }
+
+        /// <summary>
         /// A past due date and a missing invoice file end in an error line and the user message in
         /// the invoice's .log, and no order file is written.
         /// </summary>

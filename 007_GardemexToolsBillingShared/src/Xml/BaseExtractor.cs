@@ -128,7 +128,7 @@ namespace Gardemex.Tools.Billing.Shared.Xml
             }
             try
             {
-                return decimal.Parse(value, CultureInfo.InvariantCulture);
+                return decimal.Parse(value, NumberStyles.Number & ~NumberStyles.AllowThousands, CultureInfo.InvariantCulture);
             }
             catch (FormatException)
             {
