@@ -93,15 +93,19 @@ namespace Quanotra.Payment.Api.Implementation.Commands
             if (!Consumers.ContainsKey(config.Issuer))
             {
                 CommandConsumer consumer = new CommandConsumer(config.Issuer, ResponseDispatcher, FluxesManager, Token);
-                // Run is not awaited; it keeps looping in the background for the consumer's
-                // lifetime.
-                consumer.Run();
 
-                // An issuer's stored consumer is never replaced, because the update delegate
-                // throws. Dispatch logs that exception.
-                Consumers.AddOrUpdate(config.Issuer,
-                                      consumer,
-                                      new Func<string, CommandConsumer, CommandConsumer>((k, c) => { throw new InvalidOperationException("Cannot update a consumer"); }));
+                // An issuer's stored consumer is never replaced; a consumer that was not stored
+                // is disposed.
+                if (Consumers.TryAdd(config.Issuer, consumer))
+                {
+                    // Run is not awaited; it keeps looping in the background for the consumer's
+                    // lifetime.
+                    consumer.Run();
+                }
+                else
+                {
+                    consumer.Dispose();
+                }
 
             }
 
