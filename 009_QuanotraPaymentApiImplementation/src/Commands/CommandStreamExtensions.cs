@@ -33,7 +33,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
     {
       // Each async handler is blocked on with Wait, so chunks are handled one at a time. Its
       // exceptions arrive wrapped in AggregateException.
-      await ChunkifyAndDispatchProgression(elements, completion, chunk => onChunk(chunk).Wait(), CancellationToken.None,
+      await ChunkifyAndDispatchProgression(elements, completion, chunk => onChunk(chunk).Wait(), token,
                                            range).ConfigureAwait(false);
     }
 
