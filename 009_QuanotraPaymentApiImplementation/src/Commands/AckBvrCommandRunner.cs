@@ -48,12 +48,9 @@ namespace Quanotra.Payment.Api.Implementation.Commands
 		/// <param name="token">The <see cref="CancellationToken"/></param>
 		private async Task WriteToStore(AckBvrCommand cmd, CancellationToken token)
 		{
-			// A cancelled token skips both the acknowledgement and the commit. Run still logs
-			// success and dispatches completion afterwards.
-			if (token.IsCancellationRequested)
-			{
-				return;
-			}
+			// A cancelled token skips both the acknowledgement and the commit, and Run logs no
+			// success.
+			token.ThrowIfCancellationRequested();
 
 			// The single id is wrapped in a one-element array because SetBvrAcknowledged takes a
 			// batch of ids. It is recorded before the commit below.

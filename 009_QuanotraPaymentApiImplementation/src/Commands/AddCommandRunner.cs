@@ -107,12 +107,9 @@ namespace Quanotra.Payment.Api.Implementation.Commands
 
 		private async Task WriteToStore(AddCommand cmd, IAtomicPayment payment, CancellationToken token)
 		{
-			// A cancelled token leaves the payment out of the queue and skips the commit, but the
-			// method still returns normally to its caller.
-			if (token.IsCancellationRequested)
-			{
-				return;
-			}
+			// A cancelled token leaves the payment out of the queue and skips the commit, and the
+			// caller dispatches no event.
+			token.ThrowIfCancellationRequested();
 
 			var queue = InterfaceProvider.Provide<IPaymentQueue>();
 

@@ -38,8 +38,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
             // validation by throwing is never added to the store or committed.
             IPaymentFile paymentFile = this.GeneratePaymentFile(cmd.UserConfig);
             this.ValidatePaymentFile(cmd.UserConfig, paymentFile);
-            // If the token is already cancelled here, nothing is stored, yet the success log and
-            // completion dispatch below still run.
+            // If the token is already cancelled here, nothing is stored and the write throws.
             await WriteToStore(cmd.UserConfig, paymentFile, token);
 
             this.Logger.WriteLine(cmd.UserConfig, "Api::CommandProcessor - Generation of the payment file correctly executed");            
@@ -71,10 +70,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
         {
             // Cancellation is checked once, before any change; after this point the definition,
             // the file and the commit all go ahead.
-            if (token.IsCancellationRequested)
-            {
-                return;
-            }
+            token.ThrowIfCancellationRequested();
 
             IPaymentFileDefinitionCollection collection = InterfaceProvider.Provide<IPaymentFileDefinitionCollection>();
             // The definition and the file content are both added before a single ApplyChanges

@@ -31,7 +31,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
             // The store is written and committed before the flux event, so listeners are told only
             // after the change has been applied.
             await this.WriteToStore(cmd, token).ConfigureAwait(false);
-            // The event is still dispatched when cancellation made the write return early.
+            // Cancellation before the write throws, so the event is dispatched only after a release.
             await this.FluxManager.DispatchFluxEvent(cmd.Identification, cmd.UserConfig.Issuer, FluxTypes.Change, new PaymentsStatusEvent(PaymentStatuses.Released, new List<string>() { cmd.PaymentIdentification }));
             this.Logger.WriteLine(cmd.UserConfig, string.Format("Api::CommandProcessor - Releasing of payment with id {0} correctly executed", cmd.PaymentIdentification));
 
@@ -43,10 +43,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
         {
             // Cancellation is checked only before touching the queue; once the release starts it
             // runs through to the commit.
-            if (token.IsCancellationRequested)
-            {
-                return;
-            }
+            token.ThrowIfCancellationRequested();
 
             IPaymentQueue queue = InterfaceProvider.Provide<IPaymentQueue>();
             

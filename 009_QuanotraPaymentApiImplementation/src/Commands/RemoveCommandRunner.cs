@@ -31,7 +31,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
             // The removal is committed before the flux event, so listeners see the change only
             // once it is stored.
             await this.WriteToStore(cmd, token).ConfigureAwait(false);
-            // This event is sent even when cancellation skipped the removal.
+            // Cancellation before the removal throws, so the event is dispatched only after a removal.
             await this.FluxManager.DispatchFluxEvent(cmd.Identification, cmd.UserConfig.Issuer, FluxTypes.Change, new PaymentsRemovedEvent(new List<string>() { cmd.PaymentIdentification }));
             this.Logger.WriteLine(cmd.UserConfig, string.Format("Api::CommandProcessor - Removing of payment with id {0} correctly executed", cmd.PaymentIdentification));
 
@@ -43,10 +43,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
         {
             // Cancellation is checked once before removing; after this the removal and its commit
             // both run.
-            if (token.IsCancellationRequested)
-            {
-                return;
-            }
+            token.ThrowIfCancellationRequested();
 
             IPaymentQueue queue = InterfaceProvider.Provide<IPaymentQueue>();
 

@@ -41,7 +41,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
 
 			await this.WriteToStore(cmd, token).ConfigureAwait(false);
 			// The status event goes out after WriteToStore, so listeners hear of WaitingRelease
-			// once the change is committed. It is sent even when cancellation skipped the write.
+			// once the change is committed. Cancellation before the write throws.
 			await this.FluxManager.DispatchFluxEvent(cmd.Identification, cmd.UserConfig.Issuer, FluxTypes.PaymentStatuses, new Quanotra.Payment.Api.Implementation.Responses.PaymentsStatusEvent(PaymentStatuses.WaitingRelease, new List<string>() { cmd.PaymentIdentification }));
 
 			this.Logger.WriteLine(
@@ -55,16 +55,15 @@ namespace Quanotra.Payment.Api.Implementation.Commands
 
 		private async Task WriteToStore(UnreleaseCommand cmd, CancellationToken token)
 		{
-			if (!token.IsCancellationRequested)
-			{
-				// This queue call is synchronous, so it finishes before the commit that persists
-				// it starts.
-				InterfaceProvider.Provide<IPaymentQueue>().UnreleasePayments(cmd.UserConfig, new string[] { cmd.PaymentIdentification });
+			token.ThrowIfCancellationRequested();
 
-				await InterfaceProvider.Provide<ICommitEngine>().ApplyChanges(
-						cmd.UserConfig,
-						$"Unrelease payment with id {cmd.PaymentIdentification}").ConfigureAwait(false);
-			}
+			// This queue call is synchronous, so it finishes before the commit that persists
+			// it starts.
+			InterfaceProvider.Provide<IPaymentQueue>().UnreleasePayments(cmd.UserConfig, new string[] { cmd.PaymentIdentification });
+
+			await InterfaceProvider.Provide<ICommitEngine>().ApplyChanges(
+					cmd.UserConfig,
+					$"Unrelease payment with id {cmd.PaymentIdentification}").ConfigureAwait(false);
 		}
 	}
 }
