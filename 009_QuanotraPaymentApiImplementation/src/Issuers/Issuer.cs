@@ -77,7 +77,14 @@ namespace Quanotra.Payment.Api.Implementation.Issuers
           // events, with no engine or store check.
           if (command is SignalStreamEndCommand)
           {
-            this.FluxManager.GenerateUnsubscriptionFluxEvents().ToObservable().Subscribe(observer);
+            this.FluxManager.GenerateUnsubscriptionFluxEvents().ToObservable().Subscribe(
+              observer.OnNext,
+              observer.OnError,
+              () =>
+              {
+                DisposeResources();
+                observer.OnCompleted();
+              });
 
             return Task.FromResult(Disposable.Empty);
           }
@@ -136,7 +143,6 @@ namespace Quanotra.Payment.Api.Implementation.Issuers
 
           // No client command carries a config for the end marker, so a default one is built.
           observer.OnNext(new SignalStreamEndCommand(Guid.Empty, InterfaceProvider.Provide<IUserConfigFactory>().Create(Languages.English, "Default", null, null, null, null, null, null)));
-          DisposeResources();
 
           observer.OnCompleted();
         }
@@ -228,6 +234,7 @@ namespace Quanotra.Payment.Api.Implementation.Issuers
         this.EngineProvider.Dispose();
         InterfaceProvider.Provide<ILogger>().Dispose(command.UserConfig.Issuer);
         this.EngineProvider = InterfaceProvider.Provide<IEngineProviderFactory>().Create(command.UserConfig);
+        this.VersionChecked = false;
       }
     }
 
