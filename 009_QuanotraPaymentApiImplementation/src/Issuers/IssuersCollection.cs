@@ -26,7 +26,7 @@ namespace Quanotra.Payment.Api.Implementation.Issuers
 
     public async Task SendCommand(ICommand command)
     {
-      // Failures are only written to console and trace; the caller never sees them.
+      // Failures are written to console and trace, then passed on to the caller.
       try
       {
         await GetOrAdd(command.UserConfig).Feed(command).ConfigureAwait(false);
@@ -35,6 +35,7 @@ namespace Quanotra.Payment.Api.Implementation.Issuers
       {
         Console.WriteLine(ex.Message);
         System.Diagnostics.Trace.WriteLine(ex.Message);
+        throw;
       }
     }
 
