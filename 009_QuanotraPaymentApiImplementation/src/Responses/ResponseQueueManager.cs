@@ -87,11 +87,16 @@ namespace Quanotra.Payment.Api.Implementation.Responses
                 // is not awaited and runs until disposed or cancelled.
                 var queue = new ResponseQueue(issuer, Token, OnEvent, OnError, OnWarning, OnCompleted, OnFlux);
 
-                queue.Run().ConfigureAwait(false);
-
-                // An existing entry makes the update delegate throw, so a running queue is never
-                // replaced.
-                ResponseQueues.AddOrUpdate(issuer, queue, (k, s) => { throw new InvalidOperationException("Cannot update response queue"); });
+                // An existing entry keeps its place, so a running queue is never replaced and the
+                // unused queue is disposed without being started.
+                if (ResponseQueues.TryAdd(issuer, queue))
+                {
+                    queue.Run().ConfigureAwait(false);
+                }
+                else
+                {
+                    queue.Dispose();
+                }
             }
 
             return ResponseQueues[issuer];
