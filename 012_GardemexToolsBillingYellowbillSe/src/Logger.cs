@@ -105,7 +105,7 @@ namespace Gardemex.Tools.Billing.Yellowbill.Server
         {
             // CRLF is folded to LF first, because splitting on both characters would otherwise
             // leave an empty line between them. A lone CR still splits.
-            text = text.Replace("\r\n", "\n");
+            text = (text ?? "").Replace("\r\n", "\n");
             var lines = text.Split(new[] {'\n', '\r'});
             foreach (var line in lines)
             {
