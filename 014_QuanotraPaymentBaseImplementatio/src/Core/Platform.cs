@@ -29,12 +29,14 @@ namespace Quanotra.Payment.Base.Implementation.Core
 
         public bool IsRunningOnLinux()
         {
-            return Environment.OSVersion.Platform == PlatformID.Unix;
+            return Environment.OSVersion.Platform == PlatformID.Unix && !this.IsRunningOnMacOS();
         }
 
         public bool IsRunningOnMacOS()
         {
-            return Environment.OSVersion.Platform == PlatformID.MacOSX;
+            return Environment.OSVersion.Platform == PlatformID.MacOSX
+                || (Environment.OSVersion.Platform == PlatformID.Unix
+                    && File.Exists("/System/Library/CoreServices/SystemVersion.plist"));
         }
 
         /// <summary>
