@@ -30,13 +30,14 @@ namespace Quanotra.Payment.Base.Win32.Core
         public bool IsRunningOnLinux()
         {
             // On Mono, the behavior varies by OS, on some versions of OSX it's Unix.
-            return Environment.OSVersion.Platform == PlatformID.Unix;
+            return Environment.OSVersion.Platform == PlatformID.Unix && !this.IsRunningOnMacOS();
         }
 
         public bool IsRunningOnMacOS()
         {
             // On Mono, the behavior varies by OS, on some versions of OSX it's Unix.
-            return Environment.OSVersion.Platform == PlatformID.MacOSX;
+            return Environment.OSVersion.Platform == PlatformID.MacOSX
+                || (Environment.OSVersion.Platform == PlatformID.Unix && Directory.Exists("/System/Library/CoreServices"));
         }
 
         public Platforms GetPlatform()
