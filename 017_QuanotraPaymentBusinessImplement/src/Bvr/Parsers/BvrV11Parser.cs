@@ -123,7 +123,7 @@ namespace Quanotra.Payment.Business.Implementation.Bvr.Parsers
                 // Any record at least 45 characters long with a currency code at offset 42 is
                 // treated as type 4 and cut at 200 characters. Otherwise the length is guessed
                 // from where the next header appears.
-                var transactionLength = this.IsType4(content.Substring(currentIndex, 50)) ? 200 : this.GetCurrentType3TransactionLength(content.Substring(currentIndex));
+                var transactionLength = this.IsType4(content.Substring(currentIndex, Math.Min(50, content.Length - currentIndex))) ? 200 : this.GetCurrentType3TransactionLength(content.Substring(currentIndex));
                 var startIndex = currentIndex;
                 currentIndex += transactionLength;
 
