@@ -97,6 +97,25 @@ namespace Quanotra.Payment.Business.Tests
 		}
 
 		[Fact]
+		public void ImportsADta830PaymentAtItsValueDate()
+		{
+			// TA 830 (foreign payment): zeros as processing date, the value date after the debit account.
+			var dta = string.Join("\r\n",
+				Record("01", "000000", "".PadRight(12), "00000", "260301", "762".PadRight(7), "ABC12", "00001", "830", "0", "0",
+					"ABC12DTA00000002", "CH9300762011623852957".PadRight(24), "260305", "EUR", "250,00".PadRight(15)),
+				Record("02", "".PadRight(12), "Muster AG".PadRight(24), "Bahnhofstrasse 1".PadRight(24), "8001 Zuerich".PadRight(24)),
+				Record("03", "A", "".PadRight(24), "PSSTFRPPPAR"),
+				Record("04", "/C/", "FR1420041010050500013".PadRight(21), "Exemple SARL".PadRight(24), "Rue de Rivoli 10".PadRight(24)),
+				Record("05", "U", "Facture 7")) + "\r\n";
+
+			var payment = Assert.Single(InterfaceProvider.Provide<IDtaParser>().Parse(Config(), File("order.dta", dta)));
+
+			Assert.Equal(new DateTime(2026, 3, 5), payment.RequestedExecutionDate);
+			Assert.Equal(250m, payment.Amount);
+			Assert.Equal("EUR", payment.Currency);
+		}
+
+		[Fact]
 		public void RejectsABrokenDtaFile()
 		{
 			var dta = Record("01", "26xx02") + "\r\n" + Record("02") + "\r\n";

@@ -54,7 +54,13 @@ namespace Quanotra.Payment.Business.Implementation.Dta
             // The "Einzugsdatum" (requested date) in the dta standard refers to the date
             // at which the debitor's account will be debited (even though it is called
             // "Einzug"(draw) whereas it is really a money credit)
-            return DateTime.ParseExact(lines.Line(1).Field(2, 6), "yyMMdd", CultureInfo.InvariantCulture);
+            var date = lines.Line(1).Field(2, 6);
+            if (date == "000000")
+            {
+                // Types 830, 832 and 836 carry the value date after the debit account.
+                date = lines.Line(1).Field(93, 6);
+            }
+            return DateTime.ParseExact(date, "yyMMdd", CultureInfo.InvariantCulture);
         }
 
         public static string ExtractCurrency(this IEnumerable<string> lines)

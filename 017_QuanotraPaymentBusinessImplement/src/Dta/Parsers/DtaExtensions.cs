@@ -56,7 +56,13 @@ namespace Quanotra.Payment.Business.Implementation.Dta.Parsers
 
 		public static DateTime ExtractRequestedDate(this IEnumerable<string> lines)
 		{
-			return DateTime.ParseExact(lines.Line(1).Field(2, 6), "yyMMdd", CultureInfo.InvariantCulture);
+			var date = lines.Line(1).Field(2, 6);
+			if (date == "000000")
+			{
+				// Types 830, 832 and 836 carry the value date after the debit account.
+				date = lines.Line(1).Field(93, 6);
+			}
+			return DateTime.ParseExact(date, "yyMMdd", CultureInfo.InvariantCulture);
 		}
 
 		public static string ExtractCurrency(this IEnumerable<string> lines)
