@@ -122,6 +122,12 @@ namespace Quanotra.Payment.Business.Tests
             var definition = Assert.Single(file.Definition.Orders);
             Assert.Equal("PMT" + definition.Key, (string)order.Element(Pain + "PmtInfId"));
             Assert.Equal(new[] { "P3", "P4" }, definition.Value);
+
+            // A salary order's category purpose comes last in the payment type information.
+            var salary = InterfaceProvider.Provide<IPaymentGenerator>().Generate(Config("En"), Guid.NewGuid(), payments,
+                InterfaceProvider.Provide<IOrderGenerationOptionsFactory>().Create(true, null, null));
+            var typeInfo = salary.Content.Descendants(Pain + "PmtInf").Single().Element(Pain + "PmtTpInf");
+            Assert.Equal("SALA", (string)typeInfo.Elements().Last().Element(Pain + "Cd"));
         }
 
         [Fact]

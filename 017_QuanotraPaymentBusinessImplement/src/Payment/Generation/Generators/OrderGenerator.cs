@@ -60,11 +60,11 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Generation.Generators
         private static XElement GeneratePaymentTypeInfo(this IGrouping<PaymentOrderKey, IAtomicPayment> paymentOrder, IUserConfig config, bool isSalary)
         {
             return GetXElement("PmtTpInf",
-                               GetXElement("CtgyPurp", GetXElement("Cd", isSalary ? "SALA" : null)),
                                GetXElement("SvcLvl", GetXElement("Cd", paymentOrder.Key.ServiceLevel)),
                                GetXElement("LclInstrm",
                                            GetXElement("Cd", paymentOrder.Key.LocalInstrument == LocalInstruments.Cpp ? paymentOrder.Key.LocalInstrument : null),
-                                           GetXElement("Prtry", paymentOrder.Key.LocalInstrument != LocalInstruments.Cpp ? paymentOrder.Key.LocalInstrument : null)));
+                                           GetXElement("Prtry", paymentOrder.Key.LocalInstrument != LocalInstruments.Cpp ? paymentOrder.Key.LocalInstrument : null)),
+                               GetXElement("CtgyPurp", GetXElement("Cd", isSalary ? "SALA" : null)));
         }
 
         private static XElement Generate(this IAccount debtorAccount, IUserConfig config, AdviceModes adviceMode)
