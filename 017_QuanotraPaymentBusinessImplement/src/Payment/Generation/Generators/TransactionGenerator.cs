@@ -138,7 +138,7 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Generation.Generators
                                                                         GetXElement("CdOrPrtry",
                                                                                     GetXElement("Cd", remittanceInfo.CreditorReference != null ? "SCOR" : null))),
                                                             GetXElement("Ref", remittanceInfo.CreditorReference),
-                                                            GetXElement("Ref", remittanceInfo.ReferenceNumber))));
+                                                            GetXElement("Ref", remittanceInfo.CreditorReference == null ? remittanceInfo.ReferenceNumber : null))));
             }
 
             return null;
