@@ -41,7 +41,7 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Validation
                     return new ValidationReport
                     (
                         chargeBearer.CheckDoesExist(config, name),
-                        chargeBearer.ToString().CheckEqual(config, name, ChargeBearers.Slev)
+                        chargeBearer.CheckEqual(config, name, ChargeBearers.Slev)
                     );
                 // All other payment types must not carry a charge bearer.
                 default:
