@@ -51,8 +51,9 @@ namespace Quanotra.Payment.Business.Implementation.StatusReport
 
         private static void ParseObjectProperties(object obj, string name, List<string> fields)
         {
-            // Strings and decimals are leaves; every other object is walked through its properties
-            // recursively, so a cycle in the object graph would not terminate.
+            // Strings and decimals are leaves; collections are walked through their elements and
+            // every other object through its properties recursively, so a cycle in the object
+            // graph would not terminate.
             if (obj is string || obj is decimal) {
                 fields.Add(string.Format(CultureInfo.InvariantCulture, "{0}: {1}", name, obj));
             } else if (obj is DateTime)
@@ -60,6 +61,16 @@ namespace Quanotra.Payment.Business.Implementation.StatusReport
                 // Unset DateTime properties are skipped so they do not show up as default dates.
                 if((DateTime)obj != default(DateTime)) {
                     fields.Add(string.Format(CultureInfo.InvariantCulture, "{0}: {1}", name, obj));
+                }
+            }
+            else if (obj is System.Collections.IEnumerable)
+            {
+                foreach (var item in (System.Collections.IEnumerable)obj)
+                {
+                    if (item != null)
+                    {
+                        ParseObjectProperties(item, name, fields);
+                    }
                 }
             }
             else
