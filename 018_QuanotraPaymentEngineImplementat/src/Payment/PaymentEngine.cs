@@ -73,10 +73,9 @@ namespace Quanotra.Payment.Engine.Implementation.Payment
         {
             try
             {
-                // GetOrderInfo returns null for a missing order, so this line throws
-                // NullReferenceException before the existence check below is reached. A null
-                // stored state also counts as not Untransmitted.
-                if (GetOrderInfo(config, orderId).TransmissionState != TransmissionStates.Untransmitted)
+                // GetOrderInfo returns null for a missing order, which is then reported by the
+                // existence check below. A null stored state counts as Untransmitted.
+                if ((GetOrderInfo(config, orderId)?.TransmissionState ?? TransmissionStates.Untransmitted) != TransmissionStates.Untransmitted)
                     throw new EngineOperationException($"Order with id {orderId} is committed", EngineOperationException.Errors.OrderCommitted);
 
                 if (!OrderExists(config, orderId))
