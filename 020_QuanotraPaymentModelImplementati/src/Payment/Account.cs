@@ -5,9 +5,9 @@ namespace Quanotra.Payment.Model.Implementation.Payment {
         /// <summary>
         /// An account can be identified by IBAN, code line or number; any of them may be null.
         /// </summary>
-        public Account(string iban = null, string codeline = null, string number = null) {
+        public Account(string iban = null, string codeLine = null, string number = null) {
             this.Iban = iban;
-            this.Codeline = codeline;
+            this.Codeline = codeLine;
             this.Number = number;
         }
 

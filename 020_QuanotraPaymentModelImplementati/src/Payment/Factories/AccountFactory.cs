@@ -15,7 +15,7 @@ namespace Quanotra.Payment.Model.Implementation.Payment.Factories
 
         public IAccount CreateFromCodeline(string codeline)
         {
-            return new Account(codeline: codeline);
+            return new Account(codeLine: codeline);
         }
 
         public IAccount CreateFromNumber(string number)
