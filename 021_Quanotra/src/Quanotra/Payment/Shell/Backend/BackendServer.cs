@@ -33,8 +33,8 @@ namespace Quanotra.Payment.Shell.Backend
 
 		public async Task Start()
 		{
-			await Service.GetResponses().ForEachAsync(issuerResponses =>
-				issuerResponses.ForEachAsync(response => ResponseSender.Send(response)));
+			await Service.GetResponses().SelectMany(issuerResponses =>
+				issuerResponses.Do(response => ResponseSender.Send(response))).LastOrDefaultAsync();
 
 			ProgramLifetimeManager.Instance.Exit();
 		}
