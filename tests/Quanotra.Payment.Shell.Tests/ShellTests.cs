@@ -217,6 +217,14 @@ namespace Quanotra.Payment.Shell.Tests
 			var badLanguage = this.Server.Command("GetOrders", "refused");
 			badLanguage["UserConfig"]["Language"] = "Klingon";
 			Assert.Equal(HttpStatusCode.Forbidden, this.Server.Put("exec", badLanguage.ToString()));
+
+			// A client that goes away before its request line ends leaves the server serving others.
+			var route = new Uri(this.Server.Route);
+			using (var client = new System.Net.Sockets.TcpClient(route.Host, route.Port))
+			{
+				client.GetStream().Write(Encoding.ASCII.GetBytes("GET /"), 0, 5);
+			}
+			Assert.StartsWith("Gardemex Payment - Status: running", this.Server.Get("echo"));
 		}
 
 		[Fact]

@@ -201,7 +201,7 @@ namespace Quanotra.Payment.Shell.Communication.Server
 				next_char = inputStream.ReadByte();
 				if (next_char == '\n') { break; }
 				if (next_char == '\r') { continue; }
-				if (next_char == -1) { Thread.Sleep(1); continue; };
+				if (next_char == -1) { throw new IOException("Client disconnected during read"); };
 				data += Convert.ToChar(next_char);
 			}
 			return data;
