@@ -247,7 +247,12 @@ namespace Quanotra.Payment.Shell
 			}
 
 			// The content must be the decimal process id written by CreateLockFile.
-			var pid = int.Parse(file.ReadBytes(null, lockFilePath).ToUTF8String(), CultureInfo.InvariantCulture);
+			int pid;
+			if (!int.TryParse(file.ReadBytes(null, lockFilePath).ToUTF8String(), NumberStyles.Integer, CultureInfo.InvariantCulture, out pid))
+			{
+				fileSystem.DeleteFile(null, lockFilePath);
+				return;
+			}
 
 			try
 			{
