@@ -61,7 +61,7 @@ namespace Quanotra.Payment.Engine.Implementation.StatusReport
 
         private bool OrderExists(IUserConfig config, Boolean fromArchive, Guid orderId)
         {
-            return this.Store.FileDoesExist(config, this.GetOrderPath(config, fromArchive, orderId));
+            return this.Store.FolderDoesExist(config, this.GetOrderPath(config, fromArchive, orderId));
         }
 
         /// <summary>

@@ -88,8 +88,7 @@ namespace Quanotra.Tools.ImmutableStorage.Storage
         public bool FileExists(string filePath)
         {
             this.CheckValid();
-            // The mode argument is not used, so FileExists and FolderExists give the same answer
-            // for a path.
+            // Only a path whose entry has the non-executable file mode counts as a file.
             return this.ElementExists(filePath, Mode.NonExecutableFile);
         }
         #endregion
@@ -343,7 +342,12 @@ namespace Quanotra.Tools.ImmutableStorage.Storage
             try
             {
 
-                return this.Stager.GetTreeManager().EntryExists(path);
+                if (!this.Stager.GetTreeManager().EntryExists(path))
+                {
+                    return false;
+                }
+                var entry = this.Stager.GetTreeDefinition()[path];
+                return entry != null && entry.Mode == elementMode;
             }
             catch (System.Exception ex)
             {
