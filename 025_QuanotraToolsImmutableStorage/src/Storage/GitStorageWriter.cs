@@ -52,8 +52,9 @@ namespace Quanotra.Tools.ImmutableStorage.Storage
 
             // Add the entry to the tree
             manager.AddFolder(path);
-            // The manager records the folder itself, while the definition only gains the
-            // placeholder file.
+            manager.AddFile(entryPath, blob.Id);
+            // The manager records the folder and its placeholder file, while the definition only
+            // gains the placeholder file.
             return td.Add(entryPath, blob, Mode.NonExecutableFile);
         }
 
