@@ -161,20 +161,34 @@ namespace Quanotra.Tools.ImmutableStorage.Storage.GitTree
                 // under the same name does not hit a duplicate key.
                 RemoveEntry(oldPath);
 
-                GitTreeEntry newParent = AddAndGetFolder(newPath.SplitIntoFolders().Parent(), Tree);
-                // Rename gives the moved entry its new name; the key and the entry name must stay
-                // equal.
-                string entryName = newPath.SplitIntoFolders().Element();
+                try
+                {
+                    GitTreeEntry newParent = AddAndGetFolder(newPath.SplitIntoFolders().Parent(), Tree);
+                    // Rename gives the moved entry its new name; the key and the entry name must stay
+                    // equal.
+                    string entryName = newPath.SplitIntoFolders().Element();
 
-                // AddAndGetFolder returns an existing leaf unchanged when a path segment names a
-                // file, so the parent can be a file here.
-                if (newParent is GitTreeBranch)
-                {
-                    (newParent as GitTreeBranch).Entries.Add(entryName, entry.Rename(entryName));
+                    // AddAndGetFolder returns an existing leaf unchanged when a path segment names a
+                    // file, so the parent can be a file here.
+                    if (newParent is GitTreeBranch)
+                    {
+                        (newParent as GitTreeBranch).Entries.Add(entryName, entry.Rename(entryName));
+                    }
+                    else
+                    {
+                        throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, "Path {0} does not have a parent directory", newPath));
+                    }
                 }
-                else
+                catch (Exception)
                 {
-                    throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, "Path {0} does not have a parent directory", newPath));
+                    // Put the entry back at its original place when it could not be inserted.
+                    if (entry != null)
+                    {
+                        List<string> oldFolders = oldPath.SplitIntoFolders();
+                        (GetEntry(oldFolders.Parent()) as GitTreeBranch).Entries[oldFolders.Element()] = entry.Rename(oldFolders.Element());
+                    }
+
+                    throw;
                 }
             }
             catch (Exception ex)
