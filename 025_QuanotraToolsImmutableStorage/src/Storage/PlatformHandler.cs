@@ -96,8 +96,8 @@ namespace Quanotra.Tools.ImmutableStorage.Storage
             var currentPath = Path.GetDirectoryName(new Uri(codeBase).LocalPath);
             var nativeLibPath = Path.Combine(Path.Combine(currentPath, "NativeBinaries"), nativeLibSubFolder);
 
-            // Prepends the native folder to the machine-level value, so it is searched first. Each
-            // call prepends again, so repeated calls grow the variable. If the machine value is
+            // Prepends the native folder to the process-level value, so it is searched first. Each
+            // call prepends again, so repeated calls grow the variable. If the process value is
             // empty, the result ends with a trailing colon.
             Environment.SetEnvironmentVariable(
                 envVariableName,
@@ -105,13 +105,13 @@ namespace Quanotra.Tools.ImmutableStorage.Storage
                     CultureInfo.InvariantCulture,
                     "{0}:{1}",
                     nativeLibPath,
-                    Environment.GetEnvironmentVariable(envVariableName, EnvironmentVariableTarget.Machine)),
-                    EnvironmentVariableTarget.Machine);
+                    Environment.GetEnvironmentVariable(envVariableName, EnvironmentVariableTarget.Process)),
+                    EnvironmentVariableTarget.Process);
 
             Console.WriteLine(string.Format(
                     CultureInfo.InvariantCulture,
                     "Immutable storage. Env variable is {0}", 
-                    Environment.GetEnvironmentVariable(envVariableName, EnvironmentVariableTarget.Machine)));
+                    Environment.GetEnvironmentVariable(envVariableName, EnvironmentVariableTarget.Process)));
         }
     }
 }
