@@ -51,16 +51,24 @@ namespace Quanotra.Pain.Converter.DtaToPain
             {
                 // Reading the amount can itself fail if the amount field is what broke the build;
                 // in that case the original exception is rethrown instead.
+                bool amountRead = false;
+                object amount = null;
                 try
                 {
-                    var amount = this.GetAmount().Value.Value;
-                    var exception = new Exception(string.Format("Error in payment  amount {0}", amount), e);
-                    throw exception;
+                    amount = this.GetAmount().Value.Value;
+                    amountRead = true;
                 }
                 catch (Exception)
                 {
-                    throw e;
                 }
+
+                if (!amountRead)
+                {
+                    throw;
+                }
+
+                var exception = new Exception(string.Format("Error in payment  amount {0}", amount), e);
+                throw exception;
             }
         }
 
