@@ -17,13 +17,13 @@ namespace Quanotra.Payment.Base.Extensions
         /// </summary>
         public static IEnumerable<IFile> Unarchive(this IFile file)
         {
-            IUnarchiverFactory unzipper = InterfaceProvider.Provide<IUnarchiverFactory>();
+            IUnarchiverFactory unarchiverFactory = InterfaceProvider.Provide<IUnarchiverFactory>();
 
             try
             {
-                if (unzipper.IsArchive(file))
+                if (unarchiverFactory.IsArchive(file))
                 {
-                    IUnarchiver unarchiver = unzipper.Create(file);
+                    IUnarchiver unarchiver = unarchiverFactory.Create(file);
 
                     // ToList runs extraction now, so errors from lazy readers land in the catch
                     // below.

@@ -84,10 +84,10 @@ namespace Quanotra.Payment.Base.Implementation.Config
         {
             // The issuer must be one or more ASCII letters, digits, hyphens or underscores, e.g.
             // "shop_01" passes and "shop 01" fails.
-            var rg = new Regex(@"^[a-zA-Z0-9\-_]+$");
+            var issuerPattern = new Regex(@"^[a-zA-Z0-9\-_]+$");
             // A null issuer makes Regex.Match throw ArgumentNullException instead of
             // AppConfigException.
-            if (!rg.Match(this.Issuer).Success)
+            if (!issuerPattern.Match(this.Issuer).Success)
             {
                 throw new AppConfigException(
                     String.Format(CultureInfo.InvariantCulture, "The issuer has an invalid name: {0}", this.Issuer),

@@ -39,8 +39,7 @@ namespace Quanotra.Payment.Base.Implementation.Config
             {
                 // Json.NET calls the constructor, so the language and issuer checks apply to JSON
                 // input as well.
-                var result = JsonConvert.DeserializeObject<UserConfig>(config, DeserializationSettings);
-                return result;
+                return JsonConvert.DeserializeObject<UserConfig>(config, DeserializationSettings);
             }
             catch (Exception e)
             {
@@ -53,8 +52,7 @@ namespace Quanotra.Payment.Base.Implementation.Config
         {
             try
             {
-                var result = JsonConvert.SerializeObject(config);
-                return result;
+                return JsonConvert.SerializeObject(config);
             }
             catch (Exception e)
             {

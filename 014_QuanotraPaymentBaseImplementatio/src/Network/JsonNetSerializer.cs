@@ -61,8 +61,7 @@ namespace Quanotra.Payment.Base.Implementation.Network
 
                     // Reads the text while the writer is still open; Json.NET writes straight to
                     // the StringWriter, so the text is already complete.
-                    var result = stringWriter.ToString();
-                    return result;
+                    return stringWriter.ToString();
                 }
             }
         }

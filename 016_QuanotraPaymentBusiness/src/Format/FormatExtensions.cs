@@ -64,20 +64,17 @@ namespace Quanotra.Payment.Business.Format
         private static Regex ConstructFilePatternRegex(string extensions)
         {
             // Optional ".old" suffix, so renamed copies of a file are still recognised.
-            var extensionNumberPlaceholder = @"(\.(old|OLD))?";
-            var fileNamePattern = new Regex
+            var oldSuffixPattern = @"(\.(old|OLD))?";
+            return new Regex
             (
                 string.Format
                 (
                     CultureInfo.InvariantCulture,
                     @"^.+\.({0}){1}$",
                     extensions,
-                    extensionNumberPlaceholder
+                    oldSuffixPattern
                 )
             );
-
-            return
-                fileNamePattern;
         }
     }
 }

@@ -289,8 +289,7 @@ namespace Quanotra.Payment.Business.Implementation.Dta
                 case "830":
                     // The letter in column 2 of line 03 picks the bank form: A means a BIC and D
                     // means a name and address. Any other letter returns null.
-                    transactionType = lines.Line(3).Field(2, 1);
-                    switch (transactionType)
+                    switch (lines.Line(3).Field(2, 1))
                     {
                         case "A":
                             return factory.CreateFromBic(lines.Line(3).Field(27, 24));
@@ -302,8 +301,7 @@ namespace Quanotra.Payment.Business.Implementation.Dta
                 case "832":
                     return null;
                 case "836":
-                    transactionType = lines.Line(3).Field(2, 1);
-                    switch (transactionType)
+                    switch (lines.Line(3).Field(2, 1))
                     {
                         case "A":
                             return factory.CreateFromBic(lines.Line(3).Field(3, 35));

@@ -50,18 +50,14 @@ namespace Quanotra.Payment.Business.Implementation.Dta
                 lines = windows1252Content.SplitIntoChunks(128).ToList();
             }
 
-            var payments = ExtractPayments(lines);
-
             // ToList forces the lazy grouping and extraction to run inside the try in Parse, so
             // parsing errors are wrapped there.
-            return payments.ToList();
+            return ExtractPayments(lines).ToList();
         }
 
         private IEnumerable<IAtomicPayment> ExtractPayments(IEnumerable<string> lines)
         {
-            var groupedLines = lines.GroupAtomicPayments();
-
-            return groupedLines.Select(group => ExtractPayment(group));
+            return lines.GroupAtomicPayments().Select(group => ExtractPayment(group));
         }
 
         private IAtomicPayment ExtractPayment(IEnumerable<string> group)

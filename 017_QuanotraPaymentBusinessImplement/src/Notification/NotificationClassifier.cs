@@ -31,8 +31,8 @@ namespace Quanotra.Payment.Business.Implementation.Notification
 
         public IFileClassification Classify(IUserConfig config, IEnumerable<IFile> files, IEnumerable<IPaymentFileDefinition> definitions)
         {
-            var ok            = new List<BusinessFile>();
-            var nok           = new List<string>();
+            var supportedFiles   = new List<BusinessFile>();
+            var unsupportedFiles = new List<string>();
             
             // Archives are expanded first, so each entry inside an archive is classified
             // separately.
@@ -45,32 +45,32 @@ namespace Quanotra.Payment.Business.Implementation.Notification
                     // changing the order can change the result.
                     if (Utils.XmlExtensions.CanDeserializeXmlFile<Resources.Camt054.V4.Document>(XmlSerializers.Instance.Camt054v4, file))
                     {
-                        ok.Add(new BusinessFile(file, FileFormats.Camt054, "4"));
+                        supportedFiles.Add(new BusinessFile(file, FileFormats.Camt054, "4"));
                     }
                     else if (Utils.XmlExtensions.CanDeserializeXmlFile<Resources.Camt054.V2.Document>(XmlSerializers.Instance.Camt054v2, file))
                     {
-                        ok.Add(new BusinessFile(file, FileFormats.Camt054, "2"));
+                        supportedFiles.Add(new BusinessFile(file, FileFormats.Camt054, "2"));
                     }
                     else if (Utils.XmlExtensions.CanDeserializeXmlFile<Resources.Camt053.V4.Document>(XmlSerializers.Instance.Camt053v4, file))
                     {
-                        ok.Add(new BusinessFile(file, FileFormats.Camt053, "4"));
+                        supportedFiles.Add(new BusinessFile(file, FileFormats.Camt053, "4"));
                     }
                     else
                     {
-                        nok.Add(file.FileName);
+                        unsupportedFiles.Add(file.FileName);
                         InterfaceProvider.Provide<ILogger>()
                                          .WriteLine(config, $"Business::Notification - File {file.FileName} does not have a valid camt054 format or extension and is ignored");
                     }
                 }
                 else
                 {
-                    nok.Add(file.FileName);
+                    unsupportedFiles.Add(file.FileName);
                     InterfaceProvider.Provide<ILogger>()
                                      .WriteLine(config, $"Business::Notification - File {file.FileName} does not have a valid camt054 format or extension and is ignored");
                 }
             }
 
-            return new FileClassification(ok, nok, definitions);
+            return new FileClassification(supportedFiles, unsupportedFiles, definitions);
         }
     }
 }

@@ -185,7 +185,7 @@ namespace Quanotra.Payment.Business.Implementation.Notification
                             // lacking MsgId depends on how ExtractGuid handles null.
                             var messageId = transaction.Refs.MsgId.ExtractGuid();
 
-                            var usersIds = definitions
+                            var paymentIds = definitions
                                 .ExtractPaymentsIds(
                                     transaction.Refs?.MsgId,
                                     transaction.Refs?.PmtInfId,
@@ -199,7 +199,7 @@ namespace Quanotra.Payment.Business.Implementation.Notification
                                 continue;
                             }
 
-                            foreach (var id in usersIds)
+                            foreach (var id in paymentIds)
                             {
                                 yield return new Tuple<Guid, string>(messageId, id);
                             }

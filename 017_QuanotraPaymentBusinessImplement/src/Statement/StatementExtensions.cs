@@ -169,13 +169,13 @@ namespace Quanotra.Payment.Business.Implementation.Statement
 		{
 			var addressFactory = InterfaceProvider.Provide<IAddressFactory>();
 
-			var name = postalAddressInfo?.StrtNm;
+			var streetName = postalAddressInfo?.StrtNm;
 			var buildingNumber = postalAddressInfo?.BldgNb;
 			var postalCode = postalAddressInfo?.PstCd;
-			var location = postalAddressInfo?.TwnNm;
+			var townName = postalAddressInfo?.TwnNm;
 			var country = postalAddressInfo?.Ctry;
 
-			return addressFactory.Create(name, buildingNumber, postalCode, location, country);
+			return addressFactory.Create(streetName, buildingNumber, postalCode, townName, country);
 		}
 
 		public static IFinancialInstitution ExtractFinancialInstitution(
@@ -191,13 +191,13 @@ namespace Quanotra.Payment.Business.Implementation.Statement
 				var name = financialInstitutionInfo.FinInstnId?.Nm ?? financialInstitutionInfo.BrnchId?.Nm;
 				var address = financialInstitutionInfo.FinInstnId?.PstlAdr == null ? null : ExtractAddress(financialInstitutionInfo.FinInstnId.PstlAdr, config);
 
-				var clearingSystem = financialInstitutionInfo.FinInstnId?.ClrSysMmbId?.MmbId;
+				var clearingMemberId = financialInstitutionInfo.FinInstnId?.ClrSysMmbId?.MmbId;
 				var clearingSystemIdentification = financialInstitutionInfo.FinInstnId?.ClrSysMmbId?.ClrSysId?.Item;
 
 				// The other identification of the institution is passed on as its postal code.
 				var postalCode = financialInstitutionInfo.FinInstnId?.Othr?.Id;
 
-				var bank = financialInstitutionFactory.CreateFromAll(name, address, clearingSystemIdentification, clearingSystem);
+				var bank = financialInstitutionFactory.CreateFromAll(name, address, clearingSystemIdentification, clearingMemberId);
 				return bank.WithPostalCode(postalCode).WithBic(bic);
 			}
 

@@ -44,18 +44,18 @@ namespace Quanotra.Payment.Business.Implementation.StatusReport
         private static StatusReportTypes GetFinalType(IGrouping<string, IStatusReport> statusReports)
         {
             var finalType = StatusReportTypes.Accepted;
-            var isStatusReportApproved = statusReports.Any((n) => n.Type == StatusReportTypes.Changed);
+            var isStatusReportChanged = statusReports.Any((n) => n.Type == StatusReportTypes.Changed);
             var isStatusReportRejected = statusReports.Any((n) => n.Type == StatusReportTypes.Rejected);
 
             // A payment cannot be both changed and rejected; this throws, and Parse wraps it in a
             // ParsingException that aborts the whole run.
-            if (isStatusReportApproved && isStatusReportRejected)
+            if (isStatusReportChanged && isStatusReportRejected)
             {
                 throw new System.ArgumentException(
                     "StatusReport messages of the same payment cannot be both accepted with change and rejected");
             }
 
-            if (isStatusReportApproved)
+            if (isStatusReportChanged)
             {
                 finalType = StatusReportTypes.Changed;
             }

@@ -21,8 +21,7 @@ namespace Quanotra.Payment.Business.Implementation.StatusReport
         {
             // Reports sharing a payment id are grouped, which is also how the Accepted, changed
             // and rejected entries for one transaction meet in the merger.
-            return statusReports.GroupBy(statusReport => statusReport.PaymentIdentification)
-                .Select(notiticationLists => notiticationLists);
+            return statusReports.GroupBy(statusReport => statusReport.PaymentIdentification);
         }
 
         public static IEnumerable<IStatusReportMessage> MakeDistinctMessages(this IEnumerable<IStatusReportMessage> messages)
@@ -127,13 +126,13 @@ namespace Quanotra.Payment.Business.Implementation.StatusReport
             {
                 // Transactions of the order that have no entry in the report are taken as
                 // accepted.
-                var generateAcceptedStatusReports = transactions.GenerateAcceptedStatusReports(config, fileId, orderDef);
-                var generateOtherStatusReports = transactions
+                var acceptedStatusReports = transactions.GenerateAcceptedStatusReports(config, fileId, orderDef);
+                var otherStatusReports = transactions
                     .Select((transaction) => transaction.Parse(config, fileId));
 
                 // A reported transaction can yield null from Parse, so this sequence may contain
                 // null entries.
-                return generateAcceptedStatusReports.Concat(generateOtherStatusReports);
+                return acceptedStatusReports.Concat(otherStatusReports);
             }
             return ParsingExtensions.EmptyStatusReportsList;
         }
@@ -198,17 +197,17 @@ namespace Quanotra.Payment.Business.Implementation.StatusReport
             if (paymentOrders != null)
             {
                 return paymentOrders
-                    .SelectMany((po) =>
+                    .SelectMany((paymentOrder) =>
                     {
-                        var orgnlPmntInfoId = po.OrgnlPmtInfId.ExtractGuid();
-                        if (orgnlPmntInfoId != default(Guid))
+                        var orderGuid = paymentOrder.OrgnlPmtInfId.ExtractGuid();
+                        if (orderGuid != default(Guid))
                         {
-                            var paymentId = orgnlPmntInfoId.ToString("N");
+                            var orderId = orderGuid.ToString("N");
                             // Orders not present in the payment file definition are ignored
                             // silently.
-                            if (paymentFileDef.Orders.Keys.Contains(paymentId))
+                            if (paymentFileDef.Orders.Keys.Contains(orderId))
                             {
-                                return po.Parse(config, fileId, paymentFileDef.Orders[paymentId]);
+                                return paymentOrder.Parse(config, fileId, paymentFileDef.Orders[orderId]);
                             }
                         }
                         return ParsingExtensions.EmptyStatusReportsList;
@@ -222,10 +221,10 @@ namespace Quanotra.Payment.Business.Implementation.StatusReport
         {
             if (paymentOrder != null)
             {
-                var paymentId = paymentOrder.OrgnlPmtInfId.ExtractGuid();
+                var orderId = paymentOrder.OrgnlPmtInfId.ExtractGuid();
          
                 InterfaceProvider.Provide<Storage.Log.ILogger>()
-                    .WriteLine(config, string.Format(CultureInfo.InvariantCulture, "Business::StatusReport - Parsing of order with id {0}", paymentId));
+                    .WriteLine(config, string.Format(CultureInfo.InvariantCulture, "Business::StatusReport - Parsing of order with id {0}", orderId));
 
                 var statusReportMessages = paymentOrder.StsRsnInf.Parse(config);
 

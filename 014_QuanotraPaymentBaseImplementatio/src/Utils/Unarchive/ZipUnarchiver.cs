@@ -23,9 +23,9 @@ namespace Quanotra.Payment.Base.Implementation.Utils.Unarchive
         {
             using (var fsIn = new MemoryStream(archive.Content))
             {
-                var gzipIn = new ZipInputStream(fsIn);
+                var zipIn = new ZipInputStream(fsIn);
                 ZipEntry zipEntry;
-                while ((zipEntry = gzipIn.GetNextEntry()) != null)
+                while ((zipEntry = zipIn.GetNextEntry()) != null)
                 {
                     if (zipEntry.IsDirectory)
                     {
@@ -43,11 +43,11 @@ namespace Quanotra.Payment.Base.Implementation.Utils.Unarchive
                     var mFile = new MemoryStream();
                     // Reading from ZipInputStream after GetNextEntry yields only the current
                     // entry's decompressed bytes.
-                    gzipIn.CopyTo(mFile);
+                    zipIn.CopyTo(mFile);
                     yield return new File(zipEntry.Name, mFile.ToArray());
                 }
 
-                gzipIn.Close();
+                zipIn.Close();
             }
         }
     }

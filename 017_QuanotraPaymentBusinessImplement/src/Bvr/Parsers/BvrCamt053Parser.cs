@@ -45,17 +45,17 @@ namespace Quanotra.Payment.Business.Implementation.Bvr.Parsers
             return document?
                 .BkToCstmrStmt?
                 .Stmt?
-                .SelectMany(ntfc => this.ParseNotification(config, ntfc));
+                .SelectMany(statement => this.ParseNotification(config, statement));
         }
 
-        private IEnumerable<IBvrNotification> ParseNotification(IUserConfig config, AccountStatement4 notification)
+        private IEnumerable<IBvrNotification> ParseNotification(IUserConfig config, AccountStatement4 statement)
         {
-            if (notification?.Ntry == null)
+            if (statement?.Ntry == null)
             {
                 return new List<IBvrNotification>();
             }
 
-            return notification?
+            return statement?
                 .Ntry?
                 .SelectMany(entry => this.ParseEntry(config, entry));
         }
@@ -72,12 +72,12 @@ namespace Quanotra.Payment.Business.Implementation.Bvr.Parsers
             DateTime? processingDate = entry?.BookgDt?.Item;
             DateTime? comptabilisationDate = entry?.ValDt?.Item;
 
-            var finanHells = InterfaceProvider.Provide<IFinanceUtilsFactory>();
+            var financeUtilsFactory = InterfaceProvider.Provide<IFinanceUtilsFactory>();
 
-            var postalAccHelpers = finanHells.CreatePostalAccountUtils();
+            var postalAccountUtils = financeUtilsFactory.CreatePostalAccountUtils();
             // The client number is derived from the entry reference and passed to every
             // transaction of the entry.
-            string clientBvrNumber = postalAccHelpers.Generate(entry?.NtryRef);
+            string clientBvrNumber = postalAccountUtils.Generate(entry?.NtryRef);
 
             bool? reversalIndicator = entry?.RvslInd;
 
@@ -141,11 +141,10 @@ namespace Quanotra.Payment.Business.Implementation.Bvr.Parsers
                 InterfaceProvider.Provide<ILogger>().WriteLine(config, string.Format(CultureInfo.InvariantCulture, "Business::Bvr - Creating bvr notification for transaction with id {0}", id));
 
                 // Il y a un faux crédit si on a un débit avec un numéro valide
-                string payment = details?.BkTxCd?.Domn?.Fmly?.SubFmlyCd;
+                string bankTransactionCode = details?.BkTxCd?.Domn?.Fmly?.SubFmlyCd;
                 // Only an explicit CRDT counts as a credit; a debit or a missing indicator does
                 // not.
-                int creditIndicator = details?.CdtDbtInd == CreditDebitCode.CRDT ? 1 : 0;
-                bool isCredit = creditIndicator != 0;
+                bool isCredit = details?.CdtDbtInd == CreditDebitCode.CRDT;
 
                 string bvrReferenceNumber = details?
                     .RmtInf?
@@ -155,7 +154,7 @@ namespace Quanotra.Payment.Business.Implementation.Bvr.Parsers
                 string amountCurrency = details?.Amt?.Ccy;
                 decimal? amount = details?.Amt?.Value;
 
-                DateTime? credit = details?.RltdDts?.AccptncDtTm;
+                DateTime? submissionDate = details?.RltdDts?.AccptncDtTm;
 
                 // A rejection code from structured remittance info wins over one from unstructured
                 // text.
@@ -180,7 +179,7 @@ namespace Quanotra.Payment.Business.Implementation.Bvr.Parsers
                         .Create(
                             id,
                             transactionCode,
-                            payment,
+                            bankTransactionCode,
                             isCredit,
                             reversalIndicator,
                             clientBvrNumber,
@@ -189,7 +188,7 @@ namespace Quanotra.Payment.Business.Implementation.Bvr.Parsers
                             amount ?? 0.00M,
                             debtor,
                             creditor,
-                            credit,
+                            submissionDate,
                             processingDate,
                             comptabilisationDate,
                             rejectionCode,

@@ -169,7 +169,7 @@ namespace Quanotra.Payment.Business.Implementation.Bvr.Parsers
                 var transactionFamilyCode = details?.BkTxCd?.Domn?.Fmly?.SubFmlyCd;
                 // Anything other than an explicit CRDT, including a missing indicator, counts as a
                 // debit.
-                var credit = (details?.CdtDbtInd == CreditDebitCode.CRDT);
+                var isCredit = (details?.CdtDbtInd == CreditDebitCode.CRDT);
                 var bvrReferenceNumber = details
                     ?
                     .RmtInf
@@ -203,7 +203,7 @@ namespace Quanotra.Payment.Business.Implementation.Bvr.Parsers
 
                 // Debits are dropped unless both the slip number and the reference are present.
                 // Credits always go through.
-                if (!credit && (clientBvrNumber == null || bvrReferenceNumber == null))
+                if (!isCredit && (clientBvrNumber == null || bvrReferenceNumber == null))
                 {
                     return null;
                 }
@@ -213,7 +213,7 @@ namespace Quanotra.Payment.Business.Implementation.Bvr.Parsers
                             identification,
                             transactionCode,
                             transactionFamilyCode,
-                            credit,
+                            isCredit,
                             reversalIndicator,
                             clientBvrNumber,
                             bvrReferenceNumber,

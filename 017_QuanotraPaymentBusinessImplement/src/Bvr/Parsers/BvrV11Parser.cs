@@ -203,8 +203,6 @@ namespace Quanotra.Payment.Business.Implementation.Bvr.Parsers
 
         private IBvrNotification ParseLine(IUserConfig config, string fileId, int lineNo, string line)
         {
-            var encoder = InterfaceProvider.Provide<IHashEncoder>();
-
             // We use the file hash and the line number as the ID of the thing.
             string lineId = fileId + '-' + lineNo.ToString();
 

@@ -29,12 +29,12 @@ namespace Quanotra.Payment.Business.Implementation.Notification.Parsers
     {
       // Documents or statements that are null or lack a statement list add nothing instead of
       // throwing.
-      return document?.BkToCstmrStmt?.Stmt == null ? new List<Tuple<Guid, string>>() : document.BkToCstmrStmt?.Stmt?.SelectMany(ntfc => this.ParseNotification(config, ntfc, definitions));
+      return document?.BkToCstmrStmt?.Stmt == null ? new List<Tuple<Guid, string>>() : document.BkToCstmrStmt?.Stmt?.SelectMany(statement => this.ParseNotification(config, statement, definitions));
     }
 
-    private IEnumerable<Tuple<Guid, string>> ParseNotification(IUserConfig config, AccountStatement4 notification, IEnumerable<IPaymentFileDefinition> definitions)
+    private IEnumerable<Tuple<Guid, string>> ParseNotification(IUserConfig config, AccountStatement4 statement, IEnumerable<IPaymentFileDefinition> definitions)
     {
-      return notification?.Ntry == null ? new List<Tuple<Guid, string>>() : notification.Ntry?.SelectMany(entry => this.ParseEntry(config, entry, definitions));
+      return statement?.Ntry == null ? new List<Tuple<Guid, string>>() : statement.Ntry?.SelectMany(entry => this.ParseEntry(config, entry, definitions));
     }
 
     private IEnumerable<Tuple<Guid, string>> ParseEntry(IUserConfig config, ReportEntry4 entry, IEnumerable<IPaymentFileDefinition> definitions)
@@ -50,19 +50,19 @@ namespace Quanotra.Payment.Business.Implementation.Notification.Parsers
         yield break;
       }
 
-      foreach (var entry in entryDetails.TxDtls)
+      foreach (var transaction in entryDetails.TxDtls)
       {
         // Transactions without references are skipped before logging, so they leave no log line.
-        if (entry.Refs == null)
+        if (transaction.Refs == null)
         {
           continue;
         }
 
-        InterfaceProvider.Provide<ILogger>().WriteLine(config, string.Format(CultureInfo.InvariantCulture, "Business::Bvr - Creating notification for transaction with id {0}", entry.Refs.EndToEndId));
-        Guid? id = entry.Refs?.MsgId.ExtractGuid();
+        InterfaceProvider.Provide<ILogger>().WriteLine(config, string.Format(CultureInfo.InvariantCulture, "Business::Bvr - Creating notification for transaction with id {0}", transaction.Refs.EndToEndId));
+        Guid? id = transaction.Refs?.MsgId.ExtractGuid();
         // Payment ids are resolved even when no order id is found; they are only returned when the
         // id is valid.
-        IEnumerable<string> paymentsIds = NotificationExtensions.ExtractPaymentsIds(definitions, entry.Refs?.MsgId, entry.Refs?.PmtInfId, entry.Refs?.EndToEndId);
+        IEnumerable<string> paymentsIds = NotificationExtensions.ExtractPaymentsIds(definitions, transaction.Refs?.MsgId, transaction.Refs?.PmtInfId, transaction.Refs?.EndToEndId);
 
         // Null or empty ids are dropped, so one transaction yields zero pairs or one pair per
         // payment id.

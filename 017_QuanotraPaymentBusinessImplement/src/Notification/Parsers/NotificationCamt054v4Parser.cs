@@ -50,20 +50,20 @@ namespace Quanotra.Payment.Business.Implementation.Notification.Parsers
         yield break;
       }
 
-      foreach (var entry in entryDetails.TxDtls)
+      foreach (var transaction in entryDetails.TxDtls)
       {
         // Without references there is no id to match, so the transaction is skipped and not
         // logged.
-        if (entry.Refs == null)
+        if (transaction.Refs == null)
         {
           continue;
         }
 
-        InterfaceProvider.Provide<ILogger>().WriteLine(config, string.Format(CultureInfo.InvariantCulture, "Business::Bvr - Creating notification for transaction with id {0}", entry.Refs.EndToEndId));
-        Guid? id = entry.Refs?.MsgId.ExtractGuid();
+        InterfaceProvider.Provide<ILogger>().WriteLine(config, string.Format(CultureInfo.InvariantCulture, "Business::Bvr - Creating notification for transaction with id {0}", transaction.Refs.EndToEndId));
+        Guid? id = transaction.Refs?.MsgId.ExtractGuid();
         // Definitions, message id, payment info id and end-to-end id together select the payment
         // ids of this transaction.
-        IEnumerable<string> paymentsIds = NotificationExtensions.ExtractPaymentsIds(definitions, entry.Refs?.MsgId, entry.Refs?.PmtInfId, entry.Refs?.EndToEndId);
+        IEnumerable<string> paymentsIds = NotificationExtensions.ExtractPaymentsIds(definitions, transaction.Refs?.MsgId, transaction.Refs?.PmtInfId, transaction.Refs?.EndToEndId);
 
         // An id missing or equal to Guid.Empty drops the transaction, even if payment ids were
         // found.

@@ -38,8 +38,7 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Generation
         {
             // Two payments share an order only when all six key parts are equal under
             // PaymentOrderKey's equality; any difference starts a new order.
-            return payments.GroupBy(p => new PaymentOrderKey(p.Debtor, p.RequestedExecutionDate, p.Currency, p.PaymentMethod, p.LocalInstrument, p.ServiceLevel))
-                           .Select(g => g);
+            return payments.GroupBy(p => new PaymentOrderKey(p.Debtor, p.RequestedExecutionDate, p.Currency, p.PaymentMethod, p.LocalInstrument, p.ServiceLevel));
         }
     }
 }

@@ -22,9 +22,9 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Validation
                 });
             }
 
-            // Passing a null error source yields a report with no errors, so callers can always
-            // combine the result without null checks.
-            return new ValidationReport((string)null);       
+            // An empty report has no errors, so callers can always combine the result without
+            // null checks.
+            return new ValidationReport();       
         }
 
         public static ValidationReport ValidateSwiftFormat(this IAddress address, ValidationConfig config, ValidationReportFieldName name)

@@ -37,9 +37,7 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Generation.Generators
 
             // The file identification comes from the header result, so it is the file id GUID in
             // "N" form, without the MSG prefix.
-            var paymentFile = new PaymentFile(paymentFileContent.Item1.Identification, paymentFileContent.Item2, paymentFileContent.Item1);
-
-            return paymentFile;
+            return new PaymentFile(paymentFileContent.Item1.Identification, paymentFileContent.Item2, paymentFileContent.Item1);
         }
 
         private static Tuple<IPaymentFileDefinition, XDocument> GenerateXDocument(this IEnumerable<IGrouping<PaymentOrderKey, IAtomicPayment>> paymentOrders, IUserConfig config, Guid paymentFileId, IOrderGenerationOptions generationOptions)

@@ -98,10 +98,10 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Generation.Generators
             return null;
         }
 
-        private static string GenerateOrderIdentification(string fileIdentification)
+        private static string GenerateOrderIdentification(string orderIdentification)
         {
             // Example: the GUID string "ab12" gives "PMTab12".
-            return $"PMT{fileIdentification}";
+            return $"PMT{orderIdentification}";
         }
 
         private static string GenerateIdentification()

@@ -43,15 +43,13 @@ namespace Quanotra.Payment.Business.Implementation.Payment.Generation.Generators
             InterfaceProvider.Provide<ILogger>()
                              .WriteLine(config, $"Business::Generation - Starting generation of transaction with id {payment.Identification}");
 
-            var transaction = GetXElement("CdtTrfTxInf",
-                                            GetXElement("PmtId", GetXElement("InstrId", GenerateInstructionIdentification(payment.Identification)),
-                                                                 GetXElement("EndToEndId", payment.Identification)),
-                                            GetXElement("Amt", GetXElement("InstdAmt", new XAttribute("Ccy", payment.Currency), payment.Amount.Value.ToString(CultureInfo.InvariantCulture))),
-                                            GetXElement("ChrgBr", payment.ChargeBearer),
-                                            payment.Creditor.Generate(config),
-                                            payment.RemittanceInformation.Generate(config));
-
-            return transaction;
+            return GetXElement("CdtTrfTxInf",
+                                 GetXElement("PmtId", GetXElement("InstrId", GenerateInstructionIdentification(payment.Identification)),
+                                                      GetXElement("EndToEndId", payment.Identification)),
+                                 GetXElement("Amt", GetXElement("InstdAmt", new XAttribute("Ccy", payment.Currency), payment.Amount.Value.ToString(CultureInfo.InvariantCulture))),
+                                 GetXElement("ChrgBr", payment.ChargeBearer),
+                                 payment.Creditor.Generate(config),
+                                 payment.RemittanceInformation.Generate(config));
         }
 
         /// <summary>
