@@ -106,8 +106,7 @@ namespace Quanotra.Payment.Storage.Implementation.Log
 				this.RemoveDefaultListener (issuer);
 				this.RemoveTextListener (issuer);
 
-				string dummy;
-				this.Issuers.TryRemove (issuer, out dummy);
+				this.Issuers.TryRemove (issuer, out _);
 			}
 		}
 

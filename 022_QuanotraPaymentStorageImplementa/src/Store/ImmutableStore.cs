@@ -348,11 +348,10 @@ namespace Quanotra.Payment.Storage.Implementation.Store
 
 		public bool TryInsertVersion(IUserConfig config, string version)
 		{
-			var immutableStore = this.Storage;
-			if (!immutableStore.FileExists (".version"))
+			if (!this.Storage.FileExists (".version"))
 			{
-				immutableStore.Write (".version", version);
-				immutableStore.Commit (string.Format (CultureInfo.InvariantCulture, "Set store version to {0}", version));
+				this.Storage.Write (".version", version);
+				this.Storage.Commit (string.Format (CultureInfo.InvariantCulture, "Set store version to {0}", version));
 				
 				return true;
 			}
@@ -397,11 +396,10 @@ namespace Quanotra.Payment.Storage.Implementation.Store
 
 		public void UpdateVersion(IUserConfig config, string newVersion)
 		{
-			var immutableStore = this.Storage;
 			var oldVersion = this.GetVersion(config);
 
-			immutableStore.Write (".version", newVersion);
-			immutableStore.Commit (string.Format (CultureInfo.InvariantCulture, "Updating store version from {0} to {1}", oldVersion, newVersion));
+			this.Storage.Write (".version", newVersion);
+			this.Storage.Commit (string.Format (CultureInfo.InvariantCulture, "Updating store version from {0} to {1}", oldVersion, newVersion));
 		}
 
 		#endregion

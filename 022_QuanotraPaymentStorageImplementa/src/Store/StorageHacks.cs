@@ -73,17 +73,17 @@ namespace Quanotra.Payment.Storage.Implementation.Store
 
       foreach (var file in files)
       {
-        var temppath = Path.Combine (destDirName, file.Name);
+        var targetPath = Path.Combine (destDirName, file.Name);
         // Overwrite is false, so an existing target file makes the copy throw.
-        file.CopyTo (temppath, false);
+        file.CopyTo (targetPath, false);
       }
 
       if (copySubDirs)
       {
         foreach (var subdir in dirs)
         {
-          var temppath = Path.Combine (destDirName, subdir.Name);
-          DirectoryCopy (subdir.FullName, temppath, copySubDirs);
+          var targetPath = Path.Combine (destDirName, subdir.Name);
+          DirectoryCopy (subdir.FullName, targetPath, copySubDirs);
         }
       }
     }

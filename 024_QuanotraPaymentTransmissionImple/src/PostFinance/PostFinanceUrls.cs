@@ -4,7 +4,7 @@ namespace Quanotra.Payment.Transmission.Implementation.PostFinance
 
     /// <summary>
     /// Base address of the PostFinance e-finance software interface. The appSettings key
-    /// PostFinanceUrl in the program's .config replaces it, e.g. to reach a stand-in.
+    /// PostFinanceUrl in the program's .config replaces it, e.g. to reach a test server.
     /// </summary>
     internal static class PostFinanceUrls
     {

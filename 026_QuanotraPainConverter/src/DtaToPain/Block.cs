@@ -46,8 +46,8 @@ namespace Quanotra.Pain.Converter.DtaToPain
         private static IEnumerable<Block> ReadBlocksWorker(FileInfo file)
         {
             string path = file.FullName;
-            var defaultEncoding = Encoding.GetEncoding("Windows-1252");
-            using (var reader = new StreamReader(path, defaultEncoding))
+            var windows1252 = Encoding.GetEncoding("Windows-1252");
+            using (var reader = new StreamReader(path, windows1252))
             {
                 var line = reader.ReadLine();
                 while (line != null)

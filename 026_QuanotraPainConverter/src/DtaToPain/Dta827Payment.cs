@@ -105,20 +105,20 @@ namespace Quanotra.Pain.Converter.DtaToPain
         /// </summary>
         private PaymentType GetPaymentType()
         {
-            var bank = this.DtaHeaderPart.BeneficiaryBankClearingNumber != null;
-            var end = this.Dta827Part.EndBeneficiaryAccountNumber != null;
-            var empty = string.IsNullOrEmpty(this.Dta827Part.BeneficiaryAccountNumber);
-            if (bank)
+            var hasBankClearingNumber = this.DtaHeaderPart.BeneficiaryBankClearingNumber != null;
+            var hasEndBeneficiary = this.Dta827Part.EndBeneficiaryAccountNumber != null;
+            var beneficiaryAccountIsEmpty = string.IsNullOrEmpty(this.Dta827Part.BeneficiaryAccountNumber);
+            if (hasBankClearingNumber)
             {
                 return PaymentType.BankPayment;
             }
 
-            if (end)
+            if (hasEndBeneficiary)
             {
                 return PaymentType.BankPaymentWithPostalAccount;
             }
 
-            if (empty)
+            if (beneficiaryAccountIsEmpty)
             {
                 return PaymentType.PostalOrder;
             }

@@ -67,8 +67,7 @@ namespace Quanotra.Pain.Converter.DtaToPain
                     throw;
                 }
 
-                var exception = new Exception(string.Format("Error in payment  amount {0}", amount), e);
-                throw exception;
+                throw new Exception(string.Format("Error in payment  amount {0}", amount), e);
             }
         }
 
@@ -209,16 +208,16 @@ namespace Quanotra.Pain.Converter.DtaToPain
         /// </summary>
         private DomesticFinancialInstitution GetCreditorDomesticFinancialInstitution()
         {
-            var bic = this.Dta830Part.BeneficiaryInstitutionType == "A";
-            var clearingNumber = !Tools.Converter.IsNullOrWhiteSpace(this.Dta830Part.BeneficiaryInstitutionNumber);
+            var isBic = this.Dta830Part.BeneficiaryInstitutionType == "A";
+            var hasClearingNumber = !Tools.Converter.IsNullOrWhiteSpace(this.Dta830Part.BeneficiaryInstitutionNumber);
 
-            if (bic)
+            if (isBic)
             {
                 var institution = this.Dta830Part.BeneficiaryInstitutionData.First();
 
                 return CreditTransferBuilder.GetDomesticFinancialInstitutionBic(institution);
             }
-            else if (clearingNumber)
+            else if (hasClearingNumber)
             {
                 var institutionNumber = this.Dta830Part.BeneficiaryInstitutionNumber;
 
@@ -234,8 +233,8 @@ namespace Quanotra.Pain.Converter.DtaToPain
         /// </summary>
         private DomesticForeignCurrencyFinancialInstitution GetCreditorDomesticForeignCurrencyFinancialInstitution()
         {
-            var bic = this.Dta830Part.BeneficiaryInstitutionType == "A";
-            if (bic)
+            var isBic = this.Dta830Part.BeneficiaryInstitutionType == "A";
+            if (isBic)
             {
                 var value = this.Dta830Part.BeneficiaryInstitutionData.First();
 
@@ -245,23 +244,23 @@ namespace Quanotra.Pain.Converter.DtaToPain
             {
                 // The first institution data line is the name and the rest is the address, which
                 // mirrors how the creditor is read.
-                var lin = this.Dta830Part.BeneficiaryInstitutionData.ToList();
-                var line = lin.First();
-                var address = lin.Skip(1);
+                var institutionLines = this.Dta830Part.BeneficiaryInstitutionData.ToList();
+                var name = institutionLines.First();
+                var address = institutionLines.Skip(1);
                 var institutionNumber = this.Dta830Part.BeneficiaryInstitutionNumber;
                 if (!Tools.Converter.IsNullOrWhiteSpace(institutionNumber))
                 {
-                    return CreditTransferBuilder.GetDomesticForeignCurrencyFinancialInstitution(institutionNumber, line, address);
+                    return CreditTransferBuilder.GetDomesticForeignCurrencyFinancialInstitution(institutionNumber, name, address);
                 }
 
-                return CreditTransferBuilder.GetDomesticForeignCurrencyFinancialInstitution(line, address);
+                return CreditTransferBuilder.GetDomesticForeignCurrencyFinancialInstitution(name, address);
             }
         }
 
         private InternationalFinancialInstitution GetCreditorInternationalFinancialInstitution()
         {
-            var bic = this.Dta830Part.BeneficiaryInstitutionType == "A";
-            if (bic)
+            var isBic = this.Dta830Part.BeneficiaryInstitutionType == "A";
+            if (isBic)
             {
                 var value = this.Dta830Part.BeneficiaryInstitutionData.First();
 

@@ -116,26 +116,22 @@ namespace Quanotra.Pain.Converter.DtaToPain
 
         private static Dta826Payment GetDta826Payment(DtaHeaderPart header, List<Block> group)
         {
-            var dtaPayment = new Dta826Part(group);
-            return new Dta826Payment(header, dtaPayment);
+            return new Dta826Payment(header, new Dta826Part(group));
         }
 
         private static Dta827Payment GetDta827Payment(DtaHeaderPart header, List<Block> group)
         {
-            var dtaPayment = new Dta827Part(group);
-            return new Dta827Payment(header, dtaPayment);
+            return new Dta827Payment(header, new Dta827Part(group));
         }
 
         private static Dta830Payment GetDta830Payment(DtaHeaderPart header, List<Block> group)
         {
-            var dtaPayment = new Dta830Part(group);
-            return new Dta830Payment(header, dtaPayment);
+            return new Dta830Payment(header, new Dta830Part(group));
         }
 
         private static Dta836Payment GetDta836Payment(DtaHeaderPart header, List<Block> group)
         {
-            var dtaPayment = new Dta836Part(group);
-            return new Dta836Payment(header, dtaPayment);
+            return new Dta836Payment(header, new Dta836Part(group));
         }
     }
 }

@@ -110,8 +110,7 @@ namespace Quanotra.Pain.Converter.OpaeToPain
         private IsrReferenceNumber GetIsrReferenceNumber()
         {
             var number = this.Opae28Part.IsrReferenceNumber;
-            var payment = PaymentBuilder.GetIsrReferenceNumber(number);
-            return payment;
+            return PaymentBuilder.GetIsrReferenceNumber(number);
         }
 
         private SwissFrancOrEuroAmount GetAmount()

@@ -151,8 +151,7 @@ namespace Quanotra.Pain.Converter.OpaeToPain
         {
             var amount = this.Opae37Part.Amount;
             var currency = this.Opae37Part.Currency;
-            var swissFrancOrEuroAmount = PaymentBuilder.GetAmount(amount, currency);
-            return swissFrancOrEuroAmount;
+            return PaymentBuilder.GetAmount(amount, currency);
         }
     }
 }

@@ -110,8 +110,8 @@ namespace Quanotra.Pain.Converter.OpaeToPain
             var path = file.FullName;
             // Code page 28591 is ISO-8859-1, so each byte maps to exactly one character and the
             // 700-character length check counts bytes.
-            var defaultEncoding = Encoding.GetEncoding(28591); // Latin1
-            using (var reader = new StreamReader(path, defaultEncoding))
+            var latin1 = Encoding.GetEncoding(28591); // Latin1
+            using (var reader = new StreamReader(path, latin1))
             {
                 var line = reader.ReadLine();
                 while (line != null)

@@ -29,16 +29,16 @@ namespace Quanotra.Tools.ImmutableStorage.Storage.GitTree
         {
             // The copy is shallow: child entries are shared between the old and the new branch, so
             // changes made through child entries reach both.
-            GitTreeBranch newTreeEtry = new GitTreeBranch(newName);
+            GitTreeBranch newBranch = new GitTreeBranch(newName);
 
             foreach (KeyValuePair<string, GitTreeEntry> entry in this.Entries)
             {
                 // Add cannot meet a duplicate key here, since the source dictionary already has
                 // unique keys.
-                newTreeEtry.Entries.Add(entry.Key,entry.Value);
+                newBranch.Entries.Add(entry.Key,entry.Value);
             }
 
-            return newTreeEtry;
+            return newBranch;
 
         }
     }

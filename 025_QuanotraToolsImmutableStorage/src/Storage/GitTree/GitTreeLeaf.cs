@@ -35,9 +35,7 @@ namespace Quanotra.Tools.ImmutableStorage.Storage.GitTree
 
             // Returns a new leaf so the original entry is never mutated, and the blob stays
             // shared.
-            GitTreeLeaf newTreeEtry = new GitTreeLeaf(newName, this.BlobId);
-
-            return newTreeEtry;
+            return new GitTreeLeaf(newName, this.BlobId);
 
 
         }

@@ -280,7 +280,7 @@ namespace Quanotra.Tools.ImmutableStorage.Storage.GitTree
             {
                 // Dictionary.Remove returns false for a missing name instead of throwing, so
                 // removing an absent entry from an existing folder passes silently.
-                var entry = (parentFolder as GitTreeBranch).Entries.Remove(foldersPath.Element());
+                (parentFolder as GitTreeBranch).Entries.Remove(foldersPath.Element());
             }
             catch (Exception)
             {
@@ -306,20 +306,20 @@ namespace Quanotra.Tools.ImmutableStorage.Storage.GitTree
             {
                 // If an intermediate segment is a file, the cast yields null and the lookup throws
                 // rather than returning null.
-                var tr = tree as GitTreeBranch;
+                var branch = tree as GitTreeBranch;
 
-                if (tr.Entries.ContainsKey(folders[0]))
+                if (branch.Entries.ContainsKey(folders[0]))
                 {
-                        return tr.Entries[folders[0]];
+                        return branch.Entries[folders[0]];
                 }
             }
             else if (folders.Count > 1)
             {
-                var tr = tree as GitTreeBranch;
+                var branch = tree as GitTreeBranch;
 
-                if (tr.Entries.ContainsKey(folders[0]))
+                if (branch.Entries.ContainsKey(folders[0]))
                 {
-                    return GetEntry(folders.Subfolder(), tr.Entries[folders[0]]);
+                    return GetEntry(folders.Subfolder(), branch.Entries[folders[0]]);
                 }
             }
 
@@ -334,33 +334,33 @@ namespace Quanotra.Tools.ImmutableStorage.Storage.GitTree
         {
             if (folders.Count == 1)
             {
-                var tr = tree as GitTreeBranch;
+                var branch = tree as GitTreeBranch;
 
-                if (tr.Entries.ContainsKey(folders[0]))
+                if (branch.Entries.ContainsKey(folders[0]))
                 {
                     // An existing entry is returned even when it is a file, not a folder.
-                    return tr.Entries[folders[0]];
+                    return branch.Entries[folders[0]];
                 }
                 else
                 {
                     var newEntry = new GitTreeBranch(folders[0]);
-                    (tree as GitTreeBranch).Entries.Add(folders[0], newEntry);
+                    branch.Entries.Add(folders[0], newEntry);
 
                     return newEntry;
                 }
             }
             else if (folders.Count > 1)
             {
-                var tr = tree as GitTreeBranch;
+                var branch = tree as GitTreeBranch;
 
-                if (tr.Entries.ContainsKey(folders[0]))
+                if (branch.Entries.ContainsKey(folders[0]))
                 {
-                    return AddAndGetFolder(folders.Subfolder(), tr.Entries[folders[0]]);
+                    return AddAndGetFolder(folders.Subfolder(), branch.Entries[folders[0]]);
                 }
                 else
                 {
                     var newEntry = new GitTreeBranch(folders[0]);
-                    (tree as GitTreeBranch).Entries.Add(folders[0], newEntry);
+                    branch.Entries.Add(folders[0], newEntry);
 
                     return AddAndGetFolder(folders.Subfolder(), newEntry);
                 }

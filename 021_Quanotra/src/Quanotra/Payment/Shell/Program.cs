@@ -82,19 +82,19 @@ namespace Quanotra.Payment.Shell
 		}
 
 
-		private static void Version(string help)
+		private static void Version(string value)
 		{
 #if DEBUG
 			var buildMode = "Debug";
 #else
 			var buildMode = "Release";
 #endif
-			var apiUrl = InterfaceProvider.Provide<IServiceFactory>().GetApiVersion(3);
+			var apiVersion = InterfaceProvider.Provide<IServiceFactory>().GetApiVersion(3);
 
 			Console.WriteLine(string.Format(CultureInfo.InvariantCulture, 
 				"  Quanotra.Payment.Shell.exe - {0}, Version: {1}", 
 				buildMode,
-				apiUrl));
+				apiVersion));
 
 			Environment.Exit(0);
 		}

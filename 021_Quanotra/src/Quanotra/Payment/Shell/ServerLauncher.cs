@@ -127,7 +127,6 @@ namespace Quanotra.Payment.Shell
 				try
 				{
 					config = config.WithPort(port);
-					var hostUrl = config.GetHostUrl();
 
 					this.Module = new BackendModule(config);
 					// The returned task is not awaited. Only exceptions raised by the call itself,

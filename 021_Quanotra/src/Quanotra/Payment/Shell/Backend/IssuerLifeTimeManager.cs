@@ -123,7 +123,7 @@ namespace Quanotra.Payment.Shell.Backend
             // The callback runs before removal, so the issuer stays tracked until it finishes; if
             // it throws, the entry is kept.
             await OnDisposeIssuer(issuer).ConfigureAwait(false);
-            Issuers.TryRemove(issuer, out IssuerInfo data);
+            Issuers.TryRemove(issuer, out _);
         }
     }
 }

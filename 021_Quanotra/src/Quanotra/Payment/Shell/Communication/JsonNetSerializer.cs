@@ -64,8 +64,7 @@ namespace Quanotra.Payment.Shell.Communication
 
                     // Read before the writers are disposed, while the buffer still holds the whole
                     // output.
-                    var result = stringWriter.ToString();
-                    return result;
+                    return stringWriter.ToString();
                 }
             }
         }
