@@ -86,12 +86,12 @@ namespace Gardemex.Tools.Billing.Factoring.Fis.Engine
 
         private static string SignXml(string xmlInvoiceText, string certPath, string certPassword)
         {
-            var sgn = new EnvelopedXmlSignGenerator(new CertManager(certPath, certPassword));
+            var signGenerator = new EnvelopedXmlSignGenerator(new CertManager(certPath, certPassword));
             var xmlDoc = new XmlDocument();
 
             xmlDoc.LoadXml(xmlInvoiceText);
 
-            return sgn.SignXml(xmlDoc);
+            return signGenerator.SignXml(xmlDoc);
         }
 
         private static void WriteToFile(string xmlInputPath, FisConfig config, string xmlInvoiceText)

@@ -71,7 +71,7 @@ namespace Gardemex.Tools.Billing.Paynet.Engine
 
         ShipmentDeliveryMsg CreateUploadMessage(string data)
         {
-            ShipmentDeliveryMsg auth = new ShipmentDeliveryMsg()
+            return new ShipmentDeliveryMsg()
             {
                 Authorization = GetAuthorization(),
                 Content = new Content()
@@ -80,8 +80,6 @@ namespace Gardemex.Tools.Billing.Paynet.Engine
                     Value = Encoding.UTF8.GetBytes(data)
                 }
             };
-
-            return auth;
         }
 
         ShipmentListMsg CreateListMessage()
@@ -98,24 +96,20 @@ namespace Gardemex.Tools.Billing.Paynet.Engine
 
         ShipmentContentMsg CreateDownloadMessage(string shipmentID)
         {
-            ShipmentContentMsg auth = new ShipmentContentMsg()
+            return new ShipmentContentMsg()
             {
                 Authorization = GetAuthorization(),
                 ShipmentID = shipmentID,
             };
-
-            return auth;
         }
 
         ShipmentConfirmationMsg CreateDownloadConfirmationMessage(string shipmentID)
         {
-            ShipmentConfirmationMsg auth = new ShipmentConfirmationMsg()
+            return new ShipmentConfirmationMsg()
             {
                 Authorization = GetAuthorization(),
                 ShipmentID = shipmentID,
             };
-
-            return auth;
         }
 
         /// <summary>
@@ -153,9 +147,7 @@ namespace Gardemex.Tools.Billing.Paynet.Engine
 
         Authorization GetAuthorization()
         {
-            Authorization auth = new Authorization() { UserName = CleanUserName, Password = Password };
-
-            return auth;
+            return new Authorization() { UserName = CleanUserName, Password = Password };
         }
 
         public string UserName { get; set; }

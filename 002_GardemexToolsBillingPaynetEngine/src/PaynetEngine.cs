@@ -82,12 +82,12 @@ namespace Gardemex.Tools.Billing.Paynet.Engine
 
         void WriteToFile(string xmlInputPath, PaynetConfig config, string xmlInvoiceText)
         {
-            string wd = Path.GetDirectoryName(xmlInputPath);
+            string directory = Path.GetDirectoryName(xmlInputPath);
             // File name is the current date plus document ID, e.g. "2020-01-31 Paynet 123.xml";
             // the same document on the same day overwrites the earlier copy.
             string fileName = string.Format("{0} Paynet {1}.xml", DateTime.Now.ToString("yyyy-MM-dd"), config.DocumentID);
 
-            string path = Path.Combine(wd, "Paynet", fileName);
+            string path = Path.Combine(directory, "Paynet", fileName);
             FileManager.Write(path, xmlInvoiceText, System.Text.Encoding.UTF8);
         }
 

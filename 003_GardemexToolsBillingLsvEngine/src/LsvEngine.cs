@@ -22,9 +22,9 @@ namespace Gardemex.Tools.Billing.Lsv.Engine
         /// </summary>
         public override void Execute(string[] args)
         {
-            string str1 = args[0];
-            string str2 = ((IEnumerable<string>) args).Last<string>();
-            this.resultSets.Add(LsvEngine.ProcessCommand(str1, str2));
+            string command = args[0];
+            string path = args.Last();
+            this.resultSets.Add(LsvEngine.ProcessCommand(command, path));
         }
 
         /// <summary>
@@ -50,14 +50,14 @@ namespace Gardemex.Tools.Billing.Lsv.Engine
             {
                 return new ResultSet(path)
                 {
-                    Exception = (BillingException) ex
+                    Exception = ex
                 };
             }
             catch (System.Exception ex)
             {
                 return new ResultSet(path)
                 {
-                    Exception = (BillingException) new UnknownException(ex.Message, ex)
+                    Exception = new UnknownException(ex.Message, ex)
                 };
             }
         }
@@ -86,12 +86,12 @@ namespace Gardemex.Tools.Billing.Lsv.Engine
             if (SystemSettings.CheckMode)
                 return;
             LsvHistoryManager.LoadFile(lsvFolder);
-            string billerIdFromFilePath = BaseExtractor.GetBillerIdFromFilePath(path);
+            string billId = BaseExtractor.GetBillerIdFromFilePath(path);
             // If the bill is in no file the path is empty, and the LsvFile starts with no records.
-            LsvFile lsvFile = new LsvFile(LsvHistoryManager.GetFilePathFromBillId(lsvFolder, billerIdFromFilePath));
+            LsvFile lsvFile = new LsvFile(LsvHistoryManager.GetFilePathFromBillId(lsvFolder, billId));
             // A file left with no debit records is deleted instead of being saved with only a
             // total record.
-            if (LsvEngine.RemoveRecord(lsvFile, billerIdFromFilePath))
+            if (LsvEngine.RemoveRecord(lsvFile, billId))
                 lsvFile.DeleteFile();
             else
                 lsvFile.SaveFile();
@@ -100,8 +100,8 @@ namespace Gardemex.Tools.Billing.Lsv.Engine
 
         private static void InsertRecord(LsvFile lsvFile, string billId, LsvConfig config)
         {
-            string filePathFromBillId = LsvHistoryManager.GetFilePathFromBillId(Path.GetDirectoryName(lsvFile.FilePath), billId);
-            if (string.IsNullOrEmpty(filePathFromBillId))
+            string billFilePath = LsvHistoryManager.GetFilePathFromBillId(Path.GetDirectoryName(lsvFile.FilePath), billId);
+            if (string.IsNullOrEmpty(billFilePath))
             {
                 LsvEngine.AppendNewRecord(lsvFile, config, billId);
             }
@@ -109,10 +109,10 @@ namespace Gardemex.Tools.Billing.Lsv.Engine
             {
                 // Same file: replace the record in place. Different file, such as one from another
                 // day or sender: move the record across.
-                if (filePathFromBillId == lsvFile.FilePath)
+                if (billFilePath == lsvFile.FilePath)
                     LsvEngine.UpdateRecord(lsvFile, config, billId);
                 else
-                    LsvEngine.RemoveAndAppendNewRecord(lsvFile, filePathFromBillId, config, billId);
+                    LsvEngine.RemoveAndAppendNewRecord(lsvFile, billFilePath, config, billId);
             }
             lsvFile.SaveFile();
         }
@@ -129,17 +129,17 @@ namespace Gardemex.Tools.Billing.Lsv.Engine
             lsvFile.UpdateRecord(billIdIndex, config);
         }
 
-        private static void RemoveAndAppendNewRecord(LsvFile lsvFile1, string filePath2, LsvConfig config, string billId)
+        private static void RemoveAndAppendNewRecord(LsvFile lsvFile, string oldFilePath, LsvConfig config, string billId)
         {
-            LsvFile lsvFile2 = new LsvFile(filePath2);
+            LsvFile oldFile = new LsvFile(oldFilePath);
             // The record is removed from the old file before appending to the new one so the
             // history ends up with the id in one entry only.
-            bool flag = LsvEngine.RemoveRecord(lsvFile2, billId);
-            LsvEngine.AppendNewRecord(lsvFile1, config, billId);
-            if (flag)
-                lsvFile2.DeleteFile();
+            bool shouldDelete = LsvEngine.RemoveRecord(oldFile, billId);
+            LsvEngine.AppendNewRecord(lsvFile, config, billId);
+            if (shouldDelete)
+                oldFile.DeleteFile();
             else
-                lsvFile2.SaveFile();
+                oldFile.SaveFile();
         }
 
         private static bool RemoveRecord(LsvFile lsvFile, string billId)
@@ -155,15 +155,9 @@ namespace Gardemex.Tools.Billing.Lsv.Engine
         {
             // The creation date is the time of extraction, so re-sending an invoice on a later day
             // moves its record to that day's file.
-            string str = config.LsvCreationDate.ToString("yyyy-MM-dd");
-            object[] objArray = new object[3]
-            {
-                (object) str,
-                (object) "LSV+",
-                (object) config.LsvSenderId
-            };
-            string filePath = string.Format("{0} {1} {2}.txt", objArray);
-            return Path.Combine(LsvEngine.GetLsvFolder(folder), filePath);
+            string creationDate = config.LsvCreationDate.ToString("yyyy-MM-dd");
+            string fileName = string.Format("{0} {1} {2}.txt", creationDate, "LSV+", config.LsvSenderId);
+            return Path.Combine(LsvEngine.GetLsvFolder(folder), fileName);
         }
 
         private static string GetLsvFolder(string folder) => Path.Combine(folder, "LSV+");

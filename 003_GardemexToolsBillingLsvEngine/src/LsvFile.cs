@@ -33,8 +33,8 @@ namespace Gardemex.Tools.Billing.Lsv.Engine
 
         public void SaveFile()
         {
-            string str = string.Join("", this.partialRecords.ToArray());
-            FileManager.Write(this.FilePath, str + this.totalRecord, (Encoding) null);
+            string debitRecords = string.Join("", this.partialRecords.ToArray());
+            FileManager.Write(this.FilePath, debitRecords + this.totalRecord, null);
         }
 
         public void DeleteFile() => FileManager.Delete(this.FilePath);
@@ -43,30 +43,30 @@ namespace Gardemex.Tools.Billing.Lsv.Engine
         {
             this.SetBasicConfig(config);
             // An empty file has no total record, which counts as a zero amount.
-            decimal d = LsvRecordBuilder.ExtractAmountFromTotalRecord(this.totalRecord);
+            decimal currentTotal = LsvRecordBuilder.ExtractAmountFromTotalRecord(this.totalRecord);
             // Sequence numbers start at 1 and follow the record's position in the file.
             this.partialRecords.Add(LsvRecordBuilder.BuildPartialRecord(config, this.partialRecords.Count + 1));
-            this.SetTotalRecord(d + config.TotalAmount);
+            this.SetTotalRecord(currentTotal + config.TotalAmount);
         }
 
         public void UpdateRecord(int index, LsvConfig config)
         {
-            decimal d1 = LsvRecordBuilder.ExtractAmountFromPartialRecord(this.partialRecords[index]);
+            decimal replacedAmount = LsvRecordBuilder.ExtractAmountFromPartialRecord(this.partialRecords[index]);
             // The new total is the old total minus the replaced amount plus the new amount.
-            decimal amount = LsvRecordBuilder.ExtractAmountFromTotalRecord(this.totalRecord) - d1 + config.TotalAmount;
+            decimal amount = LsvRecordBuilder.ExtractAmountFromTotalRecord(this.totalRecord) - replacedAmount + config.TotalAmount;
             this.partialRecords[index] = LsvRecordBuilder.BuildPartialRecord(config, index + 1);
             this.SetTotalRecord(amount);
         }
 
         public bool RemoveRecord(int index)
         {
-            decimal d = LsvRecordBuilder.ExtractAmountFromPartialRecord(this.partialRecords[index]);
-            decimal amount = LsvRecordBuilder.ExtractAmountFromTotalRecord(this.totalRecord) - d;
+            decimal removedAmount = LsvRecordBuilder.ExtractAmountFromPartialRecord(this.partialRecords[index]);
+            decimal amount = LsvRecordBuilder.ExtractAmountFromTotalRecord(this.totalRecord) - removedAmount;
             this.partialRecords.RemoveAt(index);
             // Records after the removed one move up one place, so their sequence numbers drop by
             // one to stay consecutive.
-            for (int index1 = index; index1 < this.partialRecords.Count; ++index1)
-                this.partialRecords[index1] = LsvRecordBuilder.DecreaseTransactionNumberFromPartialRecord(this.partialRecords[index1]);
+            for (int i = index; i < this.partialRecords.Count; ++i)
+                this.partialRecords[i] = LsvRecordBuilder.DecreaseTransactionNumberFromPartialRecord(this.partialRecords[i]);
             this.SetTotalRecord(amount);
             return this.partialRecords.Count == 0;
         }
@@ -99,8 +99,8 @@ namespace Gardemex.Tools.Billing.Lsv.Engine
         private void LoadFile()
         {
             this.partialRecords = new List<string>();
-            string str = FileManager.Read(this.FilePath, (Encoding) null);
-            if (string.IsNullOrEmpty(str))
+            string content = FileManager.Read(this.FilePath, null);
+            if (string.IsNullOrEmpty(content))
             {
                 this.totalRecord = "";
             }
@@ -108,10 +108,10 @@ namespace Gardemex.Tools.Billing.Lsv.Engine
             {
                 // The integer division leaves the 43-character total record as the remainder after
                 // the debit records.
-                int num = str.Length / LsvFile.PartialRecordLength;
-                for (int index = 0; index < num; ++index)
-                    this.partialRecords.Add(str.Substring(index * LsvFile.PartialRecordLength, LsvFile.PartialRecordLength));
-                this.totalRecord = str.Substring(num * LsvFile.PartialRecordLength, LsvFile.TotalRecordLength);
+                int recordCount = content.Length / LsvFile.PartialRecordLength;
+                for (int index = 0; index < recordCount; ++index)
+                    this.partialRecords.Add(content.Substring(index * LsvFile.PartialRecordLength, LsvFile.PartialRecordLength));
+                this.totalRecord = content.Substring(recordCount * LsvFile.PartialRecordLength, LsvFile.TotalRecordLength);
                 this.ExtractBasicConfigFromTotalRecord();
             }
         }

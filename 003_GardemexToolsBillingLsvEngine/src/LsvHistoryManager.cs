@@ -20,11 +20,11 @@ namespace Gardemex.Tools.Billing.Lsv.Engine
         /// </summary>
         public static void LoadFile(string folder)
         {
-            string str = FileManager.Read(LsvHistoryManager.GetHistoryFilePathFromFolder(folder), (Encoding) null);
-            LsvHistoryManager.historyFile = string.IsNullOrEmpty(str) ? new LsvHistoryFile() : LsvHistoryManager.serializer.Deserialize<LsvHistoryFile>(str);
+            string json = FileManager.Read(LsvHistoryManager.GetHistoryFilePathFromFolder(folder), null);
+            LsvHistoryManager.historyFile = string.IsNullOrEmpty(json) ? new LsvHistoryFile() : LsvHistoryManager.serializer.Deserialize<LsvHistoryFile>(json);
         }
 
-        public static void SaveFile(string folder) => FileManager.Write(LsvHistoryManager.GetHistoryFilePathFromFolder(folder), LsvHistoryManager.serializer.Serialize((object) LsvHistoryManager.historyFile), (Encoding) null);
+        public static void SaveFile(string folder) => FileManager.Write(LsvHistoryManager.GetHistoryFilePathFromFolder(folder), LsvHistoryManager.serializer.Serialize(LsvHistoryManager.historyFile), null);
 
         public static string GetFilePathFromBillId(string folder, string billId)
         {

@@ -8,7 +8,6 @@ using Gardemex.Tools.Billing.Shared.Exception;
 using Gardemex.Tools.Billing.Shared.Messages;
 using Gardemex.Tools.Billing.Yellowbill.Connector;
 using Gardemex.Tools.Billing.Yellowbill.Connector.B2B;
-using OutFile = System.IO.StreamWriter;
 
 namespace Gardemex.Tools.Billing.Yellowbill.Engine
 {
@@ -116,8 +115,8 @@ namespace Gardemex.Tools.Billing.Yellowbill.Engine
             var archive = verb.EndsWith("-archive");
             var billerId = b2b.BillerID;
             // args[4] is passed on as the log file path.
-            var eBill = args[4];
-            DownloadPayerList(form, b2b, archive, billerId, eBill);
+            var logFile = args[4];
+            DownloadPayerList(form, b2b, archive, billerId, logFile);
         }
 
         private static void ExecuteGetAllPayerInvoices(YellowbillManager b2b, IWaitForm form, string verb, string[] args)
@@ -210,22 +209,20 @@ namespace Gardemex.Tools.Billing.Yellowbill.Engine
         /// month 3 give "-03-07". Every listed invoice is fetched, but only RGXMLSIG and PDF files
         /// are saved.
         /// </summary>
-        static void DownloadPayerInvoices(IWaitForm form, YellowbillManager b2b, Boolean trust, Boolean archive, string eBill, string logfile, string prefix)
+        static void DownloadPayerInvoices(IWaitForm form, YellowbillManager b2b, Boolean trust, Boolean archive, string eBillAccountId, string logfile, string prefix)
         {
-            using (var log = new OutFile(logfile, false, Encoding.Iso))
+            using (var log = new StreamWriter(logfile, false, Encoding.Iso))
             {
-                foreach (var report in b2b.GetInvoiceListOfIds(eBill, archive))
+                foreach (var report in b2b.GetInvoiceListOfIds(eBillAccountId, archive))
                 {
                     var day = report.DeliveryDate.Day;
                     var month = report.DeliveryDate.Month;
                     var year = report.DeliveryDate.Year;
 
-                    var file = b2b.GetPayerInvoiceById(eBill, report.BillerId, report.TransactionId, report.FileType);
+                    var invoice = b2b.GetPayerInvoiceById(eBillAccountId, report.BillerId, report.TransactionId, report.FileType);
 
                     if (report.FileType == "RGXMLSIG")
                     {
-                        var invoice = file;
-
                         if (invoice.FileName != null && invoice.Data != null)
                         {
                             if (form != null)
@@ -256,8 +253,6 @@ namespace Gardemex.Tools.Billing.Yellowbill.Engine
 
                     if (report.FileType == "PDF")
                     {
-                        var invoice = file;
-
                         if (invoice.FileName != null && invoice.Data != null)
                         {
                             if (form != null)
@@ -272,11 +267,11 @@ namespace Gardemex.Tools.Billing.Yellowbill.Engine
             }
         }
 
-        static void DownloadPayerList(IWaitForm form, YellowbillManager b2b, Boolean archive, string eBill, string logfile)
+        static void DownloadPayerList(IWaitForm form, YellowbillManager b2b, Boolean archive, string eBillAccountId, string logfile)
         {
-            using (var log = new OutFile(logfile, false, Encoding.Iso))
+            using (var log = new StreamWriter(logfile, false, Encoding.Iso))
             {
-                foreach (var report in b2b.GetInvoiceListOfIds(eBill, archive))
+                foreach (var report in b2b.GetInvoiceListOfIds(eBillAccountId, archive))
                 {
                     var day = report.DeliveryDate.Day;
                     var month = report.DeliveryDate.Month;
@@ -323,15 +318,15 @@ namespace Gardemex.Tools.Billing.Yellowbill.Engine
                 {
                     // find billerId
                     // check first 17 chars forms a valid billerId
-                    var bill = YellowbillExtractor.GetBillerIdFromFilePath(path);
+                    var billerId = YellowbillExtractor.GetBillerIdFromFilePath(path);
                     // must be 10-digit transactionId
-                    var tran = GetTransactionIdFromFilePath(path);
+                    var transactionId = GetTransactionIdFromFilePath(path);
 
                     var invoiceName = Path.GetFileName(path);
 
                     // This rejects extra characters, such as a suffix after the transaction ID,
                     // because the rebuilt name must equal the file name exactly.
-                    if ((bill + "_" + tran) != invoiceName)
+                    if ((billerId + "_" + transactionId) != invoiceName)
                     {
                         throw new ProcessingException($"Invalid file name: {invoiceName}", 
                             UserMessages.InvalidFileNameMsg.Get(invoiceName));
@@ -400,30 +395,30 @@ namespace Gardemex.Tools.Billing.Yellowbill.Engine
 
         private static void RemoveSuccessfulUploads(List<string> failures, string[] failed, string target)
         {
-            int currentUploadResult = 0;
+            int index = 0;
             // The index advances only when an entry is kept. RemoveAt shifts the rest down, so
             // advancing after a removal would skip an entry.
-            while (currentUploadResult < failures.Count)
+            while (index < failures.Count)
             {
-                string uploadResult = failures[currentUploadResult] + target;
-                bool failed_contained = false;
+                string filePath = failures[index] + target;
+                bool isFailed = false;
                
-                foreach (var curr_failed in failed)
-                    if (uploadResult.EndsWith(curr_failed.ToLower()))
+                foreach (var failedName in failed)
+                    if (filePath.EndsWith(failedName.ToLower()))
                     {
-                        failed_contained = true;
+                        isFailed = true;
                         break;
                     }
 
                 // only if it was in failed, we want to increment, because otherwise
                 // remove shifts the remaining entries
-                if (failed_contained)
+                if (isFailed)
                 {
-                    currentUploadResult++;
+                    index++;
                     continue;
                 }
 
-                failures.RemoveAt(currentUploadResult);
+                failures.RemoveAt(index);
             }
         }
 

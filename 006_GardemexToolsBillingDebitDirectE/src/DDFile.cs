@@ -52,9 +52,9 @@ namespace Gardemex.Tools.Billing.DebitDirect.Engine
             var isoConverter = new IsoConverter();
             // The XML export is regenerated from the in-memory state each time, so it always
             // mirrors the fixed-width file that was just written.
-            var ddFile = FileGenerator.GenerateFile(isoConverter.Convert(this), filename);
+            var xmlFile = FileGenerator.GenerateFile(isoConverter.Convert(this), filename);
 
-            FileManager.Write(xmlPath, ddFile.Raw(), Encoding.UTF8);
+            FileManager.Write(xmlPath, xmlFile.Raw(), Encoding.UTF8);
         }
 
         public void DeleteFile()

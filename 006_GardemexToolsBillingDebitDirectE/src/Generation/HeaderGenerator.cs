@@ -27,13 +27,13 @@ namespace Gardemex.Tools.Billing.DebitDirect.Engine.Generation
             var controlSum = orders.ComputeControlSum();
             var nbOfTransactions = orders.ComputeNbOfTransactions();
 
-            var mId = GenerateMessageIdentification(identification.ToString("N"));
+            var messageId = GenerateMessageIdentification(identification.ToString("N"));
 
-            var element = GetXElement(
+            return GetXElement(
                             "GrpHdr",
                                 GetXElement(
                                     "MsgId",
-                                    mId),
+                                    messageId),
                                 GetXElement(
                                     "CreDtTm",
                                     creationDate),
@@ -44,7 +44,6 @@ namespace Gardemex.Tools.Billing.DebitDirect.Engine.Generation
                                     "CtrlSum",
                                     controlSum.ToString(CultureInfo.InvariantCulture)),
                                 orders.First().GenerateInitiationParty(chargesAccountId, creditor));
-            return element;
         }
 
         static XElement GenerateInitiationParty(

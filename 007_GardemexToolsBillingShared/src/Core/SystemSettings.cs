@@ -28,16 +28,16 @@ namespace Gardemex.Tools.Billing.Shared.Core
             switch(language)
             {
                 case "en":
-                    Language = 0;
+                    Language = Messages.UserLanguages.English;
                     break;
                 case "fr":
-                    Language = 1;
+                    Language = Messages.UserLanguages.French;
                     break;
                 case "de":
-                    Language = 2;
+                    Language = Messages.UserLanguages.German;
                     break;
                 case "":
-                    Language = 1;
+                    Language = Messages.UserLanguages.French;
                     break;
                 default:
                     // Any other UI language, such as "it", throws during Initialize.

@@ -28,7 +28,7 @@ namespace Gardemex.Tools.Billing.Shared.Signature
 
         /// <summary>
         /// Generates the signature of the XML document.
-        /// To signe the document, the free xlmsec1 tool is called.
+        /// To signe the document, the free xmlsec1 tool is called.
         /// </summary>
         /// <param name="document">The unsigned XML document.</param>
         /// <returns>The xml string of the signed document.</returns>

@@ -75,8 +75,8 @@ namespace Gardemex.Tools.Billing.Shared.Xml
         /// </summary>
         private static decimal? GetValue(XElement summary, string element)
         {
-            var exclSummary = summary.XPathSelectElement(element);
-            return exclSummary == null ? null : (decimal?) BaseExtractor.ToDecimal(exclSummary.Value);
+            var valueElement = summary.XPathSelectElement(element);
+            return valueElement == null ? null : (decimal?) BaseExtractor.ToDecimal(valueElement.Value);
         }
 
         /// <summary>
