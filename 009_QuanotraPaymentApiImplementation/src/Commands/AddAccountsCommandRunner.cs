@@ -19,13 +19,13 @@ namespace Quanotra.Payment.Api.Implementation.Commands
     {
         public override async Task Run()
         {
-            IEnumerable<string> ibansNotAddedAsString = await this.WriteToStore().ConfigureAwait(false);
+            IEnumerable<string> addedIbans = await this.WriteToStore().ConfigureAwait(false);
 
             // The event is sent only for a non-empty list, so an empty result sends no event to
             // the client.
-            if(ibansNotAddedAsString.Count() > 0)
+            if(addedIbans.Count() > 0)
             {
-                this.DispatchEvent(this.Command.Identification, new OperationValidElementsEvent(ibansNotAddedAsString), this.Command.UserConfig);
+                this.DispatchEvent(this.Command.Identification, new OperationValidElementsEvent(addedIbans), this.Command.UserConfig);
             }
 
             Logger.WriteLine(
@@ -48,14 +48,14 @@ namespace Quanotra.Payment.Api.Implementation.Commands
                     .Where(account => ibanUtils.IsValid(account.Iban))
                     .ToArray();
 
-                IEnumerable<string> ibansNotAdded = accountInfoEngine.AddAccountsInfos(this.Command.UserConfig, accountsToAdd);
+                IEnumerable<string> addedIbans = accountInfoEngine.AddAccountsInfos(this.Command.UserConfig, accountsToAdd);
                 // A commit is written only when the engine returns at least one IBAN.
-                if (ibansNotAdded.Count() > 0)
+                if (addedIbans.Count() > 0)
                 {
                     await EngineProvider.Get<ICommitEngine>().ApplyChanges(this.Command.UserConfig, "Adding of accounts").ConfigureAwait(false);
                 }
 
-                return ibansNotAdded;
+                return addedIbans;
             }
 
             return new List<string>();

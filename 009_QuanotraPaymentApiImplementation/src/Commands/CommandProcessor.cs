@@ -104,11 +104,11 @@ namespace Quanotra.Payment.Api.Implementation.Commands
                         // Pending store changes from the failed command are discarded.
                         engineProvider.Get<ICommitEngine>().CancelChanges(command.UserConfig);
                     }
-                    catch (Exception andException)
+                    catch (Exception cleanupException)
                     {
                         // The logger or the commit engine itself may be failing here, so Trace and
                         // the console are used instead.
-                        String message = string.Format("A problem occurred managing the command error:\n{0}", andException.Message);
+                        String message = string.Format("A problem occurred managing the command error:\n{0}", cleanupException.Message);
                         System.Diagnostics.Trace.WriteLine(message);
                         Console.WriteLine(message);
                     }

@@ -33,11 +33,9 @@ namespace Quanotra.Payment.Api.Implementation.Commands
 
       var factory = InterfaceProvider.Provide<TFactory>();
 
-      var jsonString = json.ToString();
-
       // Throws InvalidCastException unless the provided factory implements
       // IJsonSerializable<TElement>.
-      return ((IJsonSerializable<TElement>)factory).CreateFromJson(jsonString);
+      return ((IJsonSerializable<TElement>)factory).CreateFromJson(json.ToString());
     }
 
     /// <summary>

@@ -31,9 +31,8 @@ namespace Quanotra.Payment.Api.Implementation.Commands
             // The total is set from a separate count query before streaming starts, so progress is
             // measured against that count.
             Completion.SetTotalOperations(engine.GetBvrsCount(this.Command.UserConfig, this.Command.BvrsStatus));
-            // Null is passed as the id filter. The cast selects the overload that takes a string
-            // sequence.
-            await engine.GetBvrs(this.Command.UserConfig, this.Command.BvrsStatus, (IEnumerable<string>)null)
+            // Null is passed as the id filter.
+            await engine.GetBvrs(this.Command.UserConfig, this.Command.BvrsStatus, null)
                 .ChunkifyAndDispatchProgression(
                     this.Completion,
                     chunk => this.DispatchEvent(this.Command.Identification, new BvrNotificationsEvent(chunk), this.Command.UserConfig),

@@ -43,9 +43,9 @@ namespace Quanotra.Payment.Api.Implementation.Commands
 
             // The first pass only counts, so the progress total is set before any chunk is sent.
             // Pending payments (not an order folder) are skipped in both passes.
-            foreach (var enumStatus in Enum.GetNames(typeof(Engine.Payment.PaymentStatuses)))
+            foreach (var statusName in Enum.GetNames(typeof(Engine.Payment.PaymentStatuses)))
             {
-                var paymentStatus = enumStatus.ToEnum<Engine.Payment.PaymentStatuses>();
+                var paymentStatus = statusName.ToEnum<Engine.Payment.PaymentStatuses>();
 
                 if (paymentStatus != Engine.Payment.PaymentStatuses.Pending)
                 {
@@ -78,9 +78,9 @@ namespace Quanotra.Payment.Api.Implementation.Commands
 
             // This loop must apply the same filters as the counting loop, or the progress total
             // won't match what is dispatched.
-            foreach (var enumStatus in Enum.GetNames(typeof(Engine.Payment.PaymentStatuses)))
+            foreach (var statusName in Enum.GetNames(typeof(Engine.Payment.PaymentStatuses)))
             {
-                var paymentStatus = enumStatus.ToEnum<Engine.Payment.PaymentStatuses>();
+                var paymentStatus = statusName.ToEnum<Engine.Payment.PaymentStatuses>();
                 if (paymentStatus != Engine.Payment.PaymentStatuses.Pending)
                 {
                     if (Command.FromArchive != null)

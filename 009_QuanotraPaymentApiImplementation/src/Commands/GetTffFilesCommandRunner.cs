@@ -43,11 +43,11 @@ namespace Quanotra.Payment.Api.Implementation.Commands
 			// valid. A larger size would make Single() throw.
 			await filesToDispatch.ChunkifyAndDispatchProgression(
 					this.Completion,
-					file => 
+					chunk => 
 					{
 						this.DispatchEvent(
 							this.Command.Identification,
-							new FileContentEvent(file.Single()),
+							new FileContentEvent(chunk.Single()),
 							this.Command.UserConfig);
 					},
 					this.Token, 1)

@@ -94,13 +94,11 @@ namespace Quanotra.Payment.Api.Implementation.Commands
 
             foreach (var currentStatusReport in currentStatusReports)
             {
-                var exists = statusReportEngine.StatusReportExists(
+                if (statusReportEngine.StatusReportExists(
                     this.Command.UserConfig,
                     false,
                     currentStatusReport.OrderId,
-                    currentStatusReport.PaymentIdentification);
-
-                if (exists)
+                    currentStatusReport.PaymentIdentification))
                 {
                     yield return statusReportEngine.GetStatusReport(
                         this.Command.UserConfig,

@@ -15,11 +15,11 @@ namespace Quanotra.Payment.Api.Implementation.Commands
     {
         public override async Task Run()
         {
-            IEnumerable<string> ibansNotDeleted = await this.WriteToStore().ConfigureAwait(false);
+            IEnumerable<string> removedIbans = await this.WriteToStore().ConfigureAwait(false);
 
-            if (ibansNotDeleted.Count() > 0)
+            if (removedIbans.Count() > 0)
             {
-                this.DispatchEvent(this.Command.Identification, new OperationValidElementsEvent(ibansNotDeleted), this.Command.UserConfig);
+                this.DispatchEvent(this.Command.Identification, new OperationValidElementsEvent(removedIbans), this.Command.UserConfig);
             }
 
             Logger.WriteLine(
@@ -35,13 +35,13 @@ namespace Quanotra.Payment.Api.Implementation.Commands
                 var accountInfoEngine = EngineProvider.Get<IAccountInfoEngine>();
                 // A commit is written only when the engine returns a non-empty sequence, so a call
                 // that yields nothing leaves no commit behind.
-                IEnumerable<string> ibansRemoved = accountInfoEngine.RemoveAccountsInfos(this.Command.UserConfig, this.Command.Ibans.ToArray());
-                if (ibansRemoved.Count() > 0)
+                IEnumerable<string> removedIbans = accountInfoEngine.RemoveAccountsInfos(this.Command.UserConfig, this.Command.Ibans.ToArray());
+                if (removedIbans.Count() > 0)
                 {
                     await EngineProvider.Get<ICommitEngine>().ApplyChanges(this.Command.UserConfig, "Removing of accounts").ConfigureAwait(false);
                 }
 
-                return ibansRemoved;
+                return removedIbans;
             }
 
             return new List<string>();

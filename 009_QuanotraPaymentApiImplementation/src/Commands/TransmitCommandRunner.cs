@@ -44,11 +44,11 @@ namespace Quanotra.Payment.Api.Implementation.Commands
                 // and the remaining files are still sent.
                 try
                 {
-                    var nameParser = Base.InterfaceProvider.Provide<Business.Payment.Generation.IPaymentFileFactory>();
+                    var paymentFileFactory = Base.InterfaceProvider.Provide<Business.Payment.Generation.IPaymentFileFactory>();
 
                     // The order id is taken from the file name; a name that isn't a Guid ends in
                     // the generic catch as FileNotTransmitted.
-                    var orderId = new System.Guid(nameParser.GetIdentificationFromFileName(file.FileName));
+                    var orderId = new System.Guid(paymentFileFactory.GetIdentificationFromFileName(file.FileName));
                     var transmitted = await TransmitFile(Command.Session, orderId, file)
                         .ConfigureAwait(false);
 
@@ -123,10 +123,8 @@ namespace Quanotra.Payment.Api.Implementation.Commands
             var orderTitle = this.EngineProvider.Get<Engine.Payment.IPaymentEngine>()
                 .GetOrderInfo(Command.UserConfig, orderId).Title;
 
-            var transmitted = await transmitter.UploadPaymentFile(Command.UserConfig, session, orderTitle, file, this.Token)
+            return await transmitter.UploadPaymentFile(Command.UserConfig, session, orderTitle, file, this.Token)
                 .ConfigureAwait(false);
-
-            return transmitted;
         }
 
         private async Task UpdateStoreForFile(System.Guid orderId, IFile file)

@@ -128,10 +128,10 @@ namespace Quanotra.Payment.Api.Implementation.Issuers
           //  Loop until we need to stop waiting for commands
           while (!ct.IsCancellationRequested)
           {
-            // This returns false once Complete has been called and the queue is drained, which
+            // hasCommand is false once Complete has been called and the queue is drained, which
             // ends the loop.
-            bool ok = await this.CommandQueue.OutputAvailableAsync(ct).ConfigureAwait(false);
-            if (!ok)
+            bool hasCommand = await this.CommandQueue.OutputAvailableAsync(ct).ConfigureAwait(false);
+            if (!hasCommand)
             {
               break;
             }

@@ -53,9 +53,9 @@ namespace Quanotra.Payment.Engine.Implementation.Account
                         // The password is encrypted before export, so the plain password never
                         // reaches storage.
                         var credentials = GetEncryptedCredentials(accountInfo.PostFinanceCredentials);
-                        var tempAccountInfo = accountInfoFactory.WithNewCredentials(accountInfo, credentials);
+                        var accountInfoToStore = accountInfoFactory.WithNewCredentials(accountInfo, credentials);
 
-                        var accountJson = accountInfoFactory.ExportToJson(tempAccountInfo);
+                        var accountJson = accountInfoFactory.ExportToJson(accountInfoToStore);
                         Store.WriteFile(config, GetPath(config, accountInfo.Iban), accountJson.ToUTF8Bytes());
 
                         ibans.Add(accountInfo.Iban);
@@ -91,9 +91,9 @@ namespace Quanotra.Payment.Engine.Implementation.Account
                 var accountInfoFactory = InterfaceProvider.Provide<IAccountInfoFactory>();
 
                 var credentials = GetEncryptedCredentials(newAccountInfo.PostFinanceCredentials);
-                var tempAccountInfo = accountInfoFactory.WithNewCredentials(newAccountInfo, credentials);
+                var accountInfoToStore = accountInfoFactory.WithNewCredentials(newAccountInfo, credentials);
 
-                var accountJson = accountInfoFactory.ExportToJson(tempAccountInfo);
+                var accountJson = accountInfoFactory.ExportToJson(accountInfoToStore);
                 // Writing to the same path replaces the previous record in full.
                 Store.WriteFile(config, GetPath(config, iban), accountJson.ToUTF8Bytes());
             }
@@ -158,11 +158,11 @@ namespace Quanotra.Payment.Engine.Implementation.Account
             // No existence check is done here, so a missing or invalid number surfaces as whatever
             // exception the store or GetPath throws.
             var content = Store.GetFileContent(config, GetPath(config, iban)).Content;
-            var tempAccountInfo = accountInfoFactory.CreateFromJson(content.ToUTF8String());
+            var storedAccountInfo = accountInfoFactory.CreateFromJson(content.ToUTF8String());
             // A record saved without credentials stays null and is passed through unchanged.
-            var credentials = GetDecryptedCredentials(tempAccountInfo.PostFinanceCredentials);
+            var credentials = GetDecryptedCredentials(storedAccountInfo.PostFinanceCredentials);
 
-            return accountInfoFactory.WithNewCredentials(tempAccountInfo, credentials);
+            return accountInfoFactory.WithNewCredentials(storedAccountInfo, credentials);
         }
 
         public bool AccountInfoExists(IUserConfig config, string iban)

@@ -34,7 +34,7 @@ namespace Quanotra.Payment.Engine.Implementation.Bvr
 
         public IEnumerable<string> AddImages(IUserConfig config, params IFile[] files)
         {
-            var addedElems = new List<string>();
+            var addedFileNames = new List<string>();
 
             foreach (var file in files)
             {
@@ -45,7 +45,7 @@ namespace Quanotra.Payment.Engine.Implementation.Bvr
                     if (!this.ImageExists(config, file.FileName))
                     {
                         this.Store.WriteFile(config, this.GetPath(config, file.FileName), file.Content);
-                        addedElems.Add(file.FileName);
+                        addedFileNames.Add(file.FileName);
                     }
                 }
                 catch (StoreException e)
@@ -54,20 +54,20 @@ namespace Quanotra.Payment.Engine.Implementation.Bvr
                 }
             }
 
-            return addedElems;
+            return addedFileNames;
         }
 
         public void RemoveImages(IUserConfig config, params string[] filesNames)
         {
-            foreach (var elementId in filesNames)
+            foreach (var fileName in filesNames)
             {
                 try
                 {
-                    this.Store.RemoveFile(config, this.GetPath(config, elementId));
+                    this.Store.RemoveFile(config, this.GetPath(config, fileName));
                 }
                 catch (StoreException e)
                 {
-                    throw new EngineOperationException(string.Format(CultureInfo.InvariantCulture, "Could not remove the BV images folder file {0}", elementId), EngineOperationException.Errors.CouldNotRemoveBvImageFile, e);
+                    throw new EngineOperationException(string.Format(CultureInfo.InvariantCulture, "Could not remove the BV images folder file {0}", fileName), EngineOperationException.Errors.CouldNotRemoveBvImageFile, e);
                 }
             }
         }

@@ -47,7 +47,7 @@ namespace Quanotra.Payment.Engine.Implementation.Bvr
 
         public IEnumerable<string> AddBvrs(IUserConfig config, params IBvrNotification[] bvrNotifications)
         {
-            var addedElems = new List<string>();
+            var addedBvrIds = new List<string>();
 
             var factory = InterfaceProvider.Provide<IBvrNotificationFactory>();
             foreach (var bvr in bvrNotifications)
@@ -61,7 +61,7 @@ namespace Quanotra.Payment.Engine.Implementation.Bvr
                         && !this.BvrExists(config, BvrStatuses.Acknowledged, bvr.Identification))
                     {
                         this.Store.WriteFile(config, this.GetPath(config, BvrStatuses.Received, bvr.Identification), content.ToUTF8Bytes());
-                        addedElems.Add(bvr.Identification);
+                        addedBvrIds.Add(bvr.Identification);
                     }
                 }
                 catch (StoreException e)
@@ -70,7 +70,7 @@ namespace Quanotra.Payment.Engine.Implementation.Bvr
                 }
             }
 
-            return addedElems;
+            return addedBvrIds;
         }
 
         public IEnumerable<string> SetBvrsAcknowledged(IUserConfig config, params string[] bvrIds)

@@ -98,7 +98,7 @@ namespace Quanotra.Payment.Engine.Implementation.Payment
         {
             // The index stores ids in "N" form, which the Guid constructor parses back.
             return this.SortedFolder.GetElementsIds ( config, ignoredOrdersCount, totalOrders )
-                                    .Select ( el => new Guid ( el ) )
+                                    .Select ( orderIdText => new Guid ( orderIdText ) )
                                     .ToList ();
         }
 
@@ -118,8 +118,7 @@ namespace Quanotra.Payment.Engine.Implementation.Payment
             var paymentsStatusPath = this.GetStatusPath ( config, orderId, status );
             // This blocks the calling thread until the store sequence completes. The result is the
             // number of files in the status folder.
-            var paymentsFilesTask = Store.GetAllFiles ( config, paymentsStatusPath ).Count ().ToTask ();
-            return paymentsFilesTask.Result;
+            return Store.GetAllFiles ( config, paymentsStatusPath ).Count ().ToTask ().Result;
         }
 
         public IObservable<Model.Payment.IAtomicPayment> GetPaymentsFromOrder ( IUserConfig config, Guid orderId, PaymentStatuses status )
@@ -140,9 +139,9 @@ namespace Quanotra.Payment.Engine.Implementation.Payment
             /*
              * Sort by yyyyMMdd
              */
-            var keySort = Int32.Parse ( orderInfo.Dates.ArchivingDate.Value.ToString ( "yyyyMMdd", CultureInfo.InvariantCulture ), CultureInfo.InvariantCulture );
+            var sortKey = Int32.Parse ( orderInfo.Dates.ArchivingDate.Value.ToString ( "yyyyMMdd", CultureInfo.InvariantCulture ), CultureInfo.InvariantCulture );
 
-            this.SortedFolder.AddElementId ( config, keySort, orderInfo.OrderId.ToString ( "N" ) );
+            this.SortedFolder.AddElementId ( config, sortKey, orderInfo.OrderId.ToString ( "N" ) );
             // The index is saved after every change, so each archive call writes it once.
             this.SortedFolder.Save ( config );
         }
@@ -155,9 +154,9 @@ namespace Quanotra.Payment.Engine.Implementation.Payment
             /*
              * Sort by yyyyMMdd
              */
-            var keySort = Int32.Parse ( orderInfo.Dates.ArchivingDate.Value.ToString ( "yyyyMMdd", CultureInfo.InvariantCulture ), CultureInfo.InvariantCulture );
+            var sortKey = Int32.Parse ( orderInfo.Dates.ArchivingDate.Value.ToString ( "yyyyMMdd", CultureInfo.InvariantCulture ), CultureInfo.InvariantCulture );
 
-            this.SortedFolder.RemoveElementId ( config, keySort, orderInfo.OrderId.ToString ( "N" ) );
+            this.SortedFolder.RemoveElementId ( config, sortKey, orderInfo.OrderId.ToString ( "N" ) );
             this.SortedFolder.Save ( config );
         }
 

@@ -52,14 +52,14 @@ namespace Quanotra.Payment.Engine.Implementation.Payment
                 string path = InterfaceProvider.Provide<IFileSystem>().CombinePath(GetOrderPath(config, orderId), "info.json");
                 IOrderInfoFactory factory = InterfaceProvider.Provide<IOrderInfoFactory>();
                 DateTime now = DateTime.Now;
-                IOrderInfo content = factory.Create(orderId, debtorIban, title, text,
+                IOrderInfo orderInfo = factory.Create(orderId, debtorIban, title, text,
                     InterfaceProvider.Provide<IOrderDatesFactory>().Create(now, now, now, now),
                     TransmissionStates.Untransmitted, false,
                     InterfaceProvider.Provide<IOrderGenerationOptionsFactory>().Create(isSalary, batchBooking, adviceMode));
                 
                 // All four dates start at the same instant. The state starts as Untransmitted and
                 // the order is not DTA.
-                Store.WriteFile(config, path, factory.ExportToJson(content).ToUTF8Bytes());
+                Store.WriteFile(config, path, factory.ExportToJson(orderInfo).ToUTF8Bytes());
             }
             catch (StoreException exception)
             {
@@ -307,8 +307,8 @@ namespace Quanotra.Payment.Engine.Implementation.Payment
         /// <see cref="IPaymentEngine.IsOrderCommitted"/>
         public bool IsOrderCommitted(IUserConfig config, Guid orderId)
         {
-            string getPath = InterfaceProvider.Provide<IFileSystem>().CombinePath(GetOrderPath(config, orderId), "committed");
-            return Store.FileDoesExist(config, getPath);
+            string committedMarkerPath = InterfaceProvider.Provide<IFileSystem>().CombinePath(GetOrderPath(config, orderId), "committed");
+            return Store.FileDoesExist(config, committedMarkerPath);
         }
         
         /// <see cref="IPaymentEngine.OrderExists"/>
@@ -331,8 +331,8 @@ namespace Quanotra.Payment.Engine.Implementation.Payment
             if (OrderExists(config, orderId))
             {
                 IOrderInfoFactory factory = InterfaceProvider.Provide<IOrderInfoFactory>();
-                string getPath = InterfaceProvider.Provide<IFileSystem>().CombinePath(GetOrderPath(config, orderId), "info.json");
-                return factory.CreateFromJson(Store.GetFileContent(config, getPath).Content.ToUTF8String());
+                string infoPath = InterfaceProvider.Provide<IFileSystem>().CombinePath(GetOrderPath(config, orderId), "info.json");
+                return factory.CreateFromJson(Store.GetFileContent(config, infoPath).Content.ToUTF8String());
             }
             else
                 return null;
@@ -343,8 +343,8 @@ namespace Quanotra.Payment.Engine.Implementation.Payment
         /// <see cref="IPaymentEngine.PaymentFileDefinitionExists"/>
         public bool PaymentFileDefinitionExists(IUserConfig config, Guid orderId)
         {
-            string getPath = InterfaceProvider.Provide<IFileSystem>().CombinePath(GetOrderPath(config, orderId), "pfd.json");
-            return Store.FileDoesExist(config, getPath);
+            string definitionPath = InterfaceProvider.Provide<IFileSystem>().CombinePath(GetOrderPath(config, orderId), "pfd.json");
+            return Store.FileDoesExist(config, definitionPath);
         }
 
         /// <see cref="IPaymentEngine.SetPaymentFileDefinition"/>
@@ -366,9 +366,9 @@ namespace Quanotra.Payment.Engine.Implementation.Payment
         {
             // Unlike SetPaymentFileDefinition, this does not check that the order exists. A
             // missing file surfaces as whatever the store throws.
-            string getPath = InterfaceProvider.Provide<IFileSystem>().CombinePath(GetOrderPath(config, orderId), "pfd.json");
+            string definitionPath = InterfaceProvider.Provide<IFileSystem>().CombinePath(GetOrderPath(config, orderId), "pfd.json");
             IPaymentFileDefinitionFactory factory = InterfaceProvider.Provide<IPaymentFileDefinitionFactory>();
-            return factory.CreateFromJson(Store.GetFileContent(config, getPath).Content.ToUTF8String());
+            return factory.CreateFromJson(Store.GetFileContent(config, definitionPath).Content.ToUTF8String());
         }
 
         /// <see cref="IPaymentEngine.GetAllPaymentFileDefinitions"/>
@@ -537,9 +537,9 @@ namespace Quanotra.Payment.Engine.Implementation.Payment
         private void ModifyOrderInfo(IUserConfig config, Guid orderId, string title, string text, TransmissionStates? transmissionState, bool? isDta, 
             IOrderDates dates, IOrderGenerationOptions generationOptions)
         {
-            string getPath = InterfaceProvider.Provide<IFileSystem>().CombinePath(GetOrderPath(config, orderId), "info.json");
+            string infoPath = InterfaceProvider.Provide<IFileSystem>().CombinePath(GetOrderPath(config, orderId), "info.json");
             IOrderInfoFactory factory = InterfaceProvider.Provide<IOrderInfoFactory>();
-            IOrderInfo oldContent = factory.CreateFromJson(Store.GetFileContent(config, getPath).Content.ToUTF8String());
+            IOrderInfo oldContent = factory.CreateFromJson(Store.GetFileContent(config, infoPath).Content.ToUTF8String());
 
             // Null arguments keep the stored values. The debtor IBAN is never changed after
             // creation. The modification date is always set to now, so even an all-null call
@@ -552,7 +552,7 @@ namespace Quanotra.Payment.Engine.Implementation.Payment
                 InterfaceProvider.Provide<IOrderGenerationOptionsFactory>().Create(generationOptions?.IsSalary ?? oldContent.GenerationOptions.IsSalary,
                     generationOptions?.BatchBooking ?? oldContent.GenerationOptions.BatchBooking, generationOptions?.AdviceMode ?? oldContent.GenerationOptions.AdviceMode));
 
-            Store.WriteFile(config, getPath, factory.ExportToJson(newContent).ToUTF8Bytes());
+            Store.WriteFile(config, infoPath, factory.ExportToJson(newContent).ToUTF8Bytes());
         }
         #endregion
 

@@ -90,8 +90,8 @@ namespace Quanotra.Payment.Engine.Implementation.Statement
         public IStatementReport GetStatementReport(IUserConfig config, String statementReportId)
         {
             var factory = Base.InterfaceProvider.Provide<IStatementReportFactory>();
-            var file = this.Store.GetFileContent(config, this.GetPath(config, statementReportId)).Content;
-            return factory.CreateFromJson(file.ToUTF8String());
+            var content = this.Store.GetFileContent(config, this.GetPath(config, statementReportId)).Content;
+            return factory.CreateFromJson(content.ToUTF8String());
         }
 
         public bool StatementReportExists(IUserConfig config, String statementReportId)

@@ -49,8 +49,8 @@ namespace Quanotra.Payment.Engine.Implementation.StatusReport
         public IStatusReport GetStatusReport(IUserConfig config, Boolean fromArchive, Guid orderId, String paymentId)
         {
             var factory = Base.InterfaceProvider.Provide<IStatusReportFactory>();
-            var file = this.Store.GetFileContent(config, this.GetPath(config, fromArchive, orderId, paymentId)).Content;
-            return factory.CreateFromJson(file.ToUTF8String());
+            var content = this.Store.GetFileContent(config, this.GetPath(config, fromArchive, orderId, paymentId)).Content;
+            return factory.CreateFromJson(content.ToUTF8String());
         }
 
         public bool StatusReportExists(IUserConfig config, Boolean fromArchive, Guid orderId, String paymentId)

@@ -38,7 +38,7 @@ namespace Quanotra.Payment.Model.Payment
         TransmissionStates? TransmissionState { get; }
 
         /// <summary>
-        /// PayerLaposte.
+        /// Indique si l'ordre provient d'un fichier DTA importé ; null est traité comme faux.
         /// </summary>
         bool? IsDta { get; }
 

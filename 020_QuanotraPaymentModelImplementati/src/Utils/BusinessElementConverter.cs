@@ -14,8 +14,7 @@ namespace Quanotra.Payment.Model.Implementation.Utils {
             if (reader.TokenType == JsonToken.Null) {
                 return null;
             }
-            JObject jo = JObject.Load(reader);
-            return jo.ToObject<T>(serializer);
+            return JObject.Load(reader).ToObject<T>(serializer);
         }
 
         /// <summary>

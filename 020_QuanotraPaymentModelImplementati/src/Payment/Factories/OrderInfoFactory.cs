@@ -41,16 +41,16 @@ namespace Quanotra.Payment.Model.Implementation.Payment.Factories
             return new OrderInfo(orderId, debtorIban, title, text, dates, transmissionState, isDta, generationOptions);
         }
 
-        public IOrderInfo CreateFromJson(string payment)
+        public IOrderInfo CreateFromJson(string orderInfoJson)
         {
             // A malformed or mismatched JSON string throws the JSON.NET exception unchanged, with
             // no wrapping.
-            return JsonConvert.DeserializeObject<OrderInfo>(payment, DeserializationSettings);
+            return JsonConvert.DeserializeObject<OrderInfo>(orderInfoJson, DeserializationSettings);
         }
 
-        public string ExportToJson(IOrderInfo payment)
+        public string ExportToJson(IOrderInfo orderInfo)
         {
-            return JsonConvert.SerializeObject(payment, Formatting.None, SerializationSettings);
+            return JsonConvert.SerializeObject(orderInfo, Formatting.None, SerializationSettings);
         }
     }
 }

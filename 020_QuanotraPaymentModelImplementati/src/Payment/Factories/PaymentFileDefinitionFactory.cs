@@ -16,11 +16,11 @@ namespace Quanotra.Payment.Model.Implementation.Payment.Factories
             return new PaymentFileDefinition(identification, orders);
         }
 
-        public IPaymentFileDefinition CreateFromJson(string definitionSson)
+        public IPaymentFileDefinition CreateFromJson(string definitionJson)
         {
             // Uses default JSON.NET settings, so enums and cultures follow library defaults,
             // unlike the other factories here.
-            return JsonConvert.DeserializeObject<PaymentFileDefinition>(definitionSson);
+            return JsonConvert.DeserializeObject<PaymentFileDefinition>(definitionJson);
         }
 
         public string ExportToJson(IPaymentFileDefinition definition)
