@@ -240,6 +240,11 @@ namespace Quanotra.Payment.Engine.Tests
             Assert.Equal(1, bvrs.GetBvrsCount(this.Config, BvrStatuses.Received));
             Assert.Equal(new[] { "b1" }, bvrs.GetBvrs(this.Config, BvrStatuses.Acknowledged).Select(b => b.Identification).ToList().Wait());
             Assert.Equal(new[] { "b1" }, bvrs.GetAcknowledgedBvrsIds(this.Config, 0, 10));
+
+            // One without an accounting date is acknowledged and listed too.
+            bvrs.AddBvrs(this.Config, this.Bvr("b3", null));
+            Assert.Equal(new[] { "b3" }, bvrs.SetBvrsAcknowledged(this.Config, "b3"));
+            Assert.Equal(new[] { "b1", "b3" }, bvrs.GetAcknowledgedBvrsIds(this.Config, 0, 10).OrderBy(id => id));
         }
 
         [Fact]

@@ -191,6 +191,21 @@ namespace Quanotra.Payment.Shell.Tests
 			Completed(this.Server.Run("RetrieveServerFiles", "transmission", new { Session = session, FilesType = "Statement" }));
 			Assert.Equal(new[] { "camt053.xml" }, TffFiles("transmission").Select(f => f.Item1));
 			Completed(this.Server.Run("Logout", "transmission", new { Session = session }));
+
+			// A mobile session the bank doesn't know gets the expiry warning alone.
+			var expired = this.Server.Run("MobileSessionPostFinance", "transmission", new { Session = new { TempSessionId = "unknown" } });
+			Assert.Equal(new[] { "SessionExpired" }, expired.Where(r => (string)r["Type"] == "Warning").Select(r => (string)r["Code"]));
+		}
+
+		[Fact]
+		public void StorePasswordIsCheckedBeforeEachCommand()
+		{
+			Completed(this.Server.Run("SetPassword", "password", new { NewPassword = "pw" }));
+
+			var refused = this.Server.Run("GetOrders", "password", new { UserConfig = new { Password = "wrong" } }).Single();
+			Assert.Equal("Error", (string)refused["Type"]);
+			Assert.EndsWith("IncorrectPassword", (string)refused["Code"]);
+			Completed(this.Server.Run("GetOrders", "password", new { UserConfig = new { Password = "pw" } }));
 		}
 
 		[Fact]

@@ -121,15 +121,15 @@ namespace Quanotra.Payment.Api.Implementation.Commands
 
         private async Task StartRunner(Quanotra.Payment.Api.Commands.ICommand command, IEngineProvider engineProvider, FluxesManager fluxesManager, IObserver<IApiResponse> observer, CancellationToken ct)
         {
-            // Any exception from the password check, the type lookup or SetContext becomes an
-            // ArgumentException saying the command type is unsupported.
+            // Any exception from the type lookup or SetContext becomes an ArgumentException saying
+            // the command type is unsupported.
             ICommandRunner<Quanotra.Payment.Api.Commands.ICommand> runner = null;
+
+            // The password is checked before every command, SetPassword included.
+            engineProvider.Get<ICommitEngine>().CheckPassword(command.UserConfig);
 
             try
             {
-                // The password is checked before every command, SetPassword included.
-                engineProvider.Get<ICommitEngine>().CheckPassword(command.UserConfig);
-
                 // Instantiate the right runner based on the command type
                 runner = (ICommandRunner<Quanotra.Payment.Api.Commands.ICommand>)Activator.CreateInstance(Type.GetType(string.Format(System.Globalization.CultureInfo.InvariantCulture,
                                                                                                                                     "{0}.{1}CommandRunner",

@@ -22,7 +22,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
     /// </summary>
     internal class CreateDtaOrderCommandRunner : CommandRunner
     {
-        protected override async Task Run(ICommand command, CancellationToken token)
+        public override async Task Run(ICommand command, CancellationToken token)
         {
             // Any other command type gives null here and fails on the first member access.
             var cmd = command as CreateDtaOrderCommand;
@@ -36,8 +36,12 @@ namespace Quanotra.Payment.Api.Implementation.Commands
 
                 await this.DispatchFluxEvent(cmd, payments, token).ConfigureAwait(false);
             }
+            else
+            {
+                // The exception ends Run here, so the caller learns that no order was created.
+                throw new System.InvalidOperationException(string.Format("The dta order with id {0} could not be created", cmd.OrderId));
+            }
 
-            // This line is written whether or not the order was created.
             this.Logger.WriteLine(cmd.UserConfig, "Api::CommandProcessor - Processing of dta payments correctly executed");
         }
 

@@ -36,15 +36,16 @@ namespace Quanotra.Payment.Api.Implementation.Commands
             {
                 Logger.WriteLine(this.Command.UserConfig, "The pin is incorrect");
                 this.DispatchWarning(this.Command.Identification, this.Command.UserConfig, WarningCodes.IncorrectPasscode, "The pin is incorrect");
+                return;
             }
             catch (SessionExpiredException)
             {
                 Logger.WriteLine(this.Command.UserConfig, "The session has expired");
                 this.DispatchWarning(this.Command.Identification, this.Command.UserConfig, WarningCodes.SessionExpired, "The session has expired");
+                return;
             }
-            // Session stays null after either caught failure, so the UserConnectionTimeout warning
-            // also follows the pin or expiry warning. A null result from MobileLoginPhase2 with no
-            // exception also ends here.
+            // A null result from MobileLoginPhase2 with no exception means the approval did not
+            // come in time.
             if (session != null)
             {
                 this.DispatchEvent(this.Command.Identification, new LoginSessionEvent(session), this.Command.UserConfig);

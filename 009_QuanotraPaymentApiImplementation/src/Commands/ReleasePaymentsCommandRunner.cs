@@ -17,7 +17,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
     /// </summary>
     internal class ReleasePaymentsCommandRunner : CommandRunner
     {
-        protected override async Task Run(ICommand command, CancellationToken token)
+        public override async Task Run(ICommand command, CancellationToken token)
         {
             var cmd = command as ReleasePaymentsCommand;
 

@@ -11,7 +11,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
 {
     internal class SetOrderTransmittedCommandRunner : CommandRunner
     {
-        protected override async Task Run(ICommand command, CancellationToken token)
+        public override async Task Run(ICommand command, CancellationToken token)
         {
             var cmd = command as SetOrderTransmittedCommand;
 

@@ -129,24 +129,21 @@ namespace Quanotra.Payment.Api.Implementation.Commands
 
         private async Task UpdateStoreForFile(System.Guid orderId, IFile file)
         {
-            // If cancellation comes after a successful upload, nothing is recorded and the file
-            // stays in the folder.
-            if (!this.Token.IsCancellationRequested)
-            {
-                var paymentEngine = this.EngineProvider.Get<Engine.Payment.IPaymentEngine>();
+            // The bank already has the file, so it is recorded even when cancellation comes after
+            // the upload.
+            var paymentEngine = this.EngineProvider.Get<Engine.Payment.IPaymentEngine>();
 
-                paymentEngine.SetOrderTransmissionState(Command.UserConfig, orderId, Model.Payment.TransmissionStates.Automatically);
+            paymentEngine.SetOrderTransmissionState(Command.UserConfig, orderId, Model.Payment.TransmissionStates.Automatically);
 
-                // Remove the transmitted file from the TFF (to avoid to delete it when the TFF is revoked)
-                this.EngineProvider.Get<Engine.Tff.ITemporaryFilesFolder>()
-                    .RemoveFiles(Command.UserConfig, new[] { file.FileName });
+            // Remove the transmitted file from the TFF (to avoid to delete it when the TFF is revoked)
+            this.EngineProvider.Get<Engine.Tff.ITemporaryFilesFolder>()
+                .RemoveFiles(Command.UserConfig, new[] { file.FileName });
 
-                // One commit per transmitted file, so files already sent stay recorded even if a
-                // later one fails.
-                await this.EngineProvider.Get<Engine.ICommitEngine>()
-                    .ApplyChanges(Command.UserConfig, $"Transmit order with id {orderId}")
-                    .ConfigureAwait(false);
-            }
+            // One commit per transmitted file, so files already sent stay recorded even if a
+            // later one fails.
+            await this.EngineProvider.Get<Engine.ICommitEngine>()
+                .ApplyChanges(Command.UserConfig, $"Transmit order with id {orderId}")
+                .ConfigureAwait(false);
         }
     }
 }

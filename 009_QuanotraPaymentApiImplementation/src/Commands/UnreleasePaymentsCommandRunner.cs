@@ -17,7 +17,7 @@ namespace Quanotra.Payment.Api.Implementation.Commands
         /// The removed event is sent only when at least one payment was unreleased. The success log
         /// line is written either way, including after cancellation.
         /// </summary>
-        protected override async Task Run(ICommand command, CancellationToken token)
+        public override async Task Run(ICommand command, CancellationToken token)
         {
             var cmd = command as UnreleasePaymentsCommand;
             

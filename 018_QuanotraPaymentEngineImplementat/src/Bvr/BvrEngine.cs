@@ -85,9 +85,7 @@ namespace Quanotra.Payment.Engine.Implementation.Bvr
                     {
                         this.Store.MoveFile(config, this.GetPath(config, BvrStatuses.Received, bvrId), this.GetPath(config, BvrStatuses.Acknowledged, bvrId));
                         // The notification is read back from its new location so it can be sorted
-                        // by its AccountingDate; a notification without that date throws
-                        // InvalidOperationException, which the StoreException handler does not
-                        // catch.
+                        // by its AccountingDate; one without that date sorts as the oldest.
                         this.AddSortingInfo(config, this.GetBvr(config, BvrStatuses.Acknowledged, bvrId));
                         ackedBvrsIds.Add(bvrId);
                     }
@@ -193,13 +191,13 @@ namespace Quanotra.Payment.Engine.Implementation.Bvr
         {
             // Example: 2015-11-02 gives the integer 20151102, which becomes the sort key in the
             // index.
-            int accountingDate = Int32.Parse(bvr.AccountingDate.Value.ToString("yyyyMMdd", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
+            int accountingDate = Int32.Parse(bvr.AccountingDate.GetValueOrDefault().ToString("yyyyMMdd", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
             this.SortedFolder.AddElementId(config, accountingDate, bvr.Identification);
         }
 
         private void RemoveSortingInfo(IUserConfig config, IBvrNotification bvr)
         {
-            int accountingDate = Int32.Parse(bvr.AccountingDate.Value.ToString("yyyyMMdd", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
+            int accountingDate = Int32.Parse(bvr.AccountingDate.GetValueOrDefault().ToString("yyyyMMdd", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
             this.SortedFolder.RemoveElementId(config, accountingDate, bvr.Identification);
         }
 

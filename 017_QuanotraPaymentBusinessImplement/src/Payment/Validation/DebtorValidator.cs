@@ -9,8 +9,8 @@ using Quanotra.Payment.Storage.Log;
 namespace Quanotra.Payment.Business.Implementation.Payment.Validation
 {
     /// <summary>
-    /// The debtor is the paying party; it must exist, with a name of at most 70 characters and no
-    /// address.
+    /// The debtor is the paying party; it must exist, with a name of at most 70 characters. An
+    /// address only draws a warning.
     /// </summary>
     internal static class DebtorValidator
     {
